@@ -1,0 +1,73 @@
+namespace  TalveVio
+{
+
+    public class Crc16Ccitt
+    {
+        /// <summary>
+        /// This polynomial is used in reflected form, one bit at a time, lowest bit first; the
+        /// table is never filled or read.
+        /// </summary>
+        const ushort poly = 32773;
+        ushort[] table = new ushort[256];
+        ushort crc = 0xffff;
+        uint data;
+
+        /// <summary>
+        /// When set, the register carries over between calls, so several buffers are checksummed as
+        /// one stream.
+        /// </summary>
+        public bool perpetual = false;
+
+        public ushort ComputeChecksum(byte[] bytes)
+        {
+
+
+            if (!perpetual)
+            {
+                crc = 0xffff;
+            }
+            // The length is cast to short, so a buffer past 32767 bytes turns negative and only
+            // its first byte is processed.
+            short n = (short)bytes.Length;
+
+            if (n == 0)
+
+                return (ushort)~crc;
+            
+
+            int b_i = 0;
+            do
+            {
+                int value = 255 & bytes[b_i];
+
+                for (int i = 0; i < 8; i++)
+                {
+
+                    if (((crc & 1) ^ (value & 1)) != 0)
+                    {
+                        crc = (ushort)((crc >> 1) ^ poly);
+                    }
+                    else
+                    {
+                        crc >>= 1;
+                    }
+                    value >>= 1;
+                }
+                ++b_i;
+
+                --n;
+            } while (n > 0);
+
+            // The register keeps the inverted result, so with perpetual set the next call starts
+            // from this value, byte order swapped.
+            crc = (ushort)~crc;
+
+            data = crc;
+            // This swaps the two bytes of the result, e.g. 0x1234 becomes 0x3412.
+            crc = (ushort)((crc << 8) | ((data >> 8) & 0xff));
+            return crc;
+        }
+
+    }
+
+}
