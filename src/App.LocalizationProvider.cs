@@ -240,7 +240,7 @@ namespace TalveVio {
 					 resourcefile = "TalveVio.Properties.en";
 					 break;
 				 case "de-DE":
-						 resourcefile = "TalveVio.Properties.LocalizedStrings";
+						 resourcefile = "TalveVio.Properties.de";
 					 break;
 				 case "es":
 						 resourcefile = "TalveVio.Properties.es";
@@ -630,7 +630,7 @@ namespace TalveVio {
             public ResourceAndCulture(string baseName = "", string cultureName = "") {
                 // If either name is missing, defaults come from App_TranslateSettings.AppLanguage
                 // and only the missing one is filled. For example, ("", "es") with AppLanguage
-                // "German" gives base "TalveVio.Properties.LocalizedStrings" with culture "es".
+                // "German" gives base "TalveVio.Properties.de" with culture "es".
                 if (baseName == string.Empty || cultureName == string.Empty) {
                     string rsrcName = string.Empty;
                     string cltName = string.Empty;
@@ -639,7 +639,7 @@ namespace TalveVio {
                     // English.
                     switch (App_TranslateSettings.AppLanguage) {
                         case "German":
-                            rsrcName = "TalveVio.Properties.LocalizedStrings";
+                            rsrcName = "TalveVio.Properties.de";
                             cltName = "de-DE";
                             break;
                         case "Spanish":

@@ -222,19 +222,10 @@ namespace TalveVio
         /// </summary>
         private App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
 
-        /// <summary>
-        /// The selected device is looked up on every click by index into the main window's device
-        /// panel. That child must be a Frame whose content is an App_ConnectedDevicesPage, or the
-        /// casts throw.
-        /// </summary>
         private void button_totalizerReset_Clicked(object sender, RoutedEventArgs e)
         {
-            // The connection type is read from the label text of the selected device's page, so
-            // that label must contain "RS-232" for a serial device. Any other text, including an
-            // empty label, takes the Modbus path.
-            Frame detailsFrame_ConnectedDevices = (Frame)mw.stackpanel_ConnectedDevices.Children[mw.SelectedDeviceIndex];
-            App_ConnectedDevicesPage connectedDevicesPage = (App_ConnectedDevicesPage)detailsFrame_ConnectedDevices.Content;
-            if(connectedDevicesPage.textblock_connection.Text.Contains("RS-232"))
+            // A text (RS-232) connection gets the text command; any other takes the Modbus path.
+            if (SerialInterface.Connection == App_SerialInterface.ConnectionType.RS232Connection)
             {
                 // The text command ends in CR LF. The device gets this exact string, and nothing
                 // is read back here.

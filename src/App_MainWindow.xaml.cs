@@ -436,6 +436,7 @@ namespace TalveVio
             {
                 OpenSetConnection.Close();
             }
+            DisconnectAllDevices();
 
             this.Dispatcher.Invoke(() => { Application.Current.Shutdown(); });
         }
@@ -482,6 +483,18 @@ namespace TalveVio
 
         private void CloseApp_DevicesWindow(object sender, MouseButtonEventArgs e)
         {
+            if (App_DevicesWindowOpened)
+            {
+                App_DevicesWindowOpened = false;
+                this.Effect = null;
+                OpenDevices.Close();
+            }
+            if (SetConnectionWindowOpened)
+            {
+                SetConnectionWindowOpened = false;
+                this.Effect = null;
+                OpenSetConnection.Close();
+            }
         }
 
         void LXUnits()
@@ -677,6 +690,7 @@ namespace TalveVio
             {
                 OpenSetConnection.Close();
             }
+            DisconnectAllDevices();
 
             this.Dispatcher.Invoke(() => { Application.Current.Shutdown(); });
         }

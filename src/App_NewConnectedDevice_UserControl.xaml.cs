@@ -178,7 +178,7 @@ namespace TalveVio
         /// for a device that can be released.
         /// </summary>
         public static readonly DependencyProperty DisconnectEnabledProperty =
-            DependencyProperty.Register("DisconnectEnabled", typeof(bool), typeof(App_DataIconExpandButton_UserControl), new PropertyMetadata(false));
+            DependencyProperty.Register("DisconnectEnabled", typeof(bool), typeof(App_NewConnectedDevice_UserControl), new PropertyMetadata(false));
         public bool DisconnectEnabled
         {
             get

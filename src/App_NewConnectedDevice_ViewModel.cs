@@ -400,6 +400,26 @@ namespace TalveVio
             StartTimer();
         }
         /********************************************
+	    * Name:         InitSDI12Tabs
+	    *
+	    * Description:  initialization of SDI-12 Adapter
+	    ********************************************/
+        public void InitSDI12Tabs(SDI12SettingsPage settingsPage, SDI12_ConsolePage consolePage)
+        {
+            int cnt = mw.ConnectedDevicesVM.Count;
+            mw.SelectedDeviceIndex = cnt - 1;
+            BackgroundContent = mw.Resources["background_selected"] as ControlTemplate;
+            DeviceContent = mw.Resources["SDI-12 Adapter_selected"] as ControlTemplate;
+
+            DeviceName = "SDI-12 Adapter";
+            SDI12_TabsPage tabs = new SDI12_TabsPage(settingsPage, consolePage);
+            mw.frame_Setting.Content = tabs;
+
+            UpdateConnectedDevicesList(mw.SelectedDeviceIndex);
+            RefreshDeviceInfo();
+            StartTimer();
+        }
+        /********************************************
 	    * Name:         InitSOTabs
 	    *
 	    * Description:  initialization of SmartObserver
@@ -608,7 +628,7 @@ namespace TalveVio
                 {
                     identification = "# serial";
                 }
-                else if (DeviceName.Contains("LX-80") || DeviceName == "SDI-12 adapter")
+                else if (DeviceName.Contains("LX-80") || DeviceName == "SDI-12 Adapter")
                 {
                     identification = "# serial_number";
                 }
@@ -667,7 +687,7 @@ namespace TalveVio
                     id1 = "# serial";
                     id2 = "# serial1";
                 }
-                else if (DeviceName.Contains("LX-80") || DeviceName == "SDI-12 adapter")
+                else if (DeviceName.Contains("LX-80") || DeviceName == "SDI-12 Adapter")
                 {
                     id1 = "# serial_number";
                     id2 = "# serial_number1";

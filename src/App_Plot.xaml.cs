@@ -12,7 +12,6 @@ using System.Runtime.CompilerServices;
 using u8 = System.Byte;
 using TalveVio.Properties;
 using Microsoft.Win32;
-using static TalveVio.WL_UserControl_NonActiveView;
 
 
 namespace TalveVio

@@ -42,7 +42,7 @@ namespace TalveVio
         /// parameterless constructor defaults it to BasicConnection.
         /// </summary>
         public ConnectionType Connection { get; set; }
-        public SerialPort SerialReader;
+        public SerialPort SerialPort = new SerialPort();
         public Dictionary<string, Action<string>> CommandActions;
         public Thread compactDataThread;
         public bool readCompactData = false;
@@ -215,11 +215,19 @@ namespace TalveVio
         }
 
 
+        /// <summary>
+        /// BasicConnection is the text protocol on a serial port (RS-232 or the USB console);
+        /// callers name it RS232Connection, RS232, USBConnection or Port.
+        /// </summary>
         public enum ConnectionType
         {
             BasicConnection,
             PROConnection,
-            RS485ModbusConnection
+            RS485ModbusConnection,
+            RS232Connection = BasicConnection,
+            RS232 = BasicConnection,
+            USBConnection = BasicConnection,
+            Port = BasicConnection
         }
 
 

@@ -17,5 +17,14 @@ namespace TalveVio
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// A press anywhere in the row selects it before the control inside gets the press.
+        /// </summary>
+        private void UserControl_PreviewMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            if (DataContext is App_Setting_ViewModel vm && vm.MouseDownCommand != null)
+                vm.MouseDownCommand.Execute(null);
+        }
     }
 }

@@ -180,7 +180,7 @@ namespace TalveVio
                     // The system time row is matched by its localization key rather than its
                     // displayed text, so the check works in any UI language. The value is parsed
                     // as local time and written a second time in UTC.
-                    if (name.Text.GetLocalizationKeyFromCurrentLanguage() == "t_sop_system_time_name")
+                    if (App_LocalizationProvider.GetLocalizationKeyFromCurrentLanguage(name.Text) == "t_sop_system_time_name")
                     {
                         output += " (" + App_LocalizationProvider.GetLocalizedString("t_local_time") + "), ";
                         // DateTime.Parse uses the current culture and throws if the text is not a
@@ -338,7 +338,7 @@ namespace TalveVio
             textblock.Background = Brushes.Transparent;
             textblock.Width = 40;
 
-            if (dP.GetUnitDisplayed() == UnitDisplayed.DistanceUnitDisplayed)
+            if (dP.GetUnitDisplayed() == UnitDisplayed.LevelUnitDisplayed)
             {
                 // Configurable units are indexed by DeviceCnt - 1, meaning the most recently added
                 // device, not the selected one.
@@ -440,18 +440,18 @@ namespace TalveVio
 
                         if (cbItem.Content.ToString() == App_LocalizationProvider.GetLocalizedString("t_ENUM_420velocity"))
                         {
-                            tb1.Text = "[" + mainWindow.Wunits[wlIndex].Superscript() + "]";
-                            tb2.Text = "[" + mainWindow.Wunits[wlIndex].Superscript() + "]";
+                            tb1.Text = "[" + Superscript(mainWindow.Wunits[wlIndex]) + "]";
+                            tb2.Text = "[" + Superscript(mainWindow.Wunits[wlIndex]) + "]";
                         }
                         else if (cbItem.Content.ToString() == "Level")
                         {
-                            tb1.Text = "[" + mainWindow.LXunits[wlIndex].Superscript() + "]";
-                            tb2.Text = "[" + mainWindow.LXunits[wlIndex].Superscript() + "]";
+                            tb1.Text = "[" + Superscript(mainWindow.LXunits[wlIndex]) + "]";
+                            tb2.Text = "[" + Superscript(mainWindow.LXunits[wlIndex]) + "]";
                         }
                         else
                         {
-                            tb1.Text = "[" + mainWindow.WLDischargeUnits[wlIndex].Superscript() + "]";
-                            tb2.Text = "[" + mainWindow.WLDischargeUnits[wlIndex].Superscript() + "]";
+                            tb1.Text = "[" + Superscript(mainWindow.WLDischargeUnits[wlIndex]) + "]";
+                            tb2.Text = "[" + Superscript(mainWindow.WLDischargeUnits[wlIndex]) + "]";
                         }
                     }
                 }
@@ -559,7 +559,7 @@ namespace TalveVio
             {
                 if (property.GetIdentification() == identification)
                 {
-                    string nameKey = property.GetName().GetLocalizationKeyFromEnglish();
+                    string nameKey = App_LocalizationProvider.GetLocalizationKeyFromEnglish(property.GetName());
                     name = App_LocalizationProvider.GetLocalizedString(nameKey);
                     nameFound = true;
                 }

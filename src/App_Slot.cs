@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using System.Windows.Media.Animation;
 using LiveCharts;
 using System.Runtime.Serialization.Formatters.Binary;
-using System.Runtime.Remoting.Messaging;
 
 namespace TalveVio
 {
@@ -69,7 +68,8 @@ namespace TalveVio
         {
             if (ConnectionThread.IsAlive)
             {
-                ConnectionThread.Abort();
+                // Thread.Abort is not supported on .NET; the attempt ends at its next wait.
+                ConnectionThread.Interrupt();
             }
             Serial.OnNewStatus -= SerialInterface_OnNewStatus;
             Serial.OnDataEnd -= SerialInterface_OnDataEnd;
@@ -513,6 +513,21 @@ namespace TalveVio
                                     Parity parity, StopBits stopBits, int baudrate, int modbusId)
         {
             SemaphoreLock = true;
+            try
+            {
+                ConnectionAttempt(comPort, ralsatraDevice, connectionType, serialInterface, parity, stopBits, baudrate, modbusId);
+            }
+            catch (ThreadInterruptedException)
+            {
+                // CloseSlot stopped the attempt.
+            }
+            SemaphoreLock = false;
+        }
+
+        private void ConnectionAttempt(string comPort, RalsatraDevice ralsatraDevice,
+                                    App_SerialInterface.ConnectionType connectionType, App_SerialInterface serialInterface,
+                                    Parity parity, StopBits stopBits, int baudrate, int modbusId)
+        {
             App_SerialInterface.TryConnectionStatus connectionStatus = App_SerialInterface.TryConnectionStatus.ErrorConnecting;
 
             if (connectionType == App_SerialInterface.ConnectionType.RS232Connection)
@@ -591,7 +606,6 @@ namespace TalveVio
                     this.ChangeStatus(SlotStatus.LoggerInBootMode, comPort, modbusID: modbusId);
                     break;
             }
-            SemaphoreLock = false;
 
         }
 

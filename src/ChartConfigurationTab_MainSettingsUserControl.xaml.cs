@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using static TalveVio.App_SelectionButton_UserControl;
 
 namespace TalveVio
 {

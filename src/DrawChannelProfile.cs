@@ -14,14 +14,14 @@ namespace TalveVio
     /// xLow/xHigh/yLow/yHigh is written back to the page, so later checks read the range of the
     /// most recent draw.
     /// </summary>
-    public class DrawChannelProfile
+    public class WL_DrawChannelProfile
     {
         /// <summary>
         /// Captured once at construction, so the page must be created after the main window is set;
         /// unit strings are read from it on every draw.
         /// </summary>
-        private MainWindow mw = (MainWindow)Application.Current.MainWindow;
-        private ChannelProfilePage ChannelProfilePage;
+        private App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
+        private WL_ChannelProfilePage ChannelProfilePage;
         /// <summary>
         /// Canvas size is cached here, so the coordinate conversions below use the size the canvas
         /// had when this object was built, not any later resize.
@@ -29,7 +29,7 @@ namespace TalveVio
         private double CW,CH;
         private SolidColorBrush WarningBrush, NormalBrush, IntersectionBrush;
 
-        public DrawChannelProfile(ChannelProfilePage channelProfilePage)
+        public WL_DrawChannelProfile(WL_ChannelProfilePage channelProfilePage)
         {
             this.ChannelProfilePage = channelProfilePage;
             // Width and Height are the explicit sizes set on the canvas. If they are not set they
@@ -319,8 +319,8 @@ namespace TalveVio
 
             // Where each sloped wall meets the water line. The order matters: newp1 is on the left
             // wall and newp2 on the right.
-            Intersection.IntersectionOfTwoLines(p0, p1, lev, out newp1);
-            Intersection.IntersectionOfTwoLines(p2, p3, lev, out newp2);
+            WL_Intersection.IntersectionOfTwoLines(p0, p1, lev, out newp1);
+            WL_Intersection.IntersectionOfTwoLines(p2, p3, lev, out newp2);
 
             Polygon lavaP = new Polygon();
             Polygon marjvaP = new Polygon();
@@ -414,27 +414,27 @@ namespace TalveVio
 
             // The area is computed from pc1, which is in channel units, with the clamped level, so
             // it never exceeds the full trapezoid.
-            Intersection.AreaShape2(pc1, newLevel, d1, d2, out area);
+            WL_Intersection.AreaShape2(pc1, newLevel, d1, d2, out area);
 
             //level
             if (mw.LXunits[mw.SelectedDeviceIndex] == "m")
             {
                 ChannelProfilePage.textblock_level.Text = level.ToString("0.000") + " " + mw.LXunits[mw.SelectedDeviceIndex] ;
-                ChannelProfilePage.textblock_area.Text = area.ToString("0.000") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
+                ChannelProfilePage.textblock_area.Text = area.ToString("0.000") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
             }
             else if (mw.LXunits[mw.SelectedDeviceIndex] == "ft")
             {
                 ChannelProfilePage.textblock_level.Text = level.ToString("0.00") + " " + mw.LXunits[mw.SelectedDeviceIndex];
-                ChannelProfilePage.textblock_area.Text = area.ToString("0.00") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
+                ChannelProfilePage.textblock_area.Text = area.ToString("0.00") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
             }
             else
             {
                 ChannelProfilePage.textblock_level.Text = level.ToString("0.0") + " " + mw.LXunits[mw.SelectedDeviceIndex];
-                ChannelProfilePage.textblock_area.Text = area.ToString("0.0") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
+                ChannelProfilePage.textblock_area.Text = area.ToString("0.0") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
             }
 
             double xOffset = 0;
-            RegexFloatMatch.IsFloat(ChannelProfilePage.textbox_xOffset.Text, out xOffset);
+            App_RegexFloatMatch.IsFloat(ChannelProfilePage.textbox_xOffset.Text, out xOffset);
 
             // The checks run left to right and stop at the first that fails. Each failing check
             // writes its own warning, so the message shown is the first problem found. The message
@@ -536,8 +536,8 @@ namespace TalveVio
 
             double area;
             // The area comes from the circle/line intersection using the clamped level. The final
-            // true argument and the canvas are passed through to Intersection.
-            Intersection.CircleAndLineIntersection(radius, newLevel, ChannelProfilePage.canvas_profileLine, ChannelProfilePage.xLow, ChannelProfilePage.xHigh, ChannelProfilePage.yLow, ChannelProfilePage.yHigh, true, out area);
+            // true argument and the canvas are passed through to WL_Intersection.
+            WL_Intersection.CircleAndLineIntersection(radius, newLevel, ChannelProfilePage.canvas_profileLine, ChannelProfilePage.xLow, ChannelProfilePage.xHigh, ChannelProfilePage.yLow, ChannelProfilePage.yHigh, true, out area);
             ChannelProfilePage.canvas_level.Visibility = Visibility.Visible;
             // The level label is positioned from the clamped level, so it stays within the canvas.
             Canvas.SetTop(ChannelProfilePage.canvas_level, convertedLevel - ChannelProfilePage.canvas_level.Height + 10);
@@ -545,21 +545,21 @@ namespace TalveVio
             if (mw.LXunits[mw.SelectedDeviceIndex] == "m")
             {
                 ChannelProfilePage.textblock_level.Text = level.ToString("0.000") + " " + mw.LXunits[mw.SelectedDeviceIndex];
-                ChannelProfilePage.textblock_area.Text = area.ToString("0.000") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
+                ChannelProfilePage.textblock_area.Text = area.ToString("0.000") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
             }
             else if (mw.LXunits[mw.SelectedDeviceIndex] == "ft")
             {
                 ChannelProfilePage.textblock_level.Text = level.ToString("0.00") + " " + mw.LXunits[mw.SelectedDeviceIndex];
-                ChannelProfilePage.textblock_area.Text = area.ToString("0.00") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
+                ChannelProfilePage.textblock_area.Text = area.ToString("0.00") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
             }
             else
             {
                 ChannelProfilePage.textblock_level.Text = level.ToString("0.0") + " " + mw.LXunits[mw.SelectedDeviceIndex];
-                ChannelProfilePage.textblock_area.Text = area.ToString("0.0") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
+                ChannelProfilePage.textblock_area.Text = area.ToString("0.0") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
             }
 
             double xOffset = 0;
-            RegexFloatMatch.IsFloat(ChannelProfilePage.textbox_xOffset.Text, out xOffset);
+            App_RegexFloatMatch.IsFloat(ChannelProfilePage.textbox_xOffset.Text, out xOffset);
 
             // The rectanglePC count (always 2) is used as the point count, so the sensor check's
             // requirement of more than one point is always met here.
@@ -828,20 +828,20 @@ namespace TalveVio
 
                     double area = 0;
 
-                    Intersection.CombinedGeometryArea(r, level, h1, h2, d1, d2, x1, x2, ChannelProfilePage.canvas_profileLine,
+                    WL_Intersection.CombinedGeometryArea(r, level, h1, h2, d1, d2, x1, x2, ChannelProfilePage.canvas_profileLine,
                        ChannelProfilePage.xLow, ChannelProfilePage.xHigh, ChannelProfilePage.yLow, ChannelProfilePage.yHigh, out area);
 
                     if (mw.LXunits[mw.SelectedDeviceIndex] == "m")
                     {
-                        ChannelProfilePage.textblock_area.Text = area.ToString("0.000") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
+                        ChannelProfilePage.textblock_area.Text = area.ToString("0.000") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
                     }
                     else if (mw.LXunits[mw.SelectedDeviceIndex] == "ft")
                     {
-                        ChannelProfilePage.textblock_area.Text = area.ToString("0.00") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex]  + "^2");
+                        ChannelProfilePage.textblock_area.Text = area.ToString("0.00") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex]  + "^2");
                     }
                     else
                     {
-                        ChannelProfilePage.textblock_area.Text = area.ToString("0.0") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex]  + "^2");
+                        ChannelProfilePage.textblock_area.Text = area.ToString("0.0") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex]  + "^2");
                     }
                 }
             }
@@ -899,25 +899,25 @@ namespace TalveVio
 
                 // The crossing xs are passed in channel units, matching the other arguments of the
                 // area routine.
-                Intersection.CombinedGeometryArea(r, level, h1, h2, d1, d2, newp1.X, newp2.X, ChannelProfilePage.canvas_profileLine,
+                WL_Intersection.CombinedGeometryArea(r, level, h1, h2, d1, d2, newp1.X, newp2.X, ChannelProfilePage.canvas_profileLine,
                      ChannelProfilePage.xLow, ChannelProfilePage.xHigh, ChannelProfilePage.yLow, ChannelProfilePage.yHigh, out area);
 
                 if (mw.LXunits[mw.SelectedDeviceIndex] == "m")
                 {
-                    ChannelProfilePage.textblock_area.Text = area.ToString("0.000") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex]  + "^2");
+                    ChannelProfilePage.textblock_area.Text = area.ToString("0.000") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex]  + "^2");
                 }
                 else if (mw.LXunits[mw.SelectedDeviceIndex] == "ft")
                 {
-                    ChannelProfilePage.textblock_area.Text = area.ToString("0.00") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex]  + "^2");
+                    ChannelProfilePage.textblock_area.Text = area.ToString("0.00") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex]  + "^2");
                 }
                 else
                 {
-                    ChannelProfilePage.textblock_area.Text = area.ToString("0.0") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
+                    ChannelProfilePage.textblock_area.Text = area.ToString("0.0") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
                 }
             }
 
             double xOffset = 0;
-            RegexFloatMatch.IsFloat(ChannelProfilePage.textbox_xOffset.Text, out xOffset);
+            App_RegexFloatMatch.IsFloat(ChannelProfilePage.textbox_xOffset.Text, out xOffset);
 
             if (CheckIfOffsetFilled() && CheckxMin(ChannelProfilePage.xLow) && CheckSensorXOffset(ChannelProfilePage.xLow, ChannelProfilePage.xHigh, xOffset, pc2.Count) && CheckLevel(ChannelProfilePage.yLow, ChannelProfilePage.yHigh, level))
             {
@@ -954,10 +954,10 @@ namespace TalveVio
             double xOffset = ChannelProfilePage.xHigh / 2;
             // The out parameter is always assigned, so the xOffset used from here on is whatever
             // IsFloat writes for the textbox text.
-            RegexFloatMatch.IsFloat(ChannelProfilePage.textbox_xOffset.Text, out xOffset);
+            App_RegexFloatMatch.IsFloat(ChannelProfilePage.textbox_xOffset.Text, out xOffset);
 
             double yOffset;
-            if (RegexFloatMatch.IsFloat(ChannelProfilePage.textbox_yOffset.Text, out yOffset))
+            if (App_RegexFloatMatch.IsFloat(ChannelProfilePage.textbox_yOffset.Text, out yOffset))
             {
                 // The distance shown is from the sensor height (yOffset) down to the water level,
                 // in channel units.
@@ -1050,7 +1050,7 @@ namespace TalveVio
                     newPc = StretchToCanvas(newPc, minPoint, maxPoint);
                     convertedLevel = newPc[0].Y;
                     double whatevs = newPc[0].X;
-                    Intersection.GetIntersectionPoint(stuff, convertedLevel, out intersectionPoint1, out intersectionPoint2);
+                    WL_Intersection.GetIntersectionPoint(stuff, convertedLevel, out intersectionPoint1, out intersectionPoint2);
 
                     PathGeometry profile = new PathGeometry();
                     profile.Figures.Add(pf);
@@ -1063,11 +1063,11 @@ namespace TalveVio
                     if (CheckSensorXOffset(ChannelProfilePage.xLow, ChannelProfilePage.xHigh, xOffset, pointCollection.Count))
                     {
                         if(CheckLevel(ChannelProfilePage.yLow, ChannelProfilePage.yHigh, level))
-                            Intersection.DrawIntersection(everything, convertedLevel, ChannelProfilePage.canvas_profileLine, ChannelProfilePage.canvas_level, profile, IntersectionBrush);
+                            WL_Intersection.DrawIntersection(everything, convertedLevel, ChannelProfilePage.canvas_profileLine, ChannelProfilePage.canvas_level, profile, IntersectionBrush);
                         else if(level > ChannelProfilePage.yHigh)
-                            Intersection.DrawIntersection(everything, 0, ChannelProfilePage.canvas_profileLine, ChannelProfilePage.canvas_level, profile, IntersectionBrush);
+                            WL_Intersection.DrawIntersection(everything, 0, ChannelProfilePage.canvas_profileLine, ChannelProfilePage.canvas_level, profile, IntersectionBrush);
                         else if(level < ChannelProfilePage.yLow)
-                            Intersection.DrawIntersection(everything, ChannelProfilePage.canvas_profileLine.Height + 10, ChannelProfilePage.canvas_profileLine, ChannelProfilePage.canvas_level, profile, IntersectionBrush);
+                            WL_Intersection.DrawIntersection(everything, ChannelProfilePage.canvas_profileLine.Height + 10, ChannelProfilePage.canvas_profileLine, ChannelProfilePage.canvas_level, profile, IntersectionBrush);
                     }
 
                     DrawPoint(p1.X, p1.Y, brush, ChannelProfilePage.canvas_profileLine);
@@ -1128,18 +1128,18 @@ namespace TalveVio
             // The area is taken from the fills already on the canvas, with the saved channel
             // bounds used to scale it back to channel units. It therefore depends on the fills
             // added in the loop above.
-            Intersection.CalculateIntersectionArea(ChannelProfilePage.canvas_profileLine, globalMinPoint, globalMaxPoint, out area);
+            WL_Intersection.CalculateIntersectionArea(ChannelProfilePage.canvas_profileLine, globalMinPoint, globalMaxPoint, out area);
             if (mw.LXunits[mw.SelectedDeviceIndex] == "m")
             {
-                ChannelProfilePage.textblock_area.Text = area.ToString("0.000") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
+                ChannelProfilePage.textblock_area.Text = area.ToString("0.000") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
             }
             else if (mw.LXunits[mw.SelectedDeviceIndex] == "ft")
             {
-                ChannelProfilePage.textblock_area.Text = area.ToString("0.00") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
+                ChannelProfilePage.textblock_area.Text = area.ToString("0.00") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
             }
             else
             {
-                ChannelProfilePage.textblock_area.Text = area.ToString("0.0") + " " + MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
+                ChannelProfilePage.textblock_area.Text = area.ToString("0.0") + " " + App_MainWindow.Superscript(mw.LXunits[mw.SelectedDeviceIndex] + "^2");
             }
             ChannelProfilePage.textblock_area.Foreground = Brushes.White;
 
@@ -1328,8 +1328,8 @@ namespace TalveVio
                     {
                         // The out values are always assigned. Text that does not parse still
                         // yields a point, with the value IsFloat writes.
-                        RegexFloatMatch.IsFloat(p1.Text, out x);
-                        RegexFloatMatch.IsFloat(p2.Text, out y);
+                        App_RegexFloatMatch.IsFloat(p1.Text, out x);
+                        App_RegexFloatMatch.IsFloat(p2.Text, out y);
                     }
                     else { break; }
                 }
@@ -1337,8 +1337,8 @@ namespace TalveVio
                 {
                     if (p1.Text != "" && p2.Text != "" && btn1.Visibility != Visibility.Visible)
                     {
-                        RegexFloatMatch.IsFloat(p2.Text, out x);
-                        RegexFloatMatch.IsFloat(p1.Text, out y);
+                        App_RegexFloatMatch.IsFloat(p2.Text, out x);
+                        App_RegexFloatMatch.IsFloat(p1.Text, out y);
                     }
                     else { break; }
                 }
@@ -1365,8 +1365,8 @@ namespace TalveVio
 
             // The y range is read back from the axis label texts. These are rounded to one
             // decimal, so points are placed against the rounded range.
-            RegexFloatMatch.IsFloat(ChannelProfilePage.textblock_yLow.Text, out minY);
-            RegexFloatMatch.IsFloat(ChannelProfilePage.textblock_yHigh.Text, out maxY);
+            App_RegexFloatMatch.IsFloat(ChannelProfilePage.textblock_yLow.Text, out minY);
+            App_RegexFloatMatch.IsFloat(ChannelProfilePage.textblock_yHigh.Text, out maxY);
 
             for (int i = 0; i < pointCollection.Count; i++)
             {

@@ -15,10 +15,10 @@ namespace TalveVio
         /// Runs before the constructor; it throws if the application's main window is not a
         /// MainWindow.
         /// </summary>
-        MainWindow mw = (MainWindow)Application.Current.MainWindow;
-        private SerialInterface SerialInterface;
+        App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
+        private App_SerialInterface SerialInterface;
 
-        public FWUpgradeBaudrateWindow(SerialInterface serialInterface)
+        public FWUpgradeBaudrateWindow(App_SerialInterface serialInterface)
         {
             InitializeComponent();
             Owner = mw;
@@ -26,7 +26,7 @@ namespace TalveVio
             mw.Effect = new BlurEffect();
 
             SerialInterface = serialInterface;
-            SerialInterface.BaudRateSelectionOpen = TalveVio.SerialInterface.FWBaudRateSelectionOpen.Open;
+            SerialInterface.BaudRateSelectionOpen = TalveVio.App_SerialInterface.FWBaudRateSelectionOpen.Open;
         }
 
         private void button_ok_Clicked(object sender, RoutedEventArgs e)
@@ -36,8 +36,8 @@ namespace TalveVio
             string selected_baudrate = ((System.Windows.Controls.ComboBoxItem)combobox_baudrate.SelectedItem).Content.ToString();
 
             SerialInterface.FWBaudRate = Convert.ToInt32(selected_baudrate);
-            SerialInterface.BaudRateStatus = TalveVio.SerialInterface.FWBaudRateStatus.BaudRateAcquired;
-            SerialInterface.BaudRateSelectionOpen = TalveVio.SerialInterface.FWBaudRateSelectionOpen.Closed;
+            SerialInterface.BaudRateStatus = TalveVio.App_SerialInterface.FWBaudRateStatus.BaudRateAcquired;
+            SerialInterface.BaudRateSelectionOpen = TalveVio.App_SerialInterface.FWBaudRateSelectionOpen.Closed;
 
             Close();
             mw.Activate();
@@ -49,8 +49,8 @@ namespace TalveVio
         {
             // Status is still set to acquired; only the rate of 0 distinguishes Close from OK.
             SerialInterface.FWBaudRate = 0;
-            SerialInterface.BaudRateStatus = TalveVio.SerialInterface.FWBaudRateStatus.BaudRateAcquired;
-            SerialInterface.BaudRateSelectionOpen = TalveVio.SerialInterface.FWBaudRateSelectionOpen.Closed;
+            SerialInterface.BaudRateStatus = TalveVio.App_SerialInterface.FWBaudRateStatus.BaudRateAcquired;
+            SerialInterface.BaudRateSelectionOpen = TalveVio.App_SerialInterface.FWBaudRateSelectionOpen.Closed;
 
             Close();
             mw.Activate();

@@ -900,7 +900,9 @@ namespace TalveVio
                             }
                         }
 
-                        totalBytesRead = totalBytesRead + bytesPerRead;
+                        // totalBytesRead counts the reply bytes taken so far, the 2 CRC bytes
+                        // included.
+                        totalBytesRead = bytesPerRead;
 
                         if (totalBytesRead > (length + 2))
                         {
@@ -913,19 +915,20 @@ namespace TalveVio
                         byte[] data = new byte[bytesPerRead];
                         SerialInterface.SerialPort.Read(data, 0, bytesPerRead);
                         stopWatch.Restart();
+                        // i is the position in the reply, so the payload index is i - 2.
                         for (int i = totalBytesRead; i < totalBytesRead + bytesPerRead; i++)
                         {
-                            if (i >= length)
+                            if (i >= (length + 2))
                                 break;
-                            chunkData[i] = data[i - totalBytesRead];
-                            ImageData[offset + i] = chunkData[i];
+                            chunkData[i - 2] = data[i - totalBytesRead];
+                            ImageData[offset + i - 2] = chunkData[i - 2];
                         }
 
                         totalBytesRead = totalBytesRead + bytesPerRead;
 
-                        if (totalBytesRead > length)
+                        if (totalBytesRead > (length + 2))
                         {
-                            totalBytesRead = length;
+                            totalBytesRead = length + 2;
                         }
                     }
                 }
@@ -938,19 +941,7 @@ namespace TalveVio
                 }
             }
 
-            // The CRC is big-endian, with the first byte high. Example: bytes 0x12, 0x34 become
-            // "00010010" + "00110100" = 0x1234.
-            string crcBinary1 = Convert.ToString(crc_rcv[0], 2).PadLeft(8, '0');
-            string crcBinary2 = Convert.ToString(crc_rcv[1], 2).PadLeft(8, '0');
-            UInt16 crc_received = (UInt16)Convert.ToInt64(crcBinary1 + crcBinary2, 2);
-            // The CRC is computed over chunkData only, never over the two CRC bytes.
-            UInt16 crc_calculated = App_Crc16_FirmRevD.ComputeChecksum(chunkData);
-
-            if (crc_received == crc_calculated)
-            {
-                return true;
-            }
-            return false;
+            return App_Crc16_FirmRevD.CheckChunk(crc_rcv, chunkData);
 
         }
 

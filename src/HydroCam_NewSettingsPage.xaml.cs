@@ -198,7 +198,7 @@ namespace TalveVio
         public object GetHelpContent(string id)
         {
 
-            string Name = GetHelpName(id, DeviceTypeEnum.Camera);
+            string Name = GetHelpName(id, DeviceTypeEnum.Camera, false);
             object obj = null;
 
             // A missing help resource is not an error. FindResource throws in that case, and the

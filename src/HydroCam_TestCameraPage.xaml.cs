@@ -62,9 +62,9 @@ namespace TalveVio
             combobox_interval.SelectedIndex = 0;
             SerialInterface = serialInterface;
 
-            // Without a connection only the warning is shown, so Start can never be pressed on a
-            // closed link.
-            if (SerialInterface.Connection == App_SerialInterface.ConnectionStatus.Connected)
+            // The test uses RS232 commands, so over Modbus only the warning is shown and Start
+            // can never be pressed.
+            if (SerialInterface.Connection == App_SerialInterface.ConnectionType.RS232Connection)
             {
                 textblock_description.Visibility = Visibility.Visible;
                 button_start.Visibility = Visibility.Visible;
@@ -566,7 +566,9 @@ namespace TalveVio
                             }
                                 
                         }
-                        byte_count += bytes;
+                        // byte_count counts the reply bytes taken so far, the 2 CRC bytes
+                        // included.
+                        byte_count = bytes;
 
                         if (byte_count > (length + 2))
                         {
@@ -581,20 +583,21 @@ namespace TalveVio
                         byte[] byteArray = new byte[bytes];
                         SerialInterface.SerialPort.Read(byteArray, 0, bytes);
 
+                        // j is the position in the reply, so the data index is j - 2.
                         for (int j = byte_count; j < byte_count + bytes; j++)
                         {
-                            if (j >= length)
+                            if (j >= length + 2)
                                 break;
 
-                            rawHexData[j] = byteArray[j - byte_count];
-                            ImageData[offset + j] = rawHexData[j];
+                            rawHexData[j - 2] = byteArray[j - byte_count];
+                            ImageData[offset + j - 2] = rawHexData[j - 2];
                         }
 
                         byte_count += bytes;
 
-                        if (byte_count > (length))
+                        if (byte_count > (length + 2))
                         {
-                            byte_count = length;
+                            byte_count = length + 2;
                         }
                     }
                     // The 15 s limit below runs from the last received data, not from the request.

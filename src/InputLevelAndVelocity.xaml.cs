@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
-using TalveVio.Utilities;
 
 namespace TalveVio
 {
@@ -10,11 +9,11 @@ namespace TalveVio
     /// </summary>
     public partial class InputLevelAndVelocity : Window
     {
-        MainWindow mw = (MainWindow)Application.Current.MainWindow;
+        App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
 
-        ChannelProfilePage CPage;
+        WL_ChannelProfilePage CPage;
 
-        public InputLevelAndVelocity(ChannelProfilePage page)
+        public InputLevelAndVelocity(WL_ChannelProfilePage page)
         {
             InitializeComponent();
             CPage = page;
@@ -35,8 +34,8 @@ namespace TalveVio
         {
             // The second value is parsed only if the first succeeds; on any failure the dialog
             // stays open.
-            if (RegexFloatMatch.IsFloat(textbox_inputLevel.Text, out CPage.InputLevel) 
-                && RegexFloatMatch.IsFloat(textbox_inputVelocity.Text, out CPage.InputVelocity))
+            if (App_RegexFloatMatch.IsFloat(textbox_inputLevel.Text, out CPage.InputLevel) 
+                && App_RegexFloatMatch.IsFloat(textbox_inputVelocity.Text, out CPage.InputVelocity))
             {
                 Close();
                 // The blur is applied to the owner window after this dialog closes.

@@ -547,11 +547,11 @@ namespace TalveVio
 
 
             string currentUnit = "";
-            // The initial axis unit is read from mw.Wunits at the main window's selected device
+            // The initial axis unit is read from mw.LXunits at the main window's selected device
             // index. Received data later reads mw.LXunits at this tab's index.
-            if (mw.SelectedDeviceIndex != -1 && mw.Wunits.Count > mw.SelectedDeviceIndex)
+            if (mw.SelectedDeviceIndex != -1 && mw.LXunits.Count > mw.SelectedDeviceIndex)
             {
-                currentUnit = mw.Wunits[mw.SelectedDeviceIndex];
+                currentUnit = mw.LXunits[mw.SelectedDeviceIndex];
                 // The first known unit becomes the reference for later conversions. After that,
                 // only a detected unit change in OnDeviceDataReceived replaces it.
                 if (!InitialLevelUnitSet)
@@ -709,9 +709,9 @@ namespace TalveVio
             PlotWaveHeight.Series.Add(series3);
 
             string currentUnit = "";
-            if (mw.SelectedDeviceIndex != -1 && mw.Wunits.Count > mw.SelectedDeviceIndex)
+            if (mw.SelectedDeviceIndex != -1 && mw.LXunits.Count > mw.SelectedDeviceIndex)
             {
-                currentUnit = mw.Wunits[mw.SelectedDeviceIndex];
+                currentUnit = mw.LXunits[mw.SelectedDeviceIndex];
                 // Wave height uses the same InitialLevelUnit reference as the level graph.
                 // Whichever of them sees a known unit first sets it.
                 if (!InitialLevelUnitSet)
@@ -926,9 +926,9 @@ namespace TalveVio
             PlotWaveParams.Series.Add(series4);
 
             string currentUnit = "";
-            if (mw.SelectedDeviceIndex != -1 && mw.Wunits.Count > mw.SelectedDeviceIndex)
+            if (mw.SelectedDeviceIndex != -1 && mw.LXunits.Count > mw.SelectedDeviceIndex)
             {
-                currentUnit = mw.Wunits[mw.SelectedDeviceIndex];
+                currentUnit = mw.LXunits[mw.SelectedDeviceIndex];
                 if (!InitialLevelUnitSet)
                 {
                     InitialLevelUnit = currentUnit;

@@ -45,7 +45,7 @@ public enum DefaultInterface
 
 public enum DeviceType
 {
-    TYPE_CUSTOM = 0,
+    TYPE_INVALID = 0,
     TYPE_HYDROCAM = 1
 }
 

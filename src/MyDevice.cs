@@ -164,7 +164,10 @@ namespace TalveVio
                             bits = Convert.ToString(Convert.ToInt32(value), 2).ToCharArray();
                             int valueI = binTwosComplementToSignedDecimal(bits, 16);
 
-                            this.DisplayRawDataRS485(register, valueI, deviceName, comport);
+                            if (IsUiRunning())
+                            {
+                                this.DisplayRawDataRS485(register, valueI, deviceName, comport);
+                            }
 
                             double doubleVal = Convert.ToDouble(valueI);
 
@@ -179,13 +182,9 @@ namespace TalveVio
                         this.SetValuesCnt++;
                         // Global completion is flagged when the count of stored values reaches one
                         // less than the number of properties. The counter is never reset here.
-                        if (this.SetValuesCnt == this.Properties.Count - 1)
+                        if (this.SetValuesCnt == this.Properties.Count - 1 && IsUiRunning())
                         {
-                            Application.Current.Dispatcher.Invoke(new Action(() =>
-                            {
-                                App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
-                                mw.GotAllModbusValues = true;
-                            }));
+                            NotifyGotAllModbusValues();
                         }
                     }
                 }
@@ -238,6 +237,80 @@ namespace TalveVio
         }
         #endregion
 
+        /// <summary>
+        /// Samples the checksum of an NMEA sentence into the main window's per-device window of 10
+        /// sentences and sets the connection colour from it.
+        /// </summary>
+        void SampleChecksum(int fWVersion, string d, string comPort)
+        {
+            Application.Current.Dispatcher.Invoke(new Action(() =>
+            {
+                App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
+
+                // Checksums are sampled only when firmware is 237 or higher. For a
+                // window of 10 sentences the result is accumulated, then the
+                // connection colour is set and the counter restarts.
+                if(fWVersion >= 237)
+                { 
+                    if (mw.SelectedDeviceIndex != -1 && mw.SelectedDeviceIndex < mw.ChecksumCnt.Count)
+                    {
+                        if (mw.ChecksumCnt[mw.SelectedDeviceIndex] < 10)
+                        {
+                            mw.CheckChecksum[mw.SelectedDeviceIndex] = mw.CheckChecksum[mw.SelectedDeviceIndex] && IsChecksumValid(d);
+                            mw.ChecksumCnt[mw.SelectedDeviceIndex]++;
+                        }
+
+                        else
+                        {
+                            mw.ChecksumCnt[mw.SelectedDeviceIndex] = 0;
+
+                            if (!mw.CheckChecksum[mw.SelectedDeviceIndex])
+                            {
+                                App_SerialInterface.DeviceConnectionColor(false, comPort);
+                                mw.CheckChecksum[mw.SelectedDeviceIndex] = true;
+                            }
+
+                            else
+                            {
+                                App_SerialInterface.DeviceConnectionColor(true, comPort);
+                            }
+                        }
+                    }
+                }
+            }));
+        }
+
+        /// <summary>
+        /// The window notifications need the running WPF application. Without it (a host with no
+        /// WPF, such as the tests) the values are still parsed and stored, and nothing is shown.
+        /// </summary>
+        private static bool IsUiRunning()
+        {
+            try
+            {
+                return UiApplicationExists();
+            }
+            catch (System.IO.FileNotFoundException)
+            {
+                return false;
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static bool UiApplicationExists()
+        {
+            return Application.Current != null;
+        }
+
+        void NotifyGotAllModbusValues()
+        {
+            Application.Current.Dispatcher.Invoke(new Action(() =>
+            {
+                App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
+                mw.GotAllModbusValues = true;
+            }));
+        }
+
         void DisplayRawDataRS485(int register, int value, string name, string comport)
         {
             Application.Current.Dispatcher.Invoke(new Action(() =>
@@ -265,7 +338,10 @@ namespace TalveVio
         /// </summary>
         public void PutDataRS232(int fWVersion, string d, string deviceName, string comPort)
         {
-            DisplayRawDataRS232(deviceName, d + "\n", comPort);
+            if (IsUiRunning())
+            {
+                DisplayRawDataRS232(deviceName, d + "\n", comPort);
+            }
 
             string terminator = this.ConnectionRS232.Terminator;
             int i = 0;
@@ -282,45 +358,10 @@ namespace TalveVio
                     {
                         gotData = true;
 
-                        Application.Current.Dispatcher.Invoke(new Action(() =>
+                        if (IsUiRunning())
                         {
-                            App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
-
-                            // Checksums are sampled only when firmware is 237 or higher. For a
-                            // window of 10 sentences the result is accumulated, then the
-                            // connection colour is set and the counter restarts.
-                            if(fWVersion >= 237)
-                            { 
-                                if (mw.SelectedDeviceIndex != -1 && mw.SelectedDeviceIndex < mw.ChecksumCnt.Count)
-                                {
-                                    if (mw.ChecksumCnt[mw.SelectedDeviceIndex] < 10)
-                                    {
-                                        // This assignment is overwritten on the next line, so each
-                                        // sample reflects only the current sentence's checksum.
-                                        mw.CheckChecksum[mw.SelectedDeviceIndex] = IsChecksumValid(d);
-
-                                        mw.CheckChecksum[mw.SelectedDeviceIndex] = mw.CheckChecksum[mw.SelectedDeviceIndex] && IsChecksumValid(d);
-                                        mw.ChecksumCnt[mw.SelectedDeviceIndex]++;
-                                    }
-
-                                    else
-                                    {
-                                        mw.ChecksumCnt[mw.SelectedDeviceIndex] = 0;
-
-                                        if (!mw.CheckChecksum[mw.SelectedDeviceIndex])
-                                        {
-                                            App_SerialInterface.DeviceConnectionColor(false, comPort);
-                                            mw.CheckChecksum[mw.SelectedDeviceIndex] = true;
-                                        }
-
-                                        else
-                                        {
-                                            App_SerialInterface.DeviceConnectionColor(true, comPort);
-                                        }
-                                    }
-                                }
-                            }
-                        }));
+                            SampleChecksum(fWVersion, d, comPort);
+                        }
 
 
                         // Fields are split on commas and '*', so the checksum ends up as the last

@@ -20,7 +20,6 @@ using Microsoft.Win32;
 using System.IO;
 using CsvHelper;
 using System.Timers;
-using static TalveVio.Radar_ScopePage;
 using System.Threading.Tasks;
 using System.Globalization;
 

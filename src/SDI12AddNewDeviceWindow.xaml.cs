@@ -19,15 +19,15 @@ namespace TalveVio
 {
     public partial class SDI12AddNewDeviceWindow : Window
     {
-        private SerialInterface SerialInterface;
+        private App_SerialInterface SerialInterface;
         private SDI12SettingsPage Page;
         private List<DeviceProperty> Properties;
-        private MainWindow mw = (MainWindow)System.Windows.Application.Current.MainWindow;
+        private App_MainWindow mw = (App_MainWindow)System.Windows.Application.Current.MainWindow;
 
-        public SDI12AddNewDeviceWindow(SerialInterface serialInterface, SDI12SettingsPage page, List<DeviceProperty> properties)
+        public SDI12AddNewDeviceWindow(App_SerialInterface serialInterface, SDI12SettingsPage page, List<DeviceProperty> properties)
         {
             InitializeComponent();
-            this.Owner = (MainWindow)System.Windows.Application.Current.MainWindow;
+            this.Owner = (App_MainWindow)System.Windows.Application.Current.MainWindow;
 
             this.SerialInterface = serialInterface;
             this.Page = page;
@@ -62,7 +62,7 @@ namespace TalveVio
                 this.Dispatcher.Invoke(() =>
                 {
                     this.Effect = new BlurEffect();
-                    MessageBoxWindow.Show("", "Please fill all fields before clicking the \'Add\' button!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Please fill all fields before clicking the \'Add\' button!", App_MessageBoxWindow.MessageBoxButton.OK);
                     this.Effect = null;
                 });
                 return;
@@ -77,7 +77,7 @@ namespace TalveVio
                 int modbusId = Convert.ToInt32(this.textbox_modbusId.Text);
                 int sdi12Id = Convert.ToInt32(this.textbox_sdi12Id.Text);
                 int baudRate = Convert.ToInt32(this.textbox_modbusBaudRate.Text);
-                // The priority comes from the combobox item text, which is always 1, 2 or 3.
+                // The priority comes from the combobox item text, which is 1 (high) or 0 (low).
                 int priority = Convert.ToInt32(((ComboBoxItem)combobox_priority.SelectedItem).Content.ToString());
                 int readoutTime = Convert.ToInt32(this.textbox_readoutTime.Text);
 
@@ -99,7 +99,7 @@ namespace TalveVio
                         this.Close();
                         mw.Activate();
                         SDI12Communication.GetDevices(Page, SerialInterface);
-                        MessageBoxWindow.Show("", "New device added!", MessageBoxWindow.MessageBoxButton.OK);
+                        App_MessageBoxWindow.Show("", "New device added!", App_MessageBoxWindow.MessageBoxButton.OK);
                         //! Fill SettingsPage comboboxes with new devices
                         if (Page.textblock_noDevices.Visibility == Visibility.Visible)
                         {
@@ -126,7 +126,7 @@ namespace TalveVio
                     this.Dispatcher.Invoke(() =>
                     {
                         this.Effect = new BlurEffect();
-                        MessageBoxWindow.Show("", "Failed to add device!\n\nPlease try again.", MessageBoxWindow.MessageBoxButton.OK);
+                        App_MessageBoxWindow.Show("", "Failed to add device!\n\nPlease try again.", App_MessageBoxWindow.MessageBoxButton.OK);
                         this.Effect = null;
                     });
                 }
@@ -150,7 +150,7 @@ namespace TalveVio
                 this.Dispatcher.Invoke(() =>
                 {
                     this.Effect = new BlurEffect();
-                    MessageBoxWindow.Show("", "Device name must start with a capital character!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Device name must start with a capital character!", App_MessageBoxWindow.MessageBoxButton.OK);
                     this.Effect = null;
                 });
             }
@@ -161,7 +161,7 @@ namespace TalveVio
                 this.Dispatcher.Invoke(() =>
                 {
                     this.Effect = new BlurEffect();
-                    MessageBoxWindow.Show("", "Device name must have less than 18 characters!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Device name must have less than 18 characters!", App_MessageBoxWindow.MessageBoxButton.OK);
                     this.Effect = null;
                 });
             }
@@ -191,7 +191,7 @@ namespace TalveVio
                 this.Dispatcher.Invoke(() =>
                 {
                     this.Effect = new BlurEffect();
-                    MessageBoxWindow.Show("", "Modbus Id value must be an integer!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Modbus Id value must be an integer!", App_MessageBoxWindow.MessageBoxButton.OK);
                     this.Effect = null;
                 });
             }
@@ -200,7 +200,7 @@ namespace TalveVio
                 this.Dispatcher.Invoke(() =>
                 {
                     this.Effect = new BlurEffect();
-                    MessageBoxWindow.Show("", "Valid Modbus Id values are 1-255!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Valid Modbus Id values are 1-255!", App_MessageBoxWindow.MessageBoxButton.OK);
                     this.Effect = null;
                 });
                 return false;
@@ -217,8 +217,10 @@ namespace TalveVio
             bool isOk = true;
             string input = this.textbox_sdi12Id.Text;
 
-            string[] captialLetters = Enumerable.Range(65, 90).Select(x => x.ToString()).ToArray();
-            string[] letters = Enumerable.Range(97, 122).Select(x => x.ToString()).ToArray();
+            // Letters are entered as their character codes: 65-90 for A-Z and 97-122 for a-z
+            // (Enumerable.Range takes a start and a count).
+            string[] captialLetters = Enumerable.Range(65, 26).Select(x => x.ToString()).ToArray();
+            string[] letters = Enumerable.Range(97, 26).Select(x => x.ToString()).ToArray();
             string[] numbers = Enumerable.Range(0, 10).Select(x => x.ToString()).ToArray();
 
             if ((!captialLetters.Contains(input)) && (!letters.Contains(input)) && (!numbers.Contains(input)))
@@ -226,7 +228,7 @@ namespace TalveVio
                 this.Dispatcher.Invoke(() =>
                 {
                     this.Effect = new BlurEffect();
-                    MessageBoxWindow.Show("", "Valid SDI-12 Id values are 0-9, A-Z and a-z!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Valid SDI-12 Id values are 0-9, A-Z and a-z!", App_MessageBoxWindow.MessageBoxButton.OK);
                     this.Effect = null;
                 });
                 isOk = false;
@@ -244,7 +246,7 @@ namespace TalveVio
                 this.Dispatcher.Invoke(() =>
                 {
                     this.Effect = new BlurEffect();
-                    MessageBoxWindow.Show("", "Modbus baud rate value must be an integer!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Modbus baud rate value must be an integer!", App_MessageBoxWindow.MessageBoxButton.OK);
                     this.Effect = null;
                 });
             }
@@ -259,7 +261,7 @@ namespace TalveVio
                 this.Dispatcher.Invoke(() =>
                 {
                     this.Effect = new BlurEffect();
-                    MessageBoxWindow.Show("", "Readout time value must be an integer!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Readout time value must be an integer!", App_MessageBoxWindow.MessageBoxButton.OK);
                     this.Effect = null;
                 });
             }

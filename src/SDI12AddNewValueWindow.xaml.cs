@@ -11,11 +11,11 @@ namespace TalveVio
 {
     public partial class SDI12AddNewValueWindow : Window
     {
-        private SerialInterface SerialInterface;
+        private App_SerialInterface SerialInterface;
         private SDI12SettingsPage SettingsPage;
-        private MainWindow mw = (MainWindow)System.Windows.Application.Current.MainWindow;
+        private App_MainWindow mw = (App_MainWindow)System.Windows.Application.Current.MainWindow;
 
-        public SDI12AddNewValueWindow(SDI12SettingsPage settingsPage, SerialInterface serialInterface)
+        public SDI12AddNewValueWindow(SDI12SettingsPage settingsPage, App_SerialInterface serialInterface)
         {
             InitializeComponent();
 
@@ -51,7 +51,7 @@ namespace TalveVio
 
         /// <summary>
         /// The visibility is read before it changes, so the height adjusts only when the row
-        /// actually appears or disappears. Index 4 is "Float".
+        /// actually appears or disappears. Index 4 is "32-bit float".
         /// </summary>
         private void combobox_numberFormat_SelectionChanged(object sender, RoutedEventArgs e)
         {
@@ -133,7 +133,7 @@ namespace TalveVio
         }
 
         /// <summary>
-        /// "0" when the float row is hidden. Otherwise ABCD gives 1, CDAB 2, BADC 3 and DCBA 4.
+        /// "0" when the float row is hidden. Otherwise ABCD gives 1, BADC 2, DCBA 3 and CDAB 4.
         /// </summary>
         private string GetFloatFormat()
         {

@@ -6,14 +6,14 @@ using System.Windows;
 
 namespace TalveVio
 {
-    class SDI12Communication
+    public class SDI12Communication
     {
-        public static string GetDevice(int modbusId, SerialInterface serialInterface)
+        public static string GetDevice(int modbusId, App_SerialInterface serialInterface)
         {
             string response = "";
             string command = "#get_device=" + modbusId + "\r\n";
 
-            serialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingActive;
+            PausePolling(serialInterface);
 
             int maxConnectionAttemps = 25;
 
@@ -45,17 +45,17 @@ namespace TalveVio
                 }
             }
 
-            serialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;
+            ResumePolling(serialInterface);
 
             return response;
         }
 
-        public static bool GetDevices(SDI12SettingsPage page, SerialInterface serialInterface)
+        public static bool GetDevices(SDI12SettingsPage page, App_SerialInterface serialInterface)
         {
             ClearDevices();
 
             System.Threading.Thread.Sleep(1000);
-            serialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingActive;
+            PausePolling(serialInterface);
 
             page.NumDevices = SDI12Communication.GetNewDeviceNum(serialInterface);
 
@@ -84,43 +84,73 @@ namespace TalveVio
             // passes.
             if (!allDevices.Contains("# dev" + (page.NumDevices - 1)) && !allDevices.Contains("#get_devices_no_dev"))
             {
-                MessageBoxWindow.Show("", "Warning: Please check if the device is connected properly.", MessageBoxWindow.MessageBoxButton.OK);
+                App_MessageBoxWindow.Show("", "Warning: Please check if the device is connected properly.", App_MessageBoxWindow.MessageBoxButton.OK);
 
-                serialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;
+                ResumePolling(serialInterface);
                 return false;
             }
 
-            serialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;
+            ResumePolling(serialInterface);
 
             for (int i = 0; i < page.NumDevices; i++)
             {
-                // The trailing comma keeps "# dev1," from matching the start of "# dev10,"; each
-                // entry must end in CRLF or Substring fails on a negative length.
-                int index = allDevices.IndexOf("# dev" + i + ",");
-                int endOfLine = allDevices.IndexOf("\r\n", index);
-                // Fields after the prefix are name, Modbus id, SDI-12 id, baud rate, priority and
-                // readout time, so a name containing a comma shifts every later field.
-                string[] values = allDevices.Substring(index, endOfLine - index).Split(new string[] { "," }, StringSplitOptions.None);
+                SDI12Device device = ParseDevice(allDevices, i);
 
-                SDI12Device device = new SDI12Device();
-
-                device.DeviceIndex = i;
-                device.Name = values[1];
-                device.ModbusId = Convert.ToInt32(values[2]);
-                device.SDI12Id = Convert.ToInt32(values[3]);
-                device.ModbusBaudRate = Convert.ToInt32(values[4]);
-                device.Priority = Convert.ToInt32(values[5]);
-                device.ReadoutTime = Convert.ToInt32(values[6]);
-
-                ((MainWindow)Application.Current.MainWindow).SDI12Devices.Add(device);
+                ((App_MainWindow)Application.Current.MainWindow).SDI12Devices.Add(device);
             }
 
             return true;
         }
 
+        /// <summary>
+        /// Takes the entry "# dev&lt;i&gt;,..." out of the #get_devices reply and splits it into the
+        /// fields of one SDI-12 device.
+        /// </summary>
+        public static SDI12Device ParseDevice(string allDevices, int i)
+        {
+            // The trailing comma keeps "# dev1," from matching the start of "# dev10,"; each
+            // entry must end in CRLF or Substring fails on a negative length.
+            int index = allDevices.IndexOf("# dev" + i + ",");
+            int endOfLine = allDevices.IndexOf("\r\n", index);
+            // Fields after the prefix are name, Modbus id, SDI-12 id, baud rate, priority and
+            // readout time, so a name containing a comma shifts every later field.
+            string[] values = allDevices.Substring(index, endOfLine - index).Split(new string[] { "," }, StringSplitOptions.None);
+
+            SDI12Device device = new SDI12Device();
+
+            device.DeviceIndex = i;
+            device.Name = values[1];
+            device.ModbusId = Convert.ToInt32(values[2]);
+            device.SDI12Id = Convert.ToInt32(values[3]);
+            device.ModbusBaudRate = Convert.ToInt32(values[4]);
+            device.Priority = Convert.ToInt32(values[5]);
+            device.ReadoutTime = Convert.ToInt32(values[6]);
+
+            return device;
+        }
+
+        /// <summary>
+        /// Takes the interface's periodic poll off its timer, so the SDI-12 replies are read here
+        /// only.
+        /// </summary>
+        public static void PausePolling(App_SerialInterface serialInterface)
+        {
+            serialInterface.timer.Elapsed -= serialInterface.OnTimedEvent;
+        }
+
+        /// <summary>
+        /// Puts the periodic poll back on the timer. It is taken off first, so nested pause/resume
+        /// pairs leave it attached exactly once.
+        /// </summary>
+        public static void ResumePolling(App_SerialInterface serialInterface)
+        {
+            serialInterface.timer.Elapsed -= serialInterface.OnTimedEvent;
+            serialInterface.timer.Elapsed += serialInterface.OnTimedEvent;
+        }
+
         public static void ClearDevices()
         {
-            MainWindow mw = (MainWindow)Application.Current.MainWindow;
+            App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
 
             // Items are removed one by one instead of cleared, so the collection raises a remove
             // notification for each.
@@ -130,7 +160,7 @@ namespace TalveVio
             }
         }
 
-        public static int GetNumDevices(List<DeviceProperty> Properties, SerialInterface serialInterface)
+        public static int GetNumDevices(List<DeviceProperty> Properties, App_SerialInterface serialInterface)
         {
             System.Threading.Thread.Sleep(2000);
             int NumDevices = 0;
@@ -167,7 +197,7 @@ namespace TalveVio
             return NumDevices;
         }
 
-        public static void AddDevice(string name, int modbusId, int sdi12Id, int modbusBaudRate, int priority, int readoutTime, SerialInterface serialInterface)
+        public static void AddDevice(string name, int modbusId, int sdi12Id, int modbusBaudRate, int priority, int readoutTime, App_SerialInterface serialInterface)
         {
             string command = "#new_device=";
             command += name + "," + modbusId + "," + sdi12Id + "," + modbusBaudRate + "," + priority + "," + readoutTime + "\r\n";
@@ -175,7 +205,7 @@ namespace TalveVio
             System.Threading.Thread.Sleep(1000);
         }
 
-        public static int GetNewDeviceNum(SerialInterface serialInterface)
+        public static int GetNewDeviceNum(App_SerialInterface serialInterface)
         {
             System.Threading.Thread.Sleep(1000);
 
@@ -202,9 +232,9 @@ namespace TalveVio
             return Convert.ToInt32(serialString.Substring(indexOfNumDevices + numDevicesIndicator.Length, 1));
         }
 
-        public static bool RemoveDevice(int i, SDI12SettingsPage page, SerialInterface serialInterface)
+        public static bool RemoveDevice(int i, SDI12SettingsPage page, App_SerialInterface serialInterface)
         {
-            MainWindow mw = (MainWindow)Application.Current.MainWindow;
+            App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
 
             if (mw.SDI12Devices.Count > 0)
             {
@@ -228,7 +258,7 @@ namespace TalveVio
                         mw.Effect = new BlurEffect();
                         SDI12Communication.GetDevices(page, serialInterface);
 
-                        MessageBoxWindow.Show("", "Device removed!", MessageBoxWindow.MessageBoxButton.OK);
+                        App_MessageBoxWindow.Show("", "Device removed!", App_MessageBoxWindow.MessageBoxButton.OK);
                         // With no devices left, the selection and remove controls are hidden and
                         // the empty notice is shown.
                         if (devNum == 0)
@@ -252,7 +282,7 @@ namespace TalveVio
                     dispatcher.Invoke(() =>
                     {
                         mw.Effect = new BlurEffect();
-                        MessageBoxWindow.Show("", "Failed to remove device!\n\nPlease try again.", MessageBoxWindow.MessageBoxButton.OK);
+                        App_MessageBoxWindow.Show("", "Failed to remove device!\n\nPlease try again.", App_MessageBoxWindow.MessageBoxButton.OK);
                         mw.Effect = null;
 
                         mw.Activate();
@@ -265,13 +295,13 @@ namespace TalveVio
             return true;
         }
 
-        public static void RemoveDevice(string name, SerialInterface serialInterface)
+        public static void RemoveDevice(string name, App_SerialInterface serialInterface)
         {
             string command = "#remove_device=" + name + "\r\n";
             serialInterface.SDI12SendData(command);
         }
 
-        public static void RemoveValue(string modbusId, string regType, string regAddress, SerialInterface serialInterface)
+        public static void RemoveValue(string modbusId, string regType, string regAddress, App_SerialInterface serialInterface)
         {
             string type;
             // Any register type other than "Holding" is sent as type 4.
@@ -286,14 +316,14 @@ namespace TalveVio
 
             string command = "#remove_value=" + modbusId + "," + type + "," + regAddress + "\r\n";
 
-            // The status flag is set around the send, presumably so other readers of the port stay
-            // out meanwhile.
-            serialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingActive;
+            // Polling is paused around the send, so the interface's own requests stay off the
+            // port meanwhile.
+            PausePolling(serialInterface);
 
             System.Threading.Thread.Sleep(500);
             serialInterface.SDI12SendData(command);
 
-            serialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;
+            ResumePolling(serialInterface);
         }
     }
 }

@@ -18,9 +18,9 @@ namespace TalveVio
     public partial class SDI12SettingsPage : Page
     {
         // Reference to main window
-        MainWindow mw = (MainWindow)System.Windows.Application.Current.MainWindow;
+        App_MainWindow mw = (App_MainWindow)System.Windows.Application.Current.MainWindow;
 
-        SerialInterface SerialInterface;
+        App_SerialInterface SerialInterface;
 
         /// <summary>
         /// Add new value window
@@ -69,7 +69,7 @@ namespace TalveVio
             Init
         }
 
-        public SDI12SettingsPage(List<DeviceProperty> properties, SerialInterface serialInterface)
+        public SDI12SettingsPage(List<DeviceProperty> properties, App_SerialInterface serialInterface)
         {
             InitializeComponent();
 
@@ -338,9 +338,9 @@ namespace TalveVio
 
                     // Determine the message box message based on update status (Add or Remove)
                     if (status == UpdateMeasurementTableStatus.Remove)
-                        MessageBoxWindow.Show("", "Failed to remove value!\r\nPlease try again.", MessageBoxWindow.MessageBoxButton.OK);
+                        App_MessageBoxWindow.Show("", "Failed to remove value!\r\nPlease try again.", App_MessageBoxWindow.MessageBoxButton.OK);
                     else
-                        MessageBoxWindow.Show("", "Failed to add value!\r\nPlease try again.", MessageBoxWindow.MessageBoxButton.OK);
+                        App_MessageBoxWindow.Show("", "Failed to add value!\r\nPlease try again.", App_MessageBoxWindow.MessageBoxButton.OK);
 
                     mw.Effect = null;
                     mw.Activate();
@@ -684,7 +684,7 @@ namespace TalveVio
             // Check the priority
             if (CheckIfEmpty() == false && CheckDeviceName() && CheckModbusId() && CheckSDI12Id() && CheckBaudRate() && CheckReadoutTime() && CheckPriority())
             {
-                SerialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingActive;
+                SDI12Communication.PausePolling(SerialInterface);
 
 
                 Button button = (Button)sender;
@@ -741,7 +741,7 @@ namespace TalveVio
 
 
                 // Set the combobox device index to the chosen name
-                SerialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;
+                SDI12Communication.ResumePolling(SerialInterface);
 
                 if (success)
                 {
@@ -781,7 +781,7 @@ namespace TalveVio
                 Dispatcher.Invoke(() =>
                 {
                     Effect = new System.Windows.Media.Effects.BlurEffect();
-                    MessageBoxWindow.Show("", "Device name must start with a capital character!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Device name must start with a capital character!", App_MessageBoxWindow.MessageBoxButton.OK);
                     Effect = null;
                     return;
                 });
@@ -796,7 +796,7 @@ namespace TalveVio
                 Dispatcher.Invoke(() =>
                 {
                     Effect = new System.Windows.Media.Effects.BlurEffect();
-                    MessageBoxWindow.Show("", "Device name must have less than 18 characters!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Device name must have less than 18 characters!", App_MessageBoxWindow.MessageBoxButton.OK);
                     Effect = null;
                     return;
                 });
@@ -814,7 +814,7 @@ namespace TalveVio
                 Dispatcher.Invoke(() =>
                 {
                     Effect = new System.Windows.Media.Effects.BlurEffect();
-                    MessageBoxWindow.Show("", "Please fill all fields before clicking the 'Set' button!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Please fill all fields before clicking the 'Set' button!", App_MessageBoxWindow.MessageBoxButton.OK);
                     Effect = null;
                     return;
                 });
@@ -836,7 +836,7 @@ namespace TalveVio
                 Dispatcher.Invoke(() =>
                 {
                     Effect = new System.Windows.Media.Effects.BlurEffect();
-                    MessageBoxWindow.Show("", "Modbus Id value must be an integer!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Modbus Id value must be an integer!", App_MessageBoxWindow.MessageBoxButton.OK);
                     Effect = null;
                     return;
                 });
@@ -850,7 +850,7 @@ namespace TalveVio
                     Dispatcher.Invoke(() =>
                     {
                         Effect = new System.Windows.Media.Effects.BlurEffect();
-                        MessageBoxWindow.Show("", "Valid Modbus Id values are 1-255!", MessageBoxWindow.MessageBoxButton.OK);
+                        App_MessageBoxWindow.Show("", "Valid Modbus Id values are 1-255!", App_MessageBoxWindow.MessageBoxButton.OK);
                         Effect = null;
                         return;
                     });
@@ -871,17 +871,17 @@ namespace TalveVio
         {
             bool properNum = true;
             string num = textbox_sdi12Address.Text;
-            // Enumerable.Range takes a start and a count. (65, 90) yields the numbers 65 to 154 as
-            // decimal strings, not letters, so only numeric text passes these checks.
-            string[] capital = Enumerable.Range(65,90).Select(x => x.ToString()).ToArray();
-            string[] small = Enumerable.Range(97, 122).Select(x => x.ToString()).ToArray();
+            // Letters are entered as their character codes: 65-90 for A-Z and 97-122 for a-z
+            // (Enumerable.Range takes a start and a count).
+            string[] capital = Enumerable.Range(65, 26).Select(x => x.ToString()).ToArray();
+            string[] small = Enumerable.Range(97, 26).Select(x => x.ToString()).ToArray();
             string[] integer = Enumerable.Range(0, 10).Select(x => x.ToString()).ToArray();
             if (!capital.Contains(num) && !small.Contains(num) && !integer.Contains(num))
             {
                 Dispatcher.Invoke(() =>
                 {
                     Effect = new System.Windows.Media.Effects.BlurEffect();
-                    MessageBoxWindow.Show("", "Valid SDI-12 Id values are 0-9, A-Z and a-z!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Valid SDI-12 Id values are 0-9, A-Z and a-z!", App_MessageBoxWindow.MessageBoxButton.OK);
                     Effect = null;
                     return;
                 });
@@ -903,7 +903,7 @@ namespace TalveVio
                 Dispatcher.Invoke(() =>
                 {
                     Effect = new System.Windows.Media.Effects.BlurEffect();
-                    MessageBoxWindow.Show("", "Modbus baud rate value must be an integer!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Modbus baud rate value must be an integer!", App_MessageBoxWindow.MessageBoxButton.OK);
                     Effect = null;
                     return;
                 });
@@ -926,7 +926,7 @@ namespace TalveVio
                 Dispatcher.Invoke(() =>
                 {
                     Effect = new System.Windows.Media.Effects.BlurEffect();
-                    MessageBoxWindow.Show("", "Priority can be either 0 or 1!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Priority can be either 0 or 1!", App_MessageBoxWindow.MessageBoxButton.OK);
                     Effect = null;
                     return;
                 });
@@ -946,7 +946,7 @@ namespace TalveVio
                 Dispatcher.Invoke(() =>
                 {
                     Effect = new System.Windows.Media.Effects.BlurEffect();
-                    MessageBoxWindow.Show("", "Readout time value must be an integer!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Readout time value must be an integer!", App_MessageBoxWindow.MessageBoxButton.OK);
                     Effect = null;
                     return;
                 });
@@ -1027,7 +1027,7 @@ namespace TalveVio
 
             double value = 0;
             // If the text is not a float, value is expected to stay 0, which sends an offset of 0.
-            RegexFloatMatch.IsFloat(val, out value);
+            App_RegexFloatMatch.IsFloat(val, out value);
 
             // DefaultThreadCurrentCulture is null unless it has been set, and ToString(null) then
             // uses the current culture. The decimal separator therefore depends on the machine
@@ -1209,7 +1209,7 @@ namespace TalveVio
             {
                 Dispatcher.Invoke(() =>
                 {
-                    MessageBoxWindow.Show("", "Maximum number of devices has beed added!\n\nPlease remove at least one device before adding a new one.", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Maximum number of devices has beed added!\n\nPlease remove at least one device before adding a new one.", App_MessageBoxWindow.MessageBoxButton.OK);
                     mw.Effect = null;
                     mw.Activate();
                     return;
@@ -1240,8 +1240,8 @@ namespace TalveVio
 
             // The index comes from the combobox. The confirmation dialog throws if nothing is
             // selected.
-            if (MessageBoxWindow.Show("", "Are you sure you want to remove " + deviceName + "?", MessageBoxWindow.MessageBoxButton.YesNo)
-                == MessageBoxWindow.MessageBoxResult.Yes)
+            if (App_MessageBoxWindow.Show("", "Are you sure you want to remove " + deviceName + "?", App_MessageBoxWindow.MessageBoxButton.YesNo)
+                == App_MessageBoxWindow.MessageBoxResult.Yes)
             {
                 // If yes remove device
                 SDI12Communication.RemoveDevice(index, this, SerialInterface);
@@ -1256,8 +1256,8 @@ namespace TalveVio
         {
             mw.Effect = new System.Windows.Media.Effects.BlurEffect();
             // Ask the operator for confirmations
-            if (MessageBoxWindow.Show("", "Are you sure you want to remove all the devices?", MessageBoxWindow.MessageBoxButton.YesNo)
-                == MessageBoxWindow.MessageBoxResult.Yes)
+            if (App_MessageBoxWindow.Show("", "Are you sure you want to remove all the devices?", App_MessageBoxWindow.MessageBoxButton.YesNo)
+                == App_MessageBoxWindow.MessageBoxResult.Yes)
             {
                 // Wipe SDI devices from firmware
                 SerialInterface.SDI12SendData("#wipe\r\n");
@@ -1270,7 +1270,7 @@ namespace TalveVio
                 {
                     mw.Effect = new System.Windows.Media.Effects.BlurEffect();
                     // Show that all the devices have been removed
-                    MessageBoxWindow.Show("", "All devices have been removed.", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "All devices have been removed.", App_MessageBoxWindow.MessageBoxButton.OK);
                     SDI12Communication.ClearDevices();
 
                     // In case no devices display respective information and hide other controls
@@ -1295,7 +1295,7 @@ namespace TalveVio
                 else
                 {
                     mw.Effect = new System.Windows.Media.Effects.BlurEffect();
-                    MessageBoxWindow.Show("", "Failed to remove all devices.\n\nPlease try again.", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "Failed to remove all devices.\n\nPlease try again.", App_MessageBoxWindow.MessageBoxButton.OK);
 
                     mw.Effect = null;
                     mw.Activate();

@@ -106,9 +106,12 @@ namespace TalveVio
                         } else {
                             // When this runs, the reply starts with firstChar, so start is 0.
                             int start = receivedData.IndexOf(firstChar);
-                            // If the reply starts with firstChar but holds no "\r\n" after five
-                            // attempts, end is -1 and Substring throws.
+                            // If the reply holds no "\r\n" after five attempts, it is kept to its
+                            // end.
                             int end = receivedData.IndexOf("\r\n", start);
+                            if (end < 0) {
+                                end = receivedData.Length;
+                            }
                             // Keeps the text up to the first line break and drops anything read
                             // after it, such as echoes of the repeated sends.
                             receivedData = receivedData.Substring(start, end - start) + "\r\n";

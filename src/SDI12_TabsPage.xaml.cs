@@ -11,12 +11,12 @@ namespace TalveVio
         private SolidColorBrush selectedBrush = new SolidColorBrush();
         private SolidColorBrush transparentBrush = new SolidColorBrush();
 
-        private SDI12_SettingsPage SettingsPage = null;
+        private SDI12SettingsPage SettingsPage = null;
         private SDI12_ConsolePage ConsolePage = null;
 
         private LinearGradientBrush gradientBrush = new LinearGradientBrush();
 
-        public SDI12_TabsPage(SDI12_SettingsPage settingsPage, SDI12_ConsolePage consolePage)
+        public SDI12_TabsPage(SDI12SettingsPage settingsPage, SDI12_ConsolePage consolePage)
         {
             InitializeComponent();
             // Registers this page in the main window's list and adds a matching false entry to

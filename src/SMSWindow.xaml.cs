@@ -4,15 +4,15 @@ using System.Windows.Media.Effects;
 
 namespace TalveVio
 {   
-    public partial class SMSWindow : Window
+    public partial class SmartObserver_SMSWindow : Window
     {
         /// <summary>
         /// Detaches the shared port's DataHandler so this exchange reads the reply itself; it is
         /// reattached before the window closes, on both the confirmed and unconfirmed paths.
         /// </summary>
-        private SerialInterface SerialInterface;
-        private MainWindow mw = (MainWindow)System.Windows.Application.Current.MainWindow;
-        public SMSWindow(SerialInterface serialInterface)
+        private App_SerialInterface SerialInterface;
+        private App_MainWindow mw = (App_MainWindow)System.Windows.Application.Current.MainWindow;
+        public SmartObserver_SMSWindow(App_SerialInterface serialInterface)
         {
             InitializeComponent();
             Owner = mw;
@@ -24,7 +24,7 @@ namespace TalveVio
             // polling loop sees it.
             SerialInterface.SerialPort.DataReceived -= SerialInterface.DataHandler;
             string message = "#send_sms=" + textbox_number.Text + "," + textbox_sms.Text + "\r\n";
-            SerialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingActive;
+            SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
             System.Threading.Thread.Sleep(500);
             SerialInterface.SerialPort.DiscardInBuffer();
             string serialResponse = "";
@@ -32,25 +32,25 @@ namespace TalveVio
             // without a reply.
             int i = 5;
             SerialInterface.SerialPort.Write(message);
-            // Each ReadExisting call returns only the new chunk, so a confirmation split across
-            // two reads is never matched.
+            // Each ReadExisting call returns only the new chunk, so the chunks are accumulated
+            // and a confirmation split across two reads is still matched.
             while (!serialResponse.Contains("#send_sms:OK") && i > 0)
             {
-                serialResponse = SerialInterface.SerialPort.ReadExisting();
+                serialResponse += SerialInterface.SerialPort.ReadExisting();
                 System.Threading.Thread.Sleep(500);                
                 i--;
             }
             this.Effect = new BlurEffect();
             if (serialResponse.Contains("#send_sms:OK"))
             {
-                MessageBoxWindow.Show("", "Message sent!");
+                App_MessageBoxWindow.Show("", "Message sent!");
             }
             else
             {
-                MessageBoxWindow.Show("", "No confirmation.");
+                App_MessageBoxWindow.Show("", "No confirmation.");
             }
             SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;
-            SerialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;
+            SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
             this.Close();
             // The window is closed before the main window's blur is cleared and it is given focus
             // again.

@@ -123,7 +123,7 @@ namespace TalveVio
                     // A digital input configured as Counter has no multiplier or calibration row.
                     // SetMeasurementParams then stores a multiplier of 1 because the textbox is
                     // not visible.
-                    if (((ConfigDigitalIn)Instrument.InstrumentInterface.Config).Type == TypeDigital.Counter)
+                    if (((ConfigDigitalIn)Instrument.InstrumentInterface.Config).Type == TypeDigital.TYPE_DIGITAL_PULSE_COUNTER)
                     {
                         this.textblock_digitalInMultiplier.Visibility = Visibility.Collapsed;
                         this.textbox_digitalInMultiplier.Visibility = Visibility.Collapsed;
@@ -295,7 +295,7 @@ namespace TalveVio
                         // Converts the config's Type to TypeDigital by its name, which needs a
                         // TypeDigital member spelled exactly like that value.
                         TypeDigital digitalType = (TypeDigital)System.Enum.Parse(typeof(TypeDigital), configDigitalIn.Type.ToString(), false);
-                        if (digitalType != TypeDigital.Counter)
+                        if (digitalType != TypeDigital.TYPE_DIGITAL_PULSE_COUNTER)
                             this.textbox_digitalInMultiplier.Text = valuedescDigitalin.Multiplier.ToString();
                         break;
                     case InterfaceType.PROPRIETARY:     // proprietary msr props
@@ -576,7 +576,7 @@ namespace TalveVio
             // conversion is checked.
             if (this.textbox_sdi12Multiplier.Visibility == Visibility.Visible)
             {
-                bool bothTextboxesNotEmpty = (this.textbox_sdi12Multiplier.Text == "" || this.textbox_sdi12Multiplier.Text == "") ? false : true;
+                bool bothTextboxesNotEmpty = (this.textbox_sdi12Multiplier.Text == "" || this.textbox_sdi12Offset.Text == "") ? false : true;
                 double multiplier = 0;
                 double offset = 0;
                 // Both values must parse as floats. With && the offset is parsed only when the

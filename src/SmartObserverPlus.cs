@@ -1,5 +1,4 @@
-using App_SerialInterface;
-using TalveVio.MainWindow_pages;
+using static TalveVio.App_SerialInterface;
 using LiveCharts.Wpf;
 using System;
 using System.Collections.Generic;
@@ -7,7 +6,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
-using static TalveVio.General_definitions;
 
 namespace TalveVio
 {

@@ -1210,9 +1210,9 @@ namespace TalveVio
 
                     configParams.Address = textbox_modbussAddress.Text;
                     configParams.Port = combobox_modbusPort.SelectedIndex;
-                    // Stores the list position (0 for 1200 up to 7 for 115200), not the rate
-                    // itself.
-                    configParams.Baudrate = combobox_modbusBaudRate.SelectedIndex;
+                    // Stores the index into the standard rates that ConfigModbus.Set expects
+                    // (0 for 300 up to 9 for 115200); this list starts at 1200, index 2 there.
+                    configParams.Baudrate = combobox_modbusBaudRate.SelectedIndex + 2;
                     configParams.Parity = combobox_modbusParity.SelectedIndex;
                     configParams.Stopbits = combobox_modbusStopBits.SelectedIndex;
                     configParams.Duration = Convert.ToInt32(scrollbar_modbusMsrDuration.Value);

@@ -391,7 +391,7 @@ namespace TalveVio
 
                     while ((getResponse == false) && (retury > 0))
                     {
-                        getResponse = SmartObserverPlus_CborBlocks.SendBlock(SerialInterface, "#send_script_block", offset, length, Base64Message);
+                        getResponse = SmartObserverPlus_CborBlocks.SendBlock(SerialInterface, "#send_script_block", offset, remainder_blk, Base64Message);
                         retury--;
                     }
                     if (getResponse == false)

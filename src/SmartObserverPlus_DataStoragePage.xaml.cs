@@ -163,7 +163,7 @@ namespace TalveVio
 
             foreach (DeviceProperty dP in SettingsPage.Properties)
             {
-                if (dP.GetSettingOrDataType() == SettingOrDataType.Setting)
+                if (dP.GetSettingOrDataType() == SettingOrDataType.NotASetting)
                 {
                     string identification = dP.GetIdentification();
                     string value = dP.GetValueString();
@@ -430,20 +430,103 @@ namespace TalveVio
             selectDataLogRangeWindow.Show();
         }
 
-        public void DownloadStorage()
+        /// <summary>
+        /// Reads the data log between two Unix timestamps from the logger and saves it to a file
+        /// the user picks. "#get_data_log=start,end" answers "size,checksum"; the data then comes
+        /// in base64 blocks of 256 bytes ("#get_data_log_block=offset,length") and must match the
+        /// CRC16 checksum before it is saved.
+        /// </summary>
+        public void DownloadStorage(int startTimestamp, int endTimestamp)
         {
+            Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog();
+            saveFileDialog.Filter = "CSV files (*.csv)|*.csv|All files (*.*)|*.*";
+            saveFileDialog.FileName = "datalog_" + startTimestamp + "_" + endTimestamp + ".csv";
+            if (saveFileDialog.ShowDialog() != true)
+            {
+                return;
+            }
+            string fileName = saveFileDialog.FileName;
+
+            // Both periodic refreshes are detached so that their polling does not talk over the
+            // serial line during the download; bgw_RunWorkerCompleted attaches them again.
+            SerialInterface.timer.Elapsed -= new System.Timers.ElapsedEventHandler(SerialInterface.OnTimedEvent);
+            this.Timer.Elapsed -= new System.Timers.ElapsedEventHandler(OnTimedEvent);
+
             System.ComponentModel.BackgroundWorker bgw = new System.ComponentModel.BackgroundWorker();
             bgw.RunWorkerCompleted += bgw_RunWorkerCompleted;
-            // The worker only queues the dialog opening and returns at once, so the completed
-            // handler queues CloseProgressBar right after. Both run on the UI thread in order, but
-            // ShowDialog blocks inside OpenProgressBar, so the close is processed within its
-            // nested message loop.
+            // ShowDialog blocks inside OpenProgressBar, so the progress updates and the close
+            // queued later are processed within its nested message loop.
             bgw.DoWork += delegate (object s, System.ComponentModel.DoWorkEventArgs e)
             {
                 OpenCloseProgressBarDelegate method = new OpenCloseProgressBarDelegate(OpenProgressBar);
+                UpdateProgressBarDelegate update = new UpdateProgressBarDelegate(UpdateProgressBar);
                 Dispatcher.BeginInvoke(method);
-                e.Result = true;
-                return;
+                Dispatcher.BeginInvoke(update, App_LocalizationProvider.GetLocalizedString("t_starting_download") + "...", (double)0, (double)10);
+
+                e.Result = fileName;
+
+                string cmd = "#get_data_log=" + startTimestamp + "," + endTimestamp + "\r\n";
+                string resp = "#get_data_log: ";
+                SerialInterface.SendRS232Command(cmd, resp, 1);
+                string reply = SerialInterface.GetRS232Response(resp, 5000);
+                string[] items = reply.Split(new[] { "," }, StringSplitOptions.None);
+                if (reply == "#no_response" || items.Length != 2 || !int.TryParse(items[0].Trim(), out int size))
+                {
+                    e.Result = null;
+                    return;
+                }
+
+                int blockSize = 256;
+                int blocks = size / blockSize;
+                int remainder = size % blockSize;
+                int maxBlocks = remainder != 0 ? blocks + 1 : blocks;
+
+                byte[] data = new byte[size];
+                int offset = 0;
+                for (int blockIndex = 0; blockIndex < maxBlocks; blockIndex++)
+                {
+                    int length = blockIndex < blocks ? blockSize : remainder;
+                    Dispatcher.BeginInvoke(update, App_LocalizationProvider.GetLocalizedString("t_downloading_storage") + "...", (double)blockIndex, (double)maxBlocks);
+
+                    // Each block gets two attempts.
+                    string block = "";
+                    for (int tries = 2; block.Length == 0 && tries > 0; tries--)
+                    {
+                        block = SmartObserverPlus_CborBlocks.GetBlock(SerialInterface, "#get_data_log_block", offset, length);
+                    }
+                    byte[] rawData;
+                    try
+                    {
+                        rawData = Convert.FromBase64String(block.Replace(" ", ""));
+                    }
+                    catch (FormatException)
+                    {
+                        rawData = new byte[0];
+                    }
+                    if (block.Length == 0 || rawData.Length != length)
+                    {
+                        e.Result = null;
+                        return;
+                    }
+                    Array.Copy(rawData, 0, data, offset, length);
+                    offset += length;
+                }
+                Dispatcher.BeginInvoke(update, App_LocalizationProvider.GetLocalizedString("t_downloading_storage") + "...", (double)maxBlocks, (double)maxBlocks);
+
+                if (!ushort.TryParse(items[1].Trim(), out ushort checksum) || App_Crc16_FirmRevD.ComputeChecksum(data) != checksum)
+                {
+                    e.Result = null;
+                    return;
+                }
+
+                try
+                {
+                    System.IO.File.WriteAllBytes(fileName, data);
+                }
+                catch (Exception)
+                {
+                    e.Result = null;
+                }
             };
             bgw.RunWorkerAsync();
         }
@@ -452,6 +535,22 @@ namespace TalveVio
         {
             OpenCloseProgressBarDelegate method = new OpenCloseProgressBarDelegate(CloseProgressBar);
             Dispatcher.BeginInvoke(method);
+
+            string fileName = e.Result as string;
+            string message = fileName != null
+                ? App_LocalizationProvider.GetLocalizedString("t_storage_downloaded") + " " + fileName
+                : App_LocalizationProvider.GetLocalizedString("t_download_storage_fail");
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
+                mw.Effect = new System.Windows.Media.Effects.BlurEffect();
+                App_MessageBoxWindow.Show("", message, App_MessageBoxWindow.MessageBoxButton.OK);
+                mw.Effect = null;
+                mw.Activate();
+            }));
+
+            SerialInterface.timer.Elapsed += new System.Timers.ElapsedEventHandler(SerialInterface.OnTimedEvent);
+            this.Timer.Elapsed += new System.Timers.ElapsedEventHandler(OnTimedEvent);
         }
 
         private void checkbox_Checked(object sender, RoutedEventArgs e)

@@ -139,7 +139,7 @@ namespace TalveVio
                 {
                     if (val == "ERROR")
                     {
-                        UpdateFailed = "# get_data_upload_settings: ERROR";
+                        UpdateFailed = "#get_data_upload_settings: ERROR";
                     }
                     else
                     {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
 using System.Windows.Shapes;
-using SarafanDLL;
 
 namespace TalveVio
 {

@@ -122,7 +122,7 @@ namespace TalveVio
             mw!.Effect = null;
             mw.Activate();
 
-            DataStoragePage!.DownloadStorage();
+            DataStoragePage!.DownloadStorage(Convert.ToInt32(scrollbar_start.Value), Convert.ToInt32(scrollbar_end.Value));
         }
 
         private void button_cancel_Clicked(object sender, RoutedEventArgs e)

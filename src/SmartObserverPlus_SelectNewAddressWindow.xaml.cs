@@ -161,7 +161,8 @@ namespace TalveVio
                 mw!.Effect = null;
                 mw.Activate();
 
-                textblock_warning!.Visibility = Visibility.Visible;
+                DevicesPage.textblock_warning.Visibility = Visibility.Visible;
+                DevicesPage.button_updateConfiguration.IsEnabled = true;
 
                 mw!.Effect = null;
                 mw!.Activate();

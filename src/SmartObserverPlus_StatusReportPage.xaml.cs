@@ -146,8 +146,8 @@ namespace TalveVio
             // disable timers and events
             SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
             // The page reads the port directly while polling, so the serial interface's own timer
-            // and receive handler are detached here and re-attached only after the fetch, either
-            // in GetStatusReport or in OnUnload if the worker thread is aborted.
+            // and receive handler are detached here and re-attached only after the fetch,
+            // in GetStatusReport, which OnUnload waits for.
             SerialInterface.SerialPort.DataReceived -= SerialInterface.DataHandler;
 
             // get status length
@@ -238,7 +238,7 @@ namespace TalveVio
                 // the whole fetch with null.
                 while ((block.Length == 0) && (tryCount > 0))
                 {
-                    block = SmartObserverPlus_CborBlocks.GetBlock(SerialInterface, "#get_status_block", offset, size);
+                    block = GetBlock("#get_status_block", offset, size);
                     tryCount--;
                 }
 
@@ -282,7 +282,7 @@ namespace TalveVio
 
                 while ((block.Length == 0) && (tryCount > 0))
                 {
-                    block = SmartObserverPlus_CborBlocks.GetBlock(SerialInterface, "#get_status_block", offset, remainderSize);
+                    block = GetBlock("#get_status_block", offset, remainderSize);
                     tryCount--;
                 }
 
@@ -416,13 +416,11 @@ namespace TalveVio
         {
             timer.Elapsed -= OnTimedEvent;
 
-            // If a fetch is still running, its thread is aborted before it can re-attach the
-            // serial interface's handlers, so they are re-attached here instead.
+            // If a fetch is still running, it is let finish (threads cannot be aborted on this
+            // runtime); GetStatusReport then re-attaches the serial interface's handlers itself.
             if (StatusThread != null && StatusThread.IsAlive)
             {
-                StatusThread.Abort();
-                SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
-                SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;
+                StatusThread.Join();
 
                 Thread.Sleep(500);
             }

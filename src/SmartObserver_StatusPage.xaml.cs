@@ -597,7 +597,7 @@ namespace TalveVio
                     // it had been started before the download.
                     PreviousButtonState = RawViewPage.ButtonClicked;
 
-                    if(PreviousButtonState == RawViewPage.buttonClicked.start)
+                    if(PreviousButtonState == RawViewPage.buttonClicked.startClicked)
                     {
                         dispatcher.BeginInvoke(disableRawDataViewDelegate);
                     }
@@ -691,7 +691,7 @@ namespace TalveVio
                                 // locked into download mode.
                                 ImageStatus = GettingImageStatus.GettingImageInactive;
 
-                                if (PreviousButtonState == RawViewPage.buttonClicked.start)
+                                if (PreviousButtonState == RawViewPage.buttonClicked.startClicked)
                                 {
                                     dispatcher.BeginInvoke(enableRawDataViewDelegate);
                                 }
@@ -706,7 +706,7 @@ namespace TalveVio
                                 dispatcher.BeginInvoke(enableButtonsDelegate);
                                 ImageStatus = GettingImageStatus.GettingImageInactive;
 
-                                if (PreviousButtonState == RawViewPage.buttonClicked.start)
+                                if (PreviousButtonState == RawViewPage.buttonClicked.startClicked)
                                 {
                                     dispatcher.BeginInvoke(enableRawDataViewDelegate);
                                 }
@@ -724,7 +724,7 @@ namespace TalveVio
                             dispatcher.BeginInvoke(enableButtonsDelegate);
                             ImageStatus = GettingImageStatus.GettingImageInactive;
 
-                            if (PreviousButtonState == RawViewPage.buttonClicked.start)
+                            if (PreviousButtonState == RawViewPage.buttonClicked.startClicked)
                             {
                                 dispatcher.BeginInvoke(enableRawDataViewDelegate);
                             }
@@ -741,7 +741,7 @@ namespace TalveVio
                         dispatcher.BeginInvoke(enableButtonsDelegate);
                         ImageStatus = GettingImageStatus.GettingImageInactive;
 
-                        if (PreviousButtonState == RawViewPage.buttonClicked.start)
+                        if (PreviousButtonState == RawViewPage.buttonClicked.startClicked)
                         {
                             dispatcher.BeginInvoke(enableRawDataViewDelegate);
                         }

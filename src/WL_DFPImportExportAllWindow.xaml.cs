@@ -381,12 +381,7 @@ namespace TalveVio
 
                 try
 				{
-					// The writer is closed only on success; after an exception it is left to
-					// finalization.
-					StreamWriter writer = new StreamWriter(filePath);
-					XmlSerializer xser = new XmlSerializer(LayerMeasurements.GetType());
-					xser.Serialize(writer, LayerMeasurements);
-					writer.Close();
+					LayerMeasurements.Save(filePath);
 					AllMeasurements.Add(ms);
 				}
 				catch (Exception)
@@ -495,14 +490,11 @@ namespace TalveVio
                 foreach (string Files in dlg.FileNames)
                 {
                     string fileName = System.IO.Path.GetFileName(Files);
-                    // The reader is closed only after a successful parse; a bad file returns with
-                    // it still open.
-                    StreamReader reader = new StreamReader(System.IO.Path.GetDirectoryName(Files) + "\\" + fileName);
                     try
                     {
                         // Deserialization stops at the first unreadable file, and none of the
                         // selected files are imported.
-                        LayerMeasurements = (LevelDPFMeasurements)xser.Deserialize(reader);
+                        LayerMeasurements = LevelDPFMeasurements.Load(Files);
                     }
                     catch
                     {
@@ -514,7 +506,6 @@ namespace TalveVio
                     }
 					allMeasurements[i] = LayerMeasurements;
 					i++;
-                    reader.Close();
                 }
 
                 // Total value count across files for the progress maximum; files with null
@@ -813,8 +804,8 @@ namespace TalveVio
         }
 	}
 	/// <summary>
-	/// XML file layout for one level. The public fields are serialized by name, so renaming them
-	/// stops older files from loading.
+	/// XML file layout for one level, used by WL_DFPImportExportWindow and this window. The public
+	/// fields are serialized by name, so renaming them stops older files from loading.
 	/// </summary>
 	public class LevelDPFMeasurements
     {
@@ -828,5 +819,27 @@ namespace TalveVio
         public string levelUnit;
         public string velocityUnit;
         public double[] measurements;
+
+        /// <summary>
+        /// Writes the measurements of one level as the XML file that Load reads.
+        /// </summary>
+        public void Save(string filePath)
+        {
+            using (StreamWriter writer = new StreamWriter(filePath))
+            {
+                new XmlSerializer(typeof(LevelDPFMeasurements)).Serialize(writer, this);
+            }
+        }
+
+        /// <summary>
+        /// Reads a file written by Save. A file in another format throws.
+        /// </summary>
+        public static LevelDPFMeasurements Load(string filePath)
+        {
+            using (StreamReader reader = new StreamReader(filePath))
+            {
+                return (LevelDPFMeasurements)new XmlSerializer(typeof(LevelDPFMeasurements)).Deserialize(reader);
+            }
+        }
     }
 }

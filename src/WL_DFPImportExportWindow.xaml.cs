@@ -57,7 +57,7 @@ namespace TalveVio
 
             textblock_warning.Text += "\n\n" + App_LocalizationProvider.GetLocalizedString("t_msrs_can_be_cleared2");
 
-            if (importExport == ImportExportEnum.IMPORT)
+            if (importExport == ImportExportEnum.Import)
             {
                 this.stackpanel_export.Visibility = Visibility.Collapsed;
                 this.stackpanel_warning.Visibility = Visibility.Visible;
@@ -334,12 +334,8 @@ namespace TalveVio
 
                 try
                 {
-                    // When serialization throws, the stream is not closed on that path, and this
-                    // window stays open.
-                    StreamWriter sw3 = new StreamWriter(this.ExportStrFilePath);
-                    XmlSerializer xs3 = new XmlSerializer(exportMeasurements.GetType());
-                    xs3.Serialize(sw3, exportMeasurements);
-                    sw3.Close();
+                    // When saving throws, this window stays open.
+                    exportMeasurements.Save(this.ExportStrFilePath);
 
                     mw.Effect = new BlurEffect();
                     this.Close();
@@ -392,9 +388,7 @@ namespace TalveVio
 
                 try
                 {
-                    StreamReader sr2 = new StreamReader(strFilePath);
-                    measurements = (LevelDPFMeasurements)xs2.Deserialize(sr2);
-                    sr2.Close();
+                    measurements = LevelDPFMeasurements.Load(strFilePath);
                 }
                 catch
                 {
@@ -682,27 +676,6 @@ namespace TalveVio
             Close();            
             this.mw.Effect = null;
             this.mw.Activate();
-        }
-
-        /// <summary>
-        /// The XML file format for export and import. XmlSerializer writes these public fields, so
-        /// renaming one changes the element names and older files stop importing. levelUnit and
-        /// velocityUnit must match keys the unit dictionaries can convert to mm and mm/s.
-        /// </summary>
-        public class LevelDPFMeasurements
-        {
-            public double sensorHeight;
-
-            public double distance;
-
-            public double level;
-
-            public string levelUnit;
-
-            public string velocityUnit;
-
-            public double[] measurements;
-
         }
 
     }

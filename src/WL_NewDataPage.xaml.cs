@@ -76,9 +76,9 @@ namespace TalveVio
             foreach (var prop in Properties)
             {
                 // GetType here resolves to a member of DeviceProperty returning a PropertyType,
-                // not Object.GetType, since the result is compared with PropertyType.Data; only
+                // not Object.GetType, since the result is compared with DevicePropertyType.Data; only
                 // data properties raise readings, so only they get the handler.
-                if (prop.GetType() == PropertyType.Data)
+                if (prop.GetType() == DevicePropertyType.Data)
                 {
                     prop.NewPropertyData += this.DeviceProperty_NewPropertyData;
                 }
@@ -95,7 +95,7 @@ namespace TalveVio
             // Unsubscribe
             foreach (var prop in Properties)
             {
-                if (prop.GetType() == PropertyType.Data)
+                if (prop.GetType() == DevicePropertyType.Data)
                 {
                     // Only handlers added by SubscribeToNewData are removed, so it must run over
                     // the same Properties list with the same filter.

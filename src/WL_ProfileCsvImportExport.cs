@@ -40,29 +40,12 @@ namespace TalveVio
                     return null;
                 }
 
-                // Only the first line decides the delimiter. ';', tab, '|' and '#' are checked in
-                // that order, and ',' is the fallback. An empty file makes lines[0] throw.
-                string delimitier = GetDelimiter(lines[0]);
-
                 // Sized for every line. Only the first x entries are filled, so they are copied
                 // into exact-length arrays before use.
                 double[] xValues = new double[lines.Length];
                 double[] yValues = new double[lines.Length];
-
-                // Get valid x and y values from the file
-                for (int i = 0; i < lines.Length; i++) {
-                    // Lines with fewer than two fields, or with fields that are not numbers (such
-                    // as a header row), are skipped.
-                    string[] xyString = lines[i].Split(new string[] { delimitier }, System.StringSplitOptions.None);
-
-                    // If x and y add new value
-                    if (xyString.Length > 1 && App_RegexFloatMatch.IsFloat(xyString[0], out double xVal) && App_RegexFloatMatch.IsFloat(xyString[1], out double yVal)) {
-                        xValues[x] = xVal;
-                        yValues[y] = yVal;
-                        x++;
-                        y++;
-                    }
-                }
+                x = ReadXYValues(lines, xValues, yValues);
+                y = x;
 
                 // Get all points
                 PointCollection points = new PointCollection();
@@ -133,8 +116,36 @@ namespace TalveVio
             return null;
         }
 
+        /// <summary>
+        /// Puts the valid x/y pairs of the lines at the start of xValues and yValues (each at
+        /// least as long as lines) and returns how many there are.
+        /// </summary>
+        public static int ReadXYValues(string[] lines, double[] xValues, double[] yValues) {
+            int x = 0, y = 0;
+            // Only the first line decides the delimiter. ';', tab, '|' and '#' are checked in
+            // that order, and ',' is the fallback. An empty file makes lines[0] throw.
+            string delimitier = GetDelimiter(lines[0]);
+
+            // Get valid x and y values from the file
+            for (int i = 0; i < lines.Length; i++) {
+                // Lines with fewer than two fields, or with fields that are not numbers (such
+                // as a header row), are skipped.
+                string[] xyString = lines[i].Split(new string[] { delimitier }, System.StringSplitOptions.None);
+
+                // If x and y add new value
+                if (xyString.Length > 1 && App_RegexFloatMatch.IsFloat(xyString[0], out double xVal) && App_RegexFloatMatch.IsFloat(xyString[1], out double yVal)) {
+                    xValues[x] = xVal;
+                    yValues[y] = yVal;
+                    x++;
+                    y++;
+                }
+            }
+
+            return x;
+        }
+
         // Get delimiter from the first line
-        private string GetDelimiter(string firstLine) {
+        private static string GetDelimiter(string firstLine) {
             List<string> delimitiers = new List<string>();
             delimitiers.Add(";");
             delimitiers.Add("\t");

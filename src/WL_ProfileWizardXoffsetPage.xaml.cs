@@ -113,7 +113,7 @@ namespace TalveVio
 
                 // Assumes the selected device's tab page is a WL_TabsPage, otherwise the cast
                 // throws.
-                WL_TabsPage tabsPage = (WL_TabsPage)((App_TabsPage)mw.TabsPages[mw.SelectedDeviceIndex]);
+                WL_TabsPage tabsPage = (WL_TabsPage)mw.TabsPages[mw.SelectedDeviceIndex];
                 mw.frame_Setting.Content = tabsPage;
 
                 // The settings page is filled from the finished profile before it is shown in the

@@ -23,6 +23,9 @@ namespace TalveVio
             FW = fw;
             button_define.Content = App_LocalizationProvider.GetLocalizedString("t_define_manually");
             button_select.Content = App_LocalizationProvider.GetLocalizedString("t_select_profile_shape");
+            textblock_selectOrDefine.Text = App_LocalizationProvider.GetLocalizedString("t_select_or_define_profile");
+            textblock_errorLoading.Text = App_LocalizationProvider.GetLocalizedString("t_error_loading_profile");
+            button_reload.Content = App_LocalizationProvider.GetLocalizedString("t_reload_profile");
         }
 
         private void button_define_Clicked(object sender, RoutedEventArgs e)

@@ -117,6 +117,8 @@ namespace TalveVio
             border_dfp.BorderThickness = new Thickness(0, 0, 0, 1);
 
             button_profile.Visibility = Visibility.Visible;
+            // The flow profiler tab shows only while the flow profiler is enabled.
+            NewSettingsPage._viewModel.SetDependentRows();
         }
 
 

@@ -274,16 +274,24 @@ public class Interface
         // it later throws.
         if (config == null)
         {
-            System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
-            {
-                App_MessageBoxWindow.Show("", "Invalid interface type.", App_MessageBoxWindow.MessageBoxButton.OK);
-            }));
+            ShowInvalidInterfaceType();
         }
         else
         {
             config.FromCbor(obj);
         }
         return config;
+    }
+
+    /// <summary>
+    /// Kept apart from CreateConfig so that decoding a valid configuration needs no WPF.
+    /// </summary>
+    private static void ShowInvalidInterfaceType()
+    {
+        System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
+        {
+            App_MessageBoxWindow.Show("", "Invalid interface type.", App_MessageBoxWindow.MessageBoxButton.OK);
+        }));
     }
 }
 
@@ -753,4 +761,277 @@ public abstract class ValueDesc
     public abstract CBORObject ToCbor();
     public abstract void FromCbor(CBORObject obj);
     public abstract void Set(ValueParams valueParams, bool createNewMsrId);
+}
+
+// The measured values of a SmartObserverPlus instrument, one class per interface type. Each is
+// stored in the instrument's CBOR config as a map whose keys are the property names. Fields that
+// older configurations may lack fall back to a default when their key is missing.
+
+public class ValueDescSdi12 : ValueDesc
+{
+    public string Name { get; set; } = "";
+    public string Unit { get; set; } = "";
+    public string UUUID { get; set; } = "";
+    public string UUQID { get; set; } = "";
+    public string MsrID { get; set; } = "";
+    public string Command { get; set; } = "";
+    public bool Crc { get; set; }
+    public int Field { get; set; }
+    public bool UnitConversion { get; set; }
+    public float Multiplier { get; set; } = 1f;
+    public float Offset { get; set; }
+
+    public override CBORObject ToCbor()
+    {
+        var cborMap = ValueDescCbor.NewMap(Name, Unit, UUUID, UUQID, MsrID);
+        cborMap.Add("Command", Command);
+        cborMap.Add("Crc", Crc);
+        cborMap.Add("Field", Field);
+        cborMap.Add("UnitConversion", UnitConversion);
+        cborMap.Add("Multiplier", Multiplier);
+        cborMap.Add("Offset", Offset);
+        return cborMap;
+    }
+
+    public override void FromCbor(CBORObject obj)
+    {
+        Name = ValueDescCbor.GetString(obj, "Name");
+        Unit = ValueDescCbor.GetString(obj, "Unit");
+        UUUID = ValueDescCbor.GetString(obj, "UUUID");
+        UUQID = ValueDescCbor.GetString(obj, "UUQID");
+        MsrID = ValueDescCbor.GetString(obj, "MsrID");
+        Command = ValueDescCbor.GetString(obj, "Command");
+        Crc = ValueDescCbor.GetBool(obj, "Crc");
+        Field = ValueDescCbor.GetInt(obj, "Field");
+        UnitConversion = ValueDescCbor.GetBool(obj, "UnitConversion");
+        Multiplier = ValueDescCbor.GetFloat(obj, "Multiplier", 1f);
+        Offset = ValueDescCbor.GetFloat(obj, "Offset", 0f);
+    }
+
+    public override void Set(ValueParams valueParams, bool createNewMsrId)
+    {
+        Name = valueParams.Name;
+        Unit = valueParams.Unit;
+        UUUID = valueParams.UUUID;
+        UUQID = valueParams.UUQID;
+        MsrID = createNewMsrId ? CreateMsrId() : valueParams.MSRID;
+        Command = valueParams.Command;
+        Crc = valueParams.Crc;
+        Field = valueParams.Field;
+        UnitConversion = valueParams.UnitConversion;
+        Multiplier = valueParams.Multiplier;
+        Offset = valueParams.Offset;
+    }
+}
+
+public class ValueDescModbus : ValueDesc
+{
+    public string Name { get; set; } = "";
+    public string Unit { get; set; } = "";
+    public string UUUID { get; set; } = "";
+    public string UUQID { get; set; } = "";
+    public string MsrID { get; set; } = "";
+    public RegType RegType { get; set; }
+    public int RegAddress { get; set; }
+    public DataType DataType { get; set; }
+    public bool UnitConversion { get; set; }
+    public float Multiplier { get; set; } = 1f;
+    public float Offset { get; set; }
+
+    public override CBORObject ToCbor()
+    {
+        var cborMap = ValueDescCbor.NewMap(Name, Unit, UUUID, UUQID, MsrID);
+        cborMap.Add("RegType", (int)RegType);
+        cborMap.Add("RegAddress", RegAddress);
+        cborMap.Add("DataType", (int)DataType);
+        cborMap.Add("UnitConversion", UnitConversion);
+        cborMap.Add("Multiplier", Multiplier);
+        cborMap.Add("Offset", Offset);
+        return cborMap;
+    }
+
+    public override void FromCbor(CBORObject obj)
+    {
+        Name = ValueDescCbor.GetString(obj, "Name");
+        Unit = ValueDescCbor.GetString(obj, "Unit");
+        UUUID = ValueDescCbor.GetString(obj, "UUUID");
+        UUQID = ValueDescCbor.GetString(obj, "UUQID");
+        MsrID = ValueDescCbor.GetString(obj, "MsrID");
+        RegType = (RegType)ValueDescCbor.GetInt(obj, "RegType");
+        RegAddress = ValueDescCbor.GetInt(obj, "RegAddress");
+        DataType = (DataType)ValueDescCbor.GetInt(obj, "DataType");
+        UnitConversion = ValueDescCbor.GetBool(obj, "UnitConversion");
+        Multiplier = ValueDescCbor.GetFloat(obj, "Multiplier", 1f);
+        Offset = ValueDescCbor.GetFloat(obj, "Offset", 0f);
+    }
+
+    public override void Set(ValueParams valueParams, bool createNewMsrId)
+    {
+        Name = valueParams.Name;
+        Unit = valueParams.Unit;
+        UUUID = valueParams.UUUID;
+        UUQID = valueParams.UUQID;
+        MsrID = createNewMsrId ? CreateMsrId() : valueParams.MSRID;
+        RegType = (RegType)valueParams.RegType;
+        RegAddress = valueParams.RegAddress;
+        DataType = (DataType)valueParams.DataType;
+        UnitConversion = valueParams.UnitConversion;
+        Multiplier = valueParams.Multiplier;
+        Offset = valueParams.Offset;
+    }
+}
+
+public class ValueDescAnalogIn : ValueDesc
+{
+    public string Name { get; set; } = "";
+    public string Unit { get; set; } = "";
+    public string UUUID { get; set; } = "";
+    public string UUQID { get; set; } = "";
+    public string MsrID { get; set; } = "";
+    public float Multiplier { get; set; } = 1f;
+    public float Offset { get; set; }
+
+    public override CBORObject ToCbor()
+    {
+        var cborMap = ValueDescCbor.NewMap(Name, Unit, UUUID, UUQID, MsrID);
+        cborMap.Add("Multiplier", Multiplier);
+        cborMap.Add("Offset", Offset);
+        return cborMap;
+    }
+
+    public override void FromCbor(CBORObject obj)
+    {
+        Name = ValueDescCbor.GetString(obj, "Name");
+        Unit = ValueDescCbor.GetString(obj, "Unit");
+        UUUID = ValueDescCbor.GetString(obj, "UUUID");
+        UUQID = ValueDescCbor.GetString(obj, "UUQID");
+        MsrID = ValueDescCbor.GetString(obj, "MsrID");
+        Multiplier = ValueDescCbor.GetFloat(obj, "Multiplier", 1f);
+        Offset = ValueDescCbor.GetFloat(obj, "Offset", 0f);
+    }
+
+    public override void Set(ValueParams valueParams, bool createNewMsrId)
+    {
+        Name = valueParams.Name;
+        Unit = valueParams.Unit;
+        UUUID = valueParams.UUUID;
+        UUQID = valueParams.UUQID;
+        MsrID = createNewMsrId ? CreateMsrId() : valueParams.MSRID;
+        Multiplier = valueParams.Multiplier;
+        Offset = valueParams.Offset;
+    }
+}
+
+public class ValueDescDigitalIn : ValueDesc
+{
+    public string Name { get; set; } = "";
+    public string Unit { get; set; } = "";
+    public string UUUID { get; set; } = "";
+    public string UUQID { get; set; } = "";
+    public string MsrID { get; set; } = "";
+    public float Multiplier { get; set; } = 1f;
+
+    public override CBORObject ToCbor()
+    {
+        var cborMap = ValueDescCbor.NewMap(Name, Unit, UUUID, UUQID, MsrID);
+        cborMap.Add("Multiplier", Multiplier);
+        return cborMap;
+    }
+
+    public override void FromCbor(CBORObject obj)
+    {
+        Name = ValueDescCbor.GetString(obj, "Name");
+        Unit = ValueDescCbor.GetString(obj, "Unit");
+        UUUID = ValueDescCbor.GetString(obj, "UUUID");
+        UUQID = ValueDescCbor.GetString(obj, "UUQID");
+        MsrID = ValueDescCbor.GetString(obj, "MsrID");
+        Multiplier = ValueDescCbor.GetFloat(obj, "Multiplier", 1f);
+    }
+
+    public override void Set(ValueParams valueParams, bool createNewMsrId)
+    {
+        Name = valueParams.Name;
+        Unit = valueParams.Unit;
+        UUUID = valueParams.UUUID;
+        UUQID = valueParams.UUQID;
+        MsrID = createNewMsrId ? CreateMsrId() : valueParams.MSRID;
+        Multiplier = valueParams.Multiplier;
+    }
+}
+
+/// <summary>
+/// A value that a proprietary instrument reports by itself: only its name and unit are kept.
+/// </summary>
+public class ValueDescProprietary : ValueDesc
+{
+    public string Name { get; set; } = "";
+    public string Unit { get; set; } = "";
+    public string UUUID { get; set; } = "";
+    public string UUQID { get; set; } = "";
+
+    public override CBORObject ToCbor()
+    {
+        var cborMap = CBORObject.NewMap();
+        cborMap.Add("Name", Name ?? "");
+        cborMap.Add("Unit", Unit ?? "");
+        cborMap.Add("UUUID", UUUID ?? "");
+        cborMap.Add("UUQID", UUQID ?? "");
+        return cborMap;
+    }
+
+    public override void FromCbor(CBORObject obj)
+    {
+        Name = ValueDescCbor.GetString(obj, "Name");
+        Unit = ValueDescCbor.GetString(obj, "Unit");
+        UUUID = ValueDescCbor.GetString(obj, "UUUID");
+        UUQID = ValueDescCbor.GetString(obj, "UUQID");
+    }
+
+    public override void Set(ValueParams valueParams, bool createNewMsrId)
+    {
+        Name = valueParams.Name;
+        Unit = valueParams.Unit;
+        UUUID = valueParams.UUUID;
+        UUQID = valueParams.UUQID;
+    }
+}
+
+internal static class ValueDescCbor
+{
+    /// <summary>The keys every measured value has; a null text is stored as "".</summary>
+    public static CBORObject NewMap(string name, string unit, string uuuid, string uuqid, string msrId)
+    {
+        var cborMap = CBORObject.NewMap();
+        cborMap.Add("Name", name ?? "");
+        cborMap.Add("Unit", unit ?? "");
+        cborMap.Add("UUUID", uuuid ?? "");
+        cborMap.Add("UUQID", uuqid ?? "");
+        cborMap.Add("MsrID", msrId ?? "");
+        return cborMap;
+    }
+
+    private static bool Has(CBORObject obj, string key)
+    {
+        return obj[key] != null && !obj[key].IsNull;
+    }
+
+    public static string GetString(CBORObject obj, string key)
+    {
+        return Has(obj, key) ? obj[key].AsString() : "";
+    }
+
+    public static int GetInt(CBORObject obj, string key)
+    {
+        return Has(obj, key) ? obj[key].AsInt32() : 0;
+    }
+
+    public static bool GetBool(CBORObject obj, string key)
+    {
+        return Has(obj, key) && obj[key].AsBoolean();
+    }
+
+    public static float GetFloat(CBORObject obj, string key, float defaultValue)
+    {
+        return Has(obj, key) ? obj[key].AsSingle() : defaultValue;
+    }
 }

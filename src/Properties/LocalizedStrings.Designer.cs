@@ -3,7 +3,7 @@ namespace TalveVio.Properties {
     using System.Runtime.CompilerServices;
 
 
-    internal partial class LocalizedStrings {
+    internal partial class de {
         
         internal static string t_lx_wa3_1_desc {
             get {

@@ -42,10 +42,12 @@ namespace LiveCharts.Defaults
     }
 }
 
-namespace LiveCharts.Charts { }
-namespace LiveCharts.Helpers { }
-namespace LiveCharts.Definitions.Charts { }
-namespace LiveCharts.Definitions.Series { }
+// A namespace of a referenced assembly is only seen when it holds a type, so each one the
+// program imports gets the type that the real library declares there.
+namespace LiveCharts.Charts { public abstract class ChartCore { } }
+namespace LiveCharts.Helpers { public static class Extentions { } }
+namespace LiveCharts.Definitions.Charts { public interface IChartView { } }
+namespace LiveCharts.Definitions.Series { public interface ISeriesView { } }
 namespace LiveCharts.Wpf.Charts { }
 
 namespace LiveCharts.Wpf.Charts.Base

@@ -7,14 +7,14 @@ using MessageBox = System.Windows.MessageBox;
 
 namespace TalveVio
 {   
-    public partial class DevicesWindow : Window
+    public partial class App_DevicesWindow : Window
     {
         public bool comPortsDetected = false;
 
-        public SerialInterface SerialInterface;
+        public App_SerialInterface SerialInterface;
 
-        private MainWindow mw = (MainWindow)Application.Current.MainWindow;
-        public DevicesWindow(SerialInterface serialInterface)
+        private App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
+        public App_DevicesWindow(App_SerialInterface serialInterface)
         {
             InitializeComponent();
             
@@ -26,7 +26,8 @@ namespace TalveVio
                 this.Width = 375;
             }
             // Tells the main window that this selection dialog has been opened.
-            mw.DevicesWindowOpened = true;
+            mw.App_DevicesWindowOpened = true;
+            Closed += (sender, e) => { mw.App_DevicesWindowOpened = false; };
             SerialInterface = serialInterface;
         }
 
@@ -97,7 +98,7 @@ namespace TalveVio
             {
                 comPorts = SortCOMPorts(comPorts);
 
-                SetConnectionWindow setConnectionWindow = new SetConnectionWindow(deviceName, SerialInterface, comPorts);
+                App_SetConnectionWindow setConnectionWindow = new App_SetConnectionWindow(deviceName, SerialInterface, comPorts);
                 setConnectionWindow.Show();
             }
             else
@@ -105,7 +106,7 @@ namespace TalveVio
                 Thread.Sleep(500);
                 this.Dispatcher.Invoke(() =>
                 {
-                    MessageBoxWindow.Show("", "No COM ports detected!", MessageBoxWindow.MessageBoxButton.OK);
+                    App_MessageBoxWindow.Show("", "No COM ports detected!", App_MessageBoxWindow.MessageBoxButton.OK);
                     mw.Effect = null;
                     mw.Activate();
                 });

@@ -3,13 +3,13 @@ using System.Windows;
 using System.Windows.Controls;
 namespace TalveVio
 {
-    public partial class BytesTransferredProgressBar : Window
+    public partial class App_BytesTransferredProgressBar : Window
     {
         public bool FakingProgress;
 
         public event Action<int> ProgressChanged;
 
-        public BytesTransferredProgressBar()
+        public App_BytesTransferredProgressBar()
         {
             InitializeComponent();
             // Owner must be set before Show so CenterOwner places the window over the main window.

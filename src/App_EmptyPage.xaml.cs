@@ -4,14 +4,14 @@ using System.Windows.Controls;
 namespace TalveVio
 {
     /// <summary>
-    /// Interaction logic for EmptyPage.xaml
+    /// Interaction logic for App_EmptyPage.xaml
     /// </summary>
-    public partial class EmptyPage : Page
+    public partial class App_EmptyPage : Page
     {
         /// <summary>
         /// The XAML holds only an empty Grid, so this page shows nothing.
         /// </summary>
-        public EmptyPage()
+        public App_EmptyPage()
         {
             InitializeComponent();
         }

@@ -1,0 +1,185 @@
+using System;
+using System.IO;
+using System.Xml.Serialization;
+using TalveVio;
+using Xunit;
+
+namespace TalveVio.Tests
+{
+    public class ChannelProfileTests
+    {
+        private static void AssertClose(double[] expected, double[] actual)
+        {
+            Assert.Equal(expected.Length, actual.Length);
+            for (int i = 0; i < expected.Length; i++)
+            {
+                Assert.Equal(expected[i], actual[i], 6);
+            }
+        }
+
+        private static string TempFile(string extension)
+        {
+            return Path.Combine(Path.GetTempPath(), "profile_" + Guid.NewGuid().ToString("N") + extension);
+        }
+
+        [Fact]
+        public void ProfileSavedToRegistersIsReadBackUnchanged()
+        {
+            ChannelProfile saved = new ChannelProfile
+            {
+                shapeNumber = 0,
+                xOffset = 0.5,
+                yOffset = 1.5,
+                xCoordinates = new[] { 0.0, 1.0, 2.0 },
+                yCoordinates = new[] { 0.8, 0.0, 0.8 },
+                levels = new[] { 0.1, 0.4 },
+                kFactors = new[] { 0.85, 0.9 }
+            };
+
+            // metres to millimetres and back
+            ushort[] flowParams = saved.GetFlowParamsRegisterValues(1000);
+            ushort[] x = ChannelProfile.GetLengthRegisterValues(saved.xCoordinates, 1000);
+            ushort[] y = ChannelProfile.GetLengthRegisterValues(saved.yCoordinates, 1000);
+            ushort[] levels = ChannelProfile.GetLengthRegisterValues(saved.levels, 1000);
+            ushort[] k = saved.GetKFactorRegisterValues();
+
+            Assert.Equal(new ushort[] { 0, 3, 2, 500, 1500 }, flowParams);
+            Assert.Equal(new ushort[] { 850, 900 }, k);
+
+            ChannelProfile read = ChannelProfile.FromRegisterValues(flowParams, x, y, levels, k, 0.001, "m");
+            Assert.Equal("m", read.unit);
+            Assert.Equal(0.5, read.xOffset, 6);
+            Assert.Equal(1.5, read.yOffset, 6);
+            AssertClose(saved.xCoordinates, read.xCoordinates);
+            AssertClose(saved.yCoordinates, read.yCoordinates);
+            AssertClose(saved.levels, read.levels);
+            AssertClose(saved.kFactors, read.kFactors);
+        }
+
+        [Fact]
+        public void PredefinedShapeKeepsOnlyItsOwnParametersFromTheRegisterBlock()
+        {
+            // A circle (shape 3) has one parameter; the block read back holds every address of the
+            // flow parameter registers, the unused ones zero.
+            ushort[] flowParams = { 3, 0, 0, 1000, 2500, 1200, 0, 0, 0, 0 };
+
+            ChannelProfile read = ChannelProfile.FromRegisterValues(flowParams, new ushort[0], new ushort[0], new ushort[0], new ushort[0], 0.001, "m");
+
+            Assert.Equal(3, read.shapeNumber);
+            AssertClose(new[] { 1.2 }, read.parameters);
+            Assert.Null(read.xCoordinates);
+            Assert.Null(read.levels);
+        }
+
+        [Fact]
+        public void ProfileSentAsRS232TextIsReadBackUnchanged()
+        {
+            ChannelProfile saved = new ChannelProfile
+            {
+                shapeNumber = 7,
+                xOffset = 150,
+                yOffset = 320,
+                parameters = new[] { 50.0, 100, 60, 240, 110 },
+                levels = new[] { 20.0, 80 },
+                kFactors = new[] { 0.8, 0.925 }
+            };
+
+            // centimetres on the page, millimetres on the device
+            string text = saved.ToRS232String(10);
+            Assert.Equal("7;1500;3200;500,1000,600,2400,1100;;;200,800;0.800,0.925", text);
+
+            ChannelProfile read = ChannelProfile.FromRS232String(text, 0.1, "cm");
+            Assert.Equal(7, read.shapeNumber);
+            Assert.Equal(150, read.xOffset, 6);
+            Assert.Equal(320, read.yOffset, 6);
+            AssertClose(saved.parameters, read.parameters);
+            Assert.Null(read.xCoordinates);
+            Assert.Null(read.yCoordinates);
+            AssertClose(saved.levels, read.levels);
+            AssertClose(saved.kFactors, read.kFactors);
+        }
+
+        [Theory]
+        [InlineData("0;500;1500;;0,1000;800,0")]
+        [InlineData("0;500;high;;0,1000;800,0;;")]
+        public void MalformedRS232ProfileTextIsRejected(string text)
+        {
+            Assert.Null(ChannelProfile.FromRS232String(text, 0.001, "m"));
+        }
+
+        [Fact]
+        public void ProfileConfigurationWrittenToXmlIsReadBackUnchanged()
+        {
+            string file = TempFile(".xml");
+            ProfileConfiguration written = new ProfileConfiguration
+            {
+                shapeNumber = 0,
+                unit = "m",
+                xOffset = 1.25,
+                yOffset = 3.5,
+                x = new[] { 0.0, 1.5, 3.0 },
+                y = new[] { 2.0, 0.0, 2.0 },
+                level = new[] { 0.5, 1.0 },
+                kFactor = new[] { 0.82, 0.88 }
+            };
+
+            try
+            {
+                written.WriteXml(file);
+                ProfileConfiguration read = ProfileConfiguration.ReadXml(new XmlSerializer(typeof(ProfileConfiguration)), file);
+
+                Assert.Equal(0, read.shapeNumber);
+                Assert.Equal("m", read.unit);
+                Assert.Equal(1.25, read.xOffset, 6);
+                Assert.Equal(3.5, read.yOffset, 6);
+                AssertClose(written.x, read.x);
+                AssertClose(written.y, read.y);
+                AssertClose(written.level, read.level);
+                AssertClose(written.kFactor, read.kFactor);
+                Assert.Null(read.shapeParams);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void CsvProfileIsReadWithoutHeaderAndInvalidRows()
+        {
+            string file = TempFile(".csv");
+            File.WriteAllLines(file, new[] { "x;y", "0;1,5", "0,5;0", "note", "1;abc", "1,25;1,5" });
+
+            try
+            {
+                string[] lines = File.ReadAllLines(file);
+                double[] x = new double[lines.Length];
+                double[] y = new double[lines.Length];
+
+                int count = WL_ProfileCsvImportExport.ReadXYValues(lines, x, y);
+
+                Assert.Equal(3, count);
+                AssertClose(new[] { 0.0, 0.5, 1.25 }, x[..count]);
+                AssertClose(new[] { 1.5, 0.0, 1.5 }, y[..count]);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void CsvWithoutOtherDelimiterInFirstLineIsReadAsCommaSeparated()
+        {
+            string[] lines = { "0,2.0", "1.0,0.0", "2.0,2.0" };
+            double[] x = new double[lines.Length];
+            double[] y = new double[lines.Length];
+
+            int count = WL_ProfileCsvImportExport.ReadXYValues(lines, x, y);
+
+            Assert.Equal(3, count);
+            AssertClose(new[] { 0.0, 1.0, 2.0 }, x);
+            AssertClose(new[] { 2.0, 0.0, 2.0 }, y);
+        }
+    }
+}

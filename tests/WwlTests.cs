@@ -1,0 +1,189 @@
+using System;
+using System.IO;
+using TalveVio;
+using Xunit;
+
+namespace TalveVio.Tests
+{
+    public class WwlTests
+    {
+        private static void AssertClose(double[] expected, double[] actual)
+        {
+            Assert.Equal(expected.Length, actual.Length);
+            for (int i = 0; i < expected.Length; i++)
+            {
+                Assert.Equal(expected[i], actual[i], 6);
+            }
+        }
+
+        private static string TempFile()
+        {
+            return Path.Combine(Path.GetTempPath(), "wwl_" + Guid.NewGuid().ToString("N") + ".xml");
+        }
+
+        [Fact]
+        public void ExportedLevelMeasurementsAreImportedUnchanged()
+        {
+            string file = TempFile();
+            LevelDPFMeasurements exported = new LevelDPFMeasurements
+            {
+                sensorHeight = 2.5,
+                distance = 1.75,
+                level = 0.75,
+                levelUnit = "m",
+                velocityUnit = "m/s",
+                measurements = new[] { 0.12, -0.05, 1.5 }
+            };
+
+            try
+            {
+                exported.Save(file);
+                LevelDPFMeasurements imported = LevelDPFMeasurements.Load(file);
+
+                Assert.Equal(2.5, imported.sensorHeight);
+                Assert.Equal(1.75, imported.distance);
+                Assert.Equal(0.75, imported.level);
+                Assert.Equal("m", imported.levelUnit);
+                Assert.Equal("m/s", imported.velocityUnit);
+                Assert.Equal(new[] { 0.12, -0.05, 1.5 }, imported.measurements);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void LevelExportedWithoutMeasurementsImportsWithNoArray()
+        {
+            // The import tells "file has 0 measurements" apart from a failure by a null array.
+            string file = TempFile();
+            try
+            {
+                new LevelDPFMeasurements { levelUnit = "mm", velocityUnit = "mm/s" }.Save(file);
+
+                Assert.Null(LevelDPFMeasurements.Load(file).measurements);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void FileInAnotherFormatIsNotImported()
+        {
+            string file = TempFile();
+            try
+            {
+                File.WriteAllText(file, "<ChannelProfile><shapeNumber>1</shapeNumber></ChannelProfile>");
+
+                Assert.ThrowsAny<InvalidOperationException>(() => LevelDPFMeasurements.Load(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void FlowParametersAreSentAsMillimetreRegisters()
+        {
+            ChannelProfile profile = new ChannelProfile
+            {
+                shapeNumber = 1,
+                unit = "m",
+                parameters = new[] { 2.0, 1.0, 1.5 },
+                xCoordinates = new[] { 0.0, 0.5, 1.5, 2.0 },
+                yCoordinates = new[] { 1.5, 0.0, 0.0, 1.5 },
+                xOffset = 1.0,
+                yOffset = 2.25,
+                levels = new[] { 0.5, 1.0 },
+                kFactors = new[] { 0.85, 0.9 }
+            };
+
+            ushort[] flowParams = profile.GetFlowParamsRegisterValues(1000);
+
+            // shape, number of points, number of k-factors, x offset, y offset, shape parameters
+            Assert.Equal(new ushort[] { 1, 4, 2, 1000, 2250, 2000, 1000, 1500 }, flowParams);
+            Assert.Equal(new ushort[] { 850, 900 }, profile.GetKFactorRegisterValues());
+        }
+
+        [Fact]
+        public void FlowParametersReadBackFromRegistersGiveTheProfile()
+        {
+            ushort[] flowParams = { 2, 3, 1, 500, 1200, 3000, 800 };
+            ushort[] x = { 0, 1500, 3000 };
+            ushort[] y = { 800, 0, 800 };
+
+            ChannelProfile profile = ChannelProfile.FromRegisterValues(flowParams, x, y, new ushort[] { 400 }, new ushort[] { 925 }, 0.001, "m");
+
+            Assert.Equal(2, profile.shapeNumber);
+            Assert.Equal(0.5, profile.xOffset, 6);
+            Assert.Equal(1.2, profile.yOffset, 6);
+            AssertClose(new[] { 3.0, 0.8 }, profile.parameters);
+            AssertClose(new[] { 0.0, 1.5, 3.0 }, profile.xCoordinates);
+            AssertClose(new[] { 0.8, 0.0, 0.8 }, profile.yCoordinates);
+            AssertClose(new[] { 0.4 }, profile.levels);
+            AssertClose(new[] { 0.925 }, profile.kFactors);
+        }
+
+        [Fact]
+        public void ProfileWithoutPointsOrKFactorsReadsBackWithoutArrays()
+        {
+            ushort[] flowParams = { 3, 0, 0, 0, 1000, 600 };
+
+            ChannelProfile profile = ChannelProfile.FromRegisterValues(flowParams, new ushort[0], new ushort[0], new ushort[0], new ushort[0], 1, "mm");
+
+            Assert.Null(profile.xCoordinates);
+            Assert.Null(profile.kFactors);
+            Assert.Equal(new[] { 600.0 }, profile.parameters);
+        }
+
+        [Fact]
+        public void ModbusQualityRegisterHoldsAngleAndSignalQuality()
+        {
+            // 6 = 0110: angle quality in the upper pair, signal quality in the lower pair.
+            Assert.Equal("1", App_DataPage.GetQualityValue("# qos_angle", "6", true));
+            Assert.Equal("2", App_DataPage.GetQualityValue("# qos_signal", "6", true));
+            // Over the text link the quality arrives as it is shown.
+            Assert.Equal("6", App_DataPage.GetQualityValue("# qos_signal", "6", false));
+        }
+
+        [Fact]
+        public void FlowDirectionCodesDependOnTheConnection()
+        {
+            Assert.Equal("Out", App_DataPage.GetDirection(App_SerialInterface.ConnectionType.RS485ModbusConnection, "1"));
+            Assert.Equal("In", App_DataPage.GetDirection(App_SerialInterface.ConnectionType.RS485ModbusConnection, "0"));
+            Assert.Equal("In", App_DataPage.GetDirection(App_SerialInterface.ConnectionType.RS232Connection, "1"));
+            Assert.Equal("Out", App_DataPage.GetDirection(App_SerialInterface.ConnectionType.RS232Connection, "-1"));
+            Assert.Equal("N/A", App_DataPage.GetDirection(App_SerialInterface.ConnectionType.RS232Connection, "0"));
+        }
+
+        [Fact]
+        public void SnrThresholdIsShownInDecibelsAndSentIn256ths()
+        {
+            W_NewSettingsPage_ViewModel vm = new W_NewSettingsPage_ViewModel();
+
+            Assert.Equal(10, vm.GetIntValue("# thld_snr", 2560));
+            Assert.Equal(2560, vm.GetDeviceIntValue("# thld_snr", 10));
+        }
+
+        [Fact]
+        public void IirConstantIsKeptInThousandthsOnlyOverModbus()
+        {
+            WL_NewSettingsPage_ViewModel vm = new WL_NewSettingsPage_ViewModel();
+            Assert.Equal(700, vm.GetIntValue("# IIR_constant", 700));
+
+            vm.IsModbus = true;
+            Assert.Equal(0.7, vm.GetIntValue("# IIR_constant", 700), 6);
+            Assert.Equal(700, vm.GetDeviceIntValue("# IIR_constant", 0.7));
+        }
+
+        [Fact]
+        public void FilterLengthShowsItsTime()
+        {
+            Assert.Equal("25 (2.5 s)", new W_NewSettingsPage_ViewModel().GetIntValueText("# filter_len", 25));
+        }
+    }
+}
