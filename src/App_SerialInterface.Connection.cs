@@ -478,7 +478,9 @@ namespace TalveVio
                     // Only instruments with the second 4-20 mA output list its type in the info.
                     Second420 = reply.Contains("an420Sec");
                     IsConnected = true;
-                    return TryConnectionStatus.InInitialDeviceFound;
+                    // A level and flow radar whose level sensor is unplugged says so in its reply;
+                    // the slot reports that and still adds the device.
+                    return reply.Contains("#LVL_DISCONNECTED") ? TryConnectionStatus.LvlDisconnected : TryConnectionStatus.InInitialDeviceFound;
                 }
                 if (receiveStrings.Any(r => reply.Contains(r)))
                 {
@@ -840,8 +842,16 @@ namespace TalveVio
             return lines;
         }
 
+        /// <summary>
+        /// Sends one command line: the device acts on a line only at its terminator, so a command
+        /// without it (a set string and its value, e.g. "#set_deadzone_min=500") gets it added.
+        /// </summary>
         public void SendString(string text)
         {
+            if (!string.IsNullOrEmpty(Terminator) && !text.EndsWith(Terminator, StringComparison.Ordinal))
+            {
+                text += Terminator;
+            }
             try
             {
                 SerialPort.Write(text);

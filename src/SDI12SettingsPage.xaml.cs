@@ -126,6 +126,12 @@ namespace TalveVio
             mw.WLDischargeUnits.Add("");
             mw.WLTotalizerUnits.Add("");
             mw.WLAreaUnits.Add("");
+            mw.ChecksumCnt.Add(0);
+            mw.CheckChecksum.Add(true);
+            mw.MaxVelocities.Add(2500);
+            mw.Timeout.Add(false);
+            mw.WLUpdateClicked.Add(false);
+            mw.WLDFPExported.Add(false);
 
 
             // List of measurement panels

@@ -735,6 +735,9 @@ namespace TalveVio
             msr.Unit = Unit;
             msr.UUUID = UnitId;
             msr.UUQID = QtyId;
+            // An edited value keeps its measurement ID; SetValue creates one only for a new value.
+            if (insertAt != -1)
+                msr.MSRID = (instrument.Values[insertAt] as ValueDescMeasured)?.MsrID;
             float multiplier = 0;
             float offset = 0;
             string qtyUnit = "";

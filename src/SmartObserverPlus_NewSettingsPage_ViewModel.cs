@@ -1,29 +1,22 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Effects;
 using static TalveVio.App_SettingsPage;
 
 namespace TalveVio
 {
     /// <summary>
-    /// View model of SmartObserverPlus_NewSettingsPage. Init builds one row per device operation,
-    /// battery, ethernet and modem slot setting through App_Setting_ViewModelFactory; the rows
-    /// call back MouseDown and the Set*Value methods, which check the new value and hand it to
-    /// the page's SendNewParameter. The log line (cycle state, sleep countdown, start/stop) is
+    /// View model of SmartObserverPlus_NewSettingsPage: the device operation, battery, ethernet
+    /// and modem slot settings of the logger. The rows, help panel and checks are those of
+    /// App_NewSettingsPage_ViewModel. The log line (cycle state, sleep countdown, start/stop) is
     /// written by SmartObserverPlus_TabsPage. A one second timer keeps the rows, the modem slot
     /// headers and the address rows in step with the values the logger reports.
     /// </summary>
-    public class SmartObserverPlus_NewSettingsPage_ViewModel : INotifyPropertyChanged
+    public class SmartObserverPlus_NewSettingsPage_ViewModel : App_NewSettingsPage_ViewModel
     {
-        private const double TextboxWidth = 245;
-        private const double TextboxWithUnitWidth = 195;
-
         /// <summary>
         /// Integer settings kept in thousandths on the logger (mA, mV), shown with three decimals.
         /// </summary>
@@ -31,31 +24,23 @@ namespace TalveVio
         private static readonly string[] EthernetAddressIds = { "#eth_ip_address:", "#eth_subnet_mask:", "#eth_gateway_address:", "#eth_dns:" };
 
         public SmartObserverPlus_NewSettingsPage SettingsPage { get; private set; }
-        public List<DeviceProperty> Properties { get; set; } = new List<DeviceProperty>();
 
-        public ObservableCollection<App_Setting_ViewModel> DeviceOperationSettings { get; private set; }
-        public ObservableCollection<App_Setting_ViewModel> BatterySettings { get; private set; }
-        public ObservableCollection<App_Setting_ViewModel> EthernetSettings { get; private set; }
-        public ObservableCollection<App_Setting_ViewModel> SlotASettings { get; private set; }
-        public ObservableCollection<App_Setting_ViewModel> SlotBSettings { get; private set; }
+        public ObservableCollection<App_Setting_ViewModel> DeviceOperationSettings => GetGroup(SettingOrDataType.DeviceOperationSetting);
+        public ObservableCollection<App_Setting_ViewModel> BatterySettings => GetGroup(SettingOrDataType.BatterySetting);
+        public ObservableCollection<App_Setting_ViewModel> EthernetSettings => GetGroup(SettingOrDataType.CommunicationInterfacesSetting);
+        public ObservableCollection<App_Setting_ViewModel> SlotASettings => GetGroup(SettingOrDataType.SlotASetting);
+        public ObservableCollection<App_Setting_ViewModel> SlotBSettings => GetGroup(SettingOrDataType.SlotBSetting);
 
-        private bool _deviceOperationExpanded;
-        private bool _batteryExpanded;
-        private bool _ethernetExpanded;
-        private bool _slotAExpanded;
-        private bool _slotBExpanded;
-        public Visibility DeviceOperationVisibility => _deviceOperationExpanded ? Visibility.Visible : Visibility.Collapsed;
-        public Visibility BatteryVisibility => _batteryExpanded ? Visibility.Visible : Visibility.Collapsed;
-        public Visibility EthernetVisibility => _ethernetExpanded ? Visibility.Visible : Visibility.Collapsed;
-        public Visibility SlotAVisibility => _slotAExpanded ? Visibility.Visible : Visibility.Collapsed;
-        public Visibility SlotBVisibility => _slotBExpanded ? Visibility.Visible : Visibility.Collapsed;
-        public string DeviceOperationHeader => GroupHeader(App_LocalizationProvider.GetLocalizedString("t_device_opeartion_settings_btn"), _deviceOperationExpanded);
-        public string BatteryHeader => GroupHeader(App_LocalizationProvider.GetLocalizedString("t_battery_settings_btn"), _batteryExpanded);
-        public string EthernetHeader => GroupHeader(App_LocalizationProvider.GetLocalizedString("t_ethernet_btn"), _ethernetExpanded);
-        public string SlotAHeader => GroupHeader(GetSlotHeader("#slot_a:", "#slot_a_status:", "#slot_a_rssi:", "Modem A"), _slotAExpanded);
-        public string SlotBHeader => GroupHeader(GetSlotHeader("#slot_b:", "#slot_b_status:", "#slot_b_rssi:", "Modem B"), _slotBExpanded);
-        public string UpdateHeader => App_LocalizationProvider.GetLocalizedString("t_update_firmware_btn");
-        public string ExportParamsHeader => App_LocalizationProvider.GetLocalizedString("t_export_params_btn");
+        public Visibility DeviceOperationVisibility => GetGroupVisibility(SettingOrDataType.DeviceOperationSetting);
+        public Visibility BatteryVisibility => GetGroupVisibility(SettingOrDataType.BatterySetting);
+        public Visibility EthernetVisibility => GetGroupVisibility(SettingOrDataType.CommunicationInterfacesSetting);
+        public Visibility SlotAVisibility => GetGroupVisibility(SettingOrDataType.SlotASetting);
+        public Visibility SlotBVisibility => GetGroupVisibility(SettingOrDataType.SlotBSetting);
+        public string DeviceOperationHeader => GetGroupHeader("t_device_opeartion_settings_btn", SettingOrDataType.DeviceOperationSetting);
+        public string BatteryHeader => GetGroupHeader("t_battery_settings_btn", SettingOrDataType.BatterySetting);
+        public string EthernetHeader => GetGroupHeader("t_ethernet_btn", SettingOrDataType.CommunicationInterfacesSetting);
+        public string SlotAHeader => GetGroupHeaderText(GetSlotHeader("#slot_a:", "#slot_a_status:", "#slot_a_rssi:", "Modem A"), SettingOrDataType.SlotASetting);
+        public string SlotBHeader => GetGroupHeaderText(GetSlotHeader("#slot_b:", "#slot_b_status:", "#slot_b_rssi:", "Modem B"), SettingOrDataType.SlotBSetting);
 
         private Visibility _slotAButtonVisibility = Visibility.Visible;
         private Visibility _slotBButtonVisibility = Visibility.Visible;
@@ -80,32 +65,12 @@ namespace TalveVio
         public object StartStopContent { get => _startStopContent; set { _startStopContent = value; OnPropertyChanged(nameof(StartStopContent)); } }
         public bool StartStopEnabled { get => _startStopEnabled; set { _startStopEnabled = value; OnPropertyChanged(nameof(StartStopEnabled)); } }
 
-        // Help panel of the selected row
-        private App_Setting_ViewModel _activeRow;
-        private string _selectedPropertyName = "";
-        private string _selectedPropertyDescription = "";
-        private object _helpContent;
-        private bool _rowSelected;
-        public string SelectedPropertyName { get => _selectedPropertyName; set { _selectedPropertyName = value; OnPropertyChanged(nameof(SelectedPropertyName)); } }
-        public string SelectedPropertyDescription { get => _selectedPropertyDescription; set { _selectedPropertyDescription = value; OnPropertyChanged(nameof(SelectedPropertyDescription)); } }
-        public object HelpContent { get => _helpContent; set { _helpContent = value; OnPropertyChanged(nameof(HelpContent)); } }
-        public Visibility NAVisibility => _rowSelected ? Visibility.Collapsed : Visibility.Visible;
-        public string NAText => App_LocalizationProvider.GetLocalizedString("t_not_available");
-        public SolidColorBrush DescriptionBackground => _rowSelected ? HighlightBrush : BackgroundBrush;
-
-        private SolidColorBrush _backgroundBrush;
-        private SolidColorBrush _highlightBrush;
-        public SolidColorBrush BackgroundBrush => _backgroundBrush ?? (_backgroundBrush = new SolidColorBrush(Color.FromArgb(255, 19, 37, 67)));
-        public SolidColorBrush HighlightBrush => _highlightBrush ?? (_highlightBrush = new SolidColorBrush(Color.FromArgb(255, 39, 59, 93)));
-
         public ICommand ToggleDeviceOperationCommand { get; }
         public ICommand ToggleBatteryCommand { get; }
         public ICommand ToggleEthernetCommand { get; }
         public ICommand ToggleSlotACommand { get; }
         public ICommand ToggleSlotBCommand { get; }
         public ICommand StartStopCommand { get; }
-        public ICommand UpdateCommand { get; }
-        public ICommand ExportParamsCommand { get; }
 
         /// <summary>
         /// Values last seen from the logger, to tell which rows the logger changed.
@@ -115,14 +80,12 @@ namespace TalveVio
 
         public SmartObserverPlus_NewSettingsPage_ViewModel()
         {
-            ToggleDeviceOperationCommand = new RelayCommand(_ => ToggleGroup(DeviceOperationSettings, ref _deviceOperationExpanded));
-            ToggleBatteryCommand = new RelayCommand(_ => ToggleGroup(BatterySettings, ref _batteryExpanded));
-            ToggleEthernetCommand = new RelayCommand(_ => ToggleGroup(EthernetSettings, ref _ethernetExpanded));
-            ToggleSlotACommand = new RelayCommand(_ => ToggleGroup(SlotASettings, ref _slotAExpanded));
-            ToggleSlotBCommand = new RelayCommand(_ => ToggleGroup(SlotBSettings, ref _slotBExpanded));
+            ToggleDeviceOperationCommand = new RelayCommand(_ => ToggleGroup(SettingOrDataType.DeviceOperationSetting));
+            ToggleBatteryCommand = new RelayCommand(_ => ToggleGroup(SettingOrDataType.BatterySetting));
+            ToggleEthernetCommand = new RelayCommand(_ => ToggleGroup(SettingOrDataType.CommunicationInterfacesSetting));
+            ToggleSlotACommand = new RelayCommand(_ => ToggleGroup(SettingOrDataType.SlotASetting));
+            ToggleSlotBCommand = new RelayCommand(_ => ToggleGroup(SettingOrDataType.SlotBSetting));
             StartStopCommand = new RelayCommand(_ => StartStop());
-            UpdateCommand = new RelayCommand(_ => UpdateFirmware());
-            ExportParamsCommand = new RelayCommand(_ => ExportParameters());
         }
 
         #region Init, Refresh, localization
@@ -132,24 +95,7 @@ namespace TalveVio
             SettingsPage = settingsPage;
             Properties = properties;
 
-            DeviceOperationSettings = new ObservableCollection<App_Setting_ViewModel>();
-            BatterySettings = new ObservableCollection<App_Setting_ViewModel>();
-            EthernetSettings = new ObservableCollection<App_Setting_ViewModel>();
-            SlotASettings = new ObservableCollection<App_Setting_ViewModel>();
-            SlotBSettings = new ObservableCollection<App_Setting_ViewModel>();
-
-            foreach (DeviceProperty dP in Properties)
-            {
-                ObservableCollection<App_Setting_ViewModel> group = GetGroup(dP.GetSettingOrDataType());
-                if (group == null)
-                    continue;
-
-                App_Setting_ViewModel row = App_Setting_ViewModelFactory.Create(dP, this);
-                if (row == null)
-                    continue;
-                group.Add(row);
-                _shownValues[dP.GetIdentification()] = dP.GetValueString();
-            }
+            BuildRows();
 
             // The play icon until the logger reports its cycle.
             StartStopContent = settingsPage.GetContent(true);
@@ -169,45 +115,37 @@ namespace TalveVio
             _timer.Enabled = true;
         }
 
-        /// <summary>
-        /// Reads every row back from its device property and hides its Set button.
-        /// </summary>
-        public void Refresh()
-        {
-            if (DeviceOperationSettings == null)
-                return;
+        protected override SettingOrDataType[] GroupTypes { get; } = { SettingOrDataType.DeviceOperationSetting, SettingOrDataType.BatterySetting, SettingOrDataType.CommunicationInterfacesSetting, SettingOrDataType.SlotASetting, SettingOrDataType.SlotBSetting };
 
-            Application.Current.Dispatcher.Invoke(() =>
-            {
-                foreach (App_Setting_ViewModel row in AllRows())
-                {
-                    DeviceProperty dP = FindProperty(row.Id);
-                    if (dP != null)
-                        ResetRow(row, dP);
-                }
-                SetRowVisibilities();
-                RefreshHeaders();
-            });
+        protected override App_Setting_ViewModel CreateRow(DeviceProperty dP) => App_Setting_ViewModelFactory.Create(dP, this);
+        protected override bool SendNewParameter(string param, DeviceProperty dP) => SettingsPage.SendNewParameter(param, dP);
+        protected override object GetHelpContent(string id) => SettingsPage.GetHelpContent(id);
+
+        protected override void OnRowCreated(App_Setting_ViewModel row, DeviceProperty dP)
+        {
+            _shownValues[dP.GetIdentification()] = dP.GetValueString();
         }
 
-        public void RefreshLocalization()
+        protected override void OnRefreshed()
         {
-            if (DeviceOperationSettings != null)
-            {
-                foreach (App_Setting_ViewModel row in AllRows())
-                {
-                    DeviceProperty dP = FindProperty(row.Id);
-                    row.Name = dP != null ? GetName(dP, dP.GetValueString()) : App_LocalizationProvider.GetLocalizedString(row.NameKey);
-                    row.Description = App_LocalizationProvider.GetLocalizedString(row.DescKey);
-                }
-            }
-            if (_activeRow != null)
-                ShowHelp(_activeRow);
-
+            SetRowVisibilities();
             RefreshHeaders();
-            OnPropertyChanged(nameof(UpdateHeader));
-            OnPropertyChanged(nameof(ExportParamsHeader));
-            OnPropertyChanged(nameof(NAText));
+        }
+
+        protected override string GetRowName(App_Setting_ViewModel row)
+        {
+            DeviceProperty dP = FindProperty(row.Id);
+            return dP != null ? GetName(dP, dP.GetValueString()) : base.GetRowName(row);
+        }
+
+        protected override void OnGroupsChanged()
+        {
+            OnPropertyChanged(nameof(DeviceOperationVisibility));
+            OnPropertyChanged(nameof(BatteryVisibility));
+            OnPropertyChanged(nameof(EthernetVisibility));
+            OnPropertyChanged(nameof(SlotAVisibility));
+            OnPropertyChanged(nameof(SlotBVisibility));
+            RefreshHeaders();
         }
 
         /// <summary>
@@ -277,7 +215,7 @@ namespace TalveVio
         /// decimals ("12.500"), temperature and humidity with one, the battery current without
         /// its sign (the name tells the direction).
         /// </summary>
-        public string GetValueText(string id, string value)
+        public override string GetValueText(string id, string value)
         {
             if (value == null)
                 return "";
@@ -294,43 +232,6 @@ namespace TalveVio
                 return value.Replace("-", "");
             }
             return value;
-        }
-
-        public string GetUnit(string id)
-        {
-            DeviceProperty dP = FindProperty(id);
-            if (dP == null)
-                return "";
-
-            switch (dP.GetUnitDisplayed())
-            {
-                case UnitDisplayed.CurrentUnitDisplayed:
-                    return "[A]";
-                case UnitDisplayed.VoltageUnitDisplayed:
-                    return "[V]";
-                case UnitDisplayed.TemperatureUnitDisplayed:
-                    return "[°C]";
-                case UnitDisplayed.MinutesDisplayed:
-                    return "[min]";
-                case UnitDisplayed.PercentageDisplayed:
-                    return "[%]";
-                case UnitDisplayed.BatteryChargeUnitDisplayed:
-                    return "[mAh]";
-                case UnitDisplayed.FileSizeUnitDisplayed:
-                    return "[kB]";
-                default:
-                    return "";
-            }
-        }
-
-        public Visibility GetVisibility(string id)
-        {
-            return GetUnit(id) != "" ? Visibility.Visible : Visibility.Collapsed;
-        }
-
-        public double GetWidth(string id)
-        {
-            return GetUnit(id) != "" ? TextboxWithUnitWidth : TextboxWidth;
         }
 
         /// <summary>
@@ -363,27 +264,6 @@ namespace TalveVio
         }
 
         /// <summary>
-        /// Only merged boundaries are checked, both limits inclusive.
-        /// </summary>
-        public bool CheckBoundary(DeviceProperty dP, string param)
-        {
-            if (dP.GetBoundaryType() != BoundriesList.MergedBoundry)
-                return true;
-
-            if (dP.GetValueType() == typeof(int))
-            {
-                if (dP.TryGetMinMaxMergedValues(out int min, out int max) && int.TryParse(param, out int value))
-                    return value >= min && value <= max;
-            }
-            else if (dP.GetValueType() == typeof(double))
-            {
-                if (dP.TryGetMinMaxMergedValues(out double min, out double max) && App_RegexFloatMatch.IsFloat(param, out double value))
-                    return value >= min && value <= max;
-            }
-            return true;
-        }
-
-        /// <summary>
         /// Text typed in a thousandths setting ("12.5") as the integer the logger takes ("12500");
         /// other settings are sent as typed. Null when a thousandths text is not a number.
         /// </summary>
@@ -402,34 +282,16 @@ namespace TalveVio
 
         #region Row callbacks (commands built by App_Setting_ViewModelFactory)
 
-        public void MouseDown(App_Setting_ViewModel vm)
-        {
-            if (vm == _activeRow || CheckPendingRows(vm))
-            {
-                ShowHelp(vm);
-            }
-        }
-
-        public void SetComboboxValue(App_SettingWithCombobox_ViewModel vm, DeviceProperty dP, string selectedOption)
+        public override void SetComboboxValue(App_SettingWithCombobox_ViewModel vm, DeviceProperty dP, string selectedOption)
         {
             if (selectedOption == null)
                 return;
 
-            if (SettingsPage.SendNewParameter(selectedOption, dP))
+            if (Send(vm, selectedOption, dP))
             {
-                vm.ButtonVisibility = Visibility.Collapsed;
                 _shownValues.Remove(dP.GetIdentification());
                 SetRowVisibilities();
                 RefreshHeaders();
-            }
-        }
-
-        public void SetScrollbarValue(App_SettingWithScollbar_ViewModel vm, DeviceProperty dP, double value)
-        {
-            string param = dP.GetValueType() == typeof(int) ? Convert.ToInt32(value).ToString() : value.ToString();
-            if (SettingsPage.SendNewParameter(param, dP))
-            {
-                vm.ButtonVisibility = Visibility.Collapsed;
             }
         }
 
@@ -439,30 +301,28 @@ namespace TalveVio
         /// for correction. Moving the scan interval to or above the accumulation period (or the
         /// other way round) is sent with a warning.
         /// </summary>
-        public void SetTextBoxValue(App_SettingWithTextbox_ViewModel vm, DeviceProperty dP, string text)
+        public override void SetTextBoxValue(App_SettingWithTextbox_ViewModel vm, DeviceProperty dP, string text)
         {
             string id = dP.GetIdentification();
             if (string.IsNullOrEmpty(text))
             {
-                ShowMessage(App_LocalizationProvider.GetLocalizedString("t_no_input_value"));
-                ResetRow(vm, dP);
+                RefuseText("t_no_input_value", vm, dP);
                 return;
             }
             string param = GetValueToSend(id, text);
             if (param == null)
             {
-                ShowMessage(App_LocalizationProvider.GetLocalizedString("t_value_must_be_number"));
+                RefuseText("t_value_must_be_number");
                 return;
             }
             if (dP.GetValueType() == typeof(int) && !int.TryParse(param, out _))
             {
-                ShowMessage(App_LocalizationProvider.GetLocalizedString("t_input_value_must_be_int"));
-                ResetRow(vm, dP);
+                RefuseText("t_input_value_must_be_int", vm, dP);
                 return;
             }
             if (!CheckBoundary(dP, param))
             {
-                ShowMessage(App_LocalizationProvider.GetLocalizedString("t_value_out_of_bounds"));
+                RefuseText("t_value_out_of_bounds");
                 return;
             }
 
@@ -470,9 +330,8 @@ namespace TalveVio
             if (dP.GetValueType() == typeof(int))
                 dP.GetValue(out lastValue);
 
-            if (SettingsPage.SendNewParameter(param, dP))
+            if (Send(vm, param, dP))
             {
-                vm.ButtonVisibility = Visibility.Collapsed;
                 vm.FontWeight = FontWeights.Bold;
 
                 if (dP.GetValueType() == typeof(int) && int.TryParse(param, out int newValue))
@@ -507,85 +366,12 @@ namespace TalveVio
             return null;
         }
 
-        #endregion
-
-        #region Checks before leaving the page
-
-        public bool CheckAllSettings()
+        /// <summary>
+        /// The clock row keeps its Set button, so it holds no edit to check.
+        /// </summary>
+        protected override bool KeepsButton(App_Setting_ViewModel row)
         {
-            return CheckPendingRows(null);
-        }
-
-        private bool CheckPendingRows(App_Setting_ViewModel except)
-        {
-            if (DeviceOperationSettings == null)
-                return true;
-
-            foreach (App_Setting_ViewModel row in AllRows())
-            {
-                if (row == except || row is App_SettingWithSystemTime_ViewModel)
-                    continue;
-
-                if (row.ButtonVisibility == Visibility.Visible)
-                {
-                    mw.Effect = new BlurEffect();
-                    App_MessageBoxWindow.MessageBoxResult result = App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_setting_not_changed"), App_MessageBoxWindow.MessageBoxButton.DiscardKeep);
-                    mw.Effect = null;
-                    mw.Activate();
-                    if (result != App_MessageBoxWindow.MessageBoxResult.Discard)
-                    {
-                        ShowHelp(row);
-                        return false;
-                    }
-                    DeviceProperty dP = FindProperty(row.Id);
-                    if (dP != null)
-                        ResetRow(row, dP);
-                    row.ButtonVisibility = Visibility.Collapsed;
-                }
-                if (row == _activeRow)
-                {
-                    ClearHelp();
-                }
-            }
-            return true;
-        }
-
-        private bool ToggleGroup(ObservableCollection<App_Setting_ViewModel> group, ref bool expanded)
-        {
-            if (group == null)
-                return false;
-            if (expanded)
-            {
-                if (!CheckGroup(group))
-                    return false;
-                expanded = false;
-            }
-            else
-            {
-                expanded = true;
-            }
-            OnPropertyChanged(nameof(DeviceOperationVisibility));
-            OnPropertyChanged(nameof(BatteryVisibility));
-            OnPropertyChanged(nameof(EthernetVisibility));
-            OnPropertyChanged(nameof(SlotAVisibility));
-            OnPropertyChanged(nameof(SlotBVisibility));
-            RefreshHeaders();
-            return true;
-        }
-
-        private bool CheckGroup(ObservableCollection<App_Setting_ViewModel> group)
-        {
-            foreach (App_Setting_ViewModel row in group)
-            {
-                if (row.ButtonVisibility == Visibility.Visible && !(row is App_SettingWithSystemTime_ViewModel))
-                    return CheckPendingRows(null);
-            }
-            foreach (App_Setting_ViewModel row in group)
-            {
-                if (row == _activeRow)
-                    ClearHelp();
-            }
-            return true;
+            return row is App_SettingWithSystemTime_ViewModel;
         }
 
         #endregion
@@ -609,7 +395,7 @@ namespace TalveVio
             }
         }
 
-        private void UpdateFirmware()
+        protected override void UpdateFirmware()
         {
             if (_timer != null)
                 _timer.Elapsed -= OnTimedEvent;
@@ -620,29 +406,16 @@ namespace TalveVio
         /// Writes the firmware and every setting of the five groups to a text file chosen by the
         /// user.
         /// </summary>
-        private void ExportParameters()
+        protected override void ExportParameters()
         {
-            Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog
-            {
-                Filter = "Text file (*.txt)|*.txt",
-                FileName = "SmartObserverPlus_parameters.txt"
-            };
-            if (dialog.ShowDialog() != true)
-                return;
-
             try
             {
-                using (StreamWriter writer = new StreamWriter(dialog.FileName))
-                {
-                    writer.WriteLine("SmartObserverPlus");
-                    writer.WriteLine("FW: " + SettingsPage.SerialInterface.FWVersion);
-                    WriteGroup(writer, App_LocalizationProvider.GetLocalizedString("t_device_opeartion_settings_btn"), DeviceOperationSettings);
-                    WriteGroup(writer, App_LocalizationProvider.GetLocalizedString("t_battery_settings_btn"), BatterySettings);
-                    WriteGroup(writer, App_LocalizationProvider.GetLocalizedString("t_ethernet_btn"), EthernetSettings);
-                    WriteGroup(writer, "Modem A", SlotASettings);
-                    WriteGroup(writer, "Modem B", SlotBSettings);
-                }
-                ShowMessage(App_LocalizationProvider.GetLocalizedString("t_exported_successfully"));
+                WriteParameters("SmartObserverPlus", SettingsPage.SerialInterface.FWVersion,
+                    (App_LocalizationProvider.GetLocalizedString("t_device_opeartion_settings_btn"), DeviceOperationSettings),
+                    (App_LocalizationProvider.GetLocalizedString("t_battery_settings_btn"), BatterySettings),
+                    (App_LocalizationProvider.GetLocalizedString("t_ethernet_btn"), EthernetSettings),
+                    ("Modem A", SlotASettings),
+                    ("Modem B", SlotBSettings));
             }
             catch (IOException)
             {
@@ -650,35 +423,16 @@ namespace TalveVio
             }
         }
 
-        private void WriteGroup(StreamWriter writer, string title, ObservableCollection<App_Setting_ViewModel> group)
+        protected override string GetExportValue(App_Setting_ViewModel row)
         {
-            writer.WriteLine("\n" + title + "\n");
-            foreach (App_Setting_ViewModel row in group)
-            {
-                string value = "";
-                if (row is App_SettingWithCombobox_ViewModel combobox)
-                    value = combobox.SelectedOption;
-                else if (row is App_SettingWithScollbar_ViewModel scrollbar)
-                    value = scrollbar.ValueText;
-                else if (row is App_SettingWithTextbox_ViewModel textbox)
-                    value = textbox.Text;
-                else if (row is App_SettingWithSystemTime_ViewModel time)
-                    value = time.Text;
-                string unit = row.Unit != null && row.Unit != "" ? " " + row.Unit : "";
-                writer.WriteLine("\t" + row.Name + ": " + value + unit);
-            }
+            if (row is App_SettingWithSystemTime_ViewModel time)
+                return time.Text;
+            return base.GetExportValue(row);
         }
 
         #endregion
 
         #region Helpers
-
-        private App_MainWindow mw => (App_MainWindow)Application.Current.MainWindow;
-
-        private string GroupHeader(string text, bool expanded)
-        {
-            return (expanded ? " ⮜  " : " ⮞  ") + text;
-        }
 
         private void RefreshHeaders()
         {
@@ -790,128 +544,25 @@ namespace TalveVio
             }
         }
 
-        private ObservableCollection<App_Setting_ViewModel> GetGroup(SettingOrDataType type)
-        {
-            switch (type)
-            {
-                case SettingOrDataType.DeviceOperationSetting:
-                    return DeviceOperationSettings;
-                case SettingOrDataType.BatterySetting:
-                    return BatterySettings;
-                case SettingOrDataType.CommunicationInterfacesSetting:
-                    return EthernetSettings;
-                case SettingOrDataType.SlotASetting:
-                    return SlotASettings;
-                case SettingOrDataType.SlotBSetting:
-                    return SlotBSettings;
-                default:
-                    return null;
-            }
-        }
-
-        private IEnumerable<App_Setting_ViewModel> AllRows()
-        {
-            foreach (App_Setting_ViewModel row in DeviceOperationSettings) yield return row;
-            foreach (App_Setting_ViewModel row in BatterySettings) yield return row;
-            foreach (App_Setting_ViewModel row in EthernetSettings) yield return row;
-            foreach (App_Setting_ViewModel row in SlotASettings) yield return row;
-            foreach (App_Setting_ViewModel row in SlotBSettings) yield return row;
-        }
-
-        private DeviceProperty FindProperty(string id)
-        {
-            if (Properties == null)
-                return null;
-            foreach (DeviceProperty dP in Properties)
-            {
-                if (dP.GetIdentification() == id)
-                    return dP;
-            }
-            return null;
-        }
-
         /// <summary>
-        /// Puts the logger value back into a row and hides its Set button (the clock row keeps
-        /// its button).
+        /// Puts the logger value back into a row and hides its Set button; a text row also takes
+        /// the name that fits the value. The clock row keeps its button.
         /// </summary>
-        private void ResetRow(App_Setting_ViewModel row, DeviceProperty dP)
+        protected override void ResetRow(App_Setting_ViewModel row, DeviceProperty dP)
         {
-            string id = dP.GetIdentification();
-            if (row is App_SettingWithCombobox_ViewModel combobox)
-            {
-                if (dP.TryGetValueDescription(dP.GetValueString(), out string selected))
-                    combobox.SelectedOption = selected;
-            }
-            else if (row is App_SettingWithScollbar_ViewModel scrollbar)
-            {
-                if (dP.GetValueType() == typeof(int) && dP.GetValue(out int intValue))
-                {
-                    scrollbar.Value = intValue;
-                    scrollbar.ValueText = intValue.ToString();
-                }
-                else if (dP.GetValueType() == typeof(double) && dP.GetValue(out double doubleValue))
-                {
-                    scrollbar.Value = doubleValue;
-                }
-            }
-            else if (row is App_SettingWithTextbox_ViewModel textbox)
-            {
-                string value = dP.GetValueString();
-                textbox.Name = GetName(dP, value);
-                textbox.Text = GetValueText(id, value);
-                textbox.Unit = GetUnit(id);
-                textbox.FontWeight = FontWeights.Bold;
-            }
-            else if (row is App_SettingWithSystemTime_ViewModel time)
+            if (row is App_SettingWithSystemTime_ViewModel time)
             {
                 time.Text = FormatTime(dP.GetValueString());
                 return;
             }
-            row.ButtonVisibility = Visibility.Collapsed;
-        }
-
-        private void ShowHelp(App_Setting_ViewModel vm)
-        {
-            foreach (App_Setting_ViewModel row in AllRows())
+            base.ResetRow(row, dP);
+            if (row is App_SettingWithTextbox_ViewModel textbox)
             {
-                row.Background = row == vm ? HighlightBrush : BackgroundBrush;
+                textbox.Name = GetName(dP, dP.GetValueString());
+                textbox.FontWeight = FontWeights.Bold;
             }
-            _activeRow = vm;
-            _rowSelected = true;
-            SelectedPropertyName = vm.Name;
-            SelectedPropertyDescription = vm.Description;
-            HelpContent = SettingsPage.GetHelpContent(vm.Id);
-            OnPropertyChanged(nameof(NAVisibility));
-            OnPropertyChanged(nameof(DescriptionBackground));
-        }
-
-        private void ClearHelp()
-        {
-            if (_activeRow != null)
-                _activeRow.Background = BackgroundBrush;
-            _activeRow = null;
-            _rowSelected = false;
-            SelectedPropertyName = "";
-            SelectedPropertyDescription = "";
-            HelpContent = null;
-            OnPropertyChanged(nameof(NAVisibility));
-            OnPropertyChanged(nameof(DescriptionBackground));
-        }
-
-        private void ShowMessage(string text)
-        {
-            mw.Effect = new BlurEffect();
-            App_MessageBoxWindow.Show("", text, App_MessageBoxWindow.MessageBoxButton.OK);
-            mw.Effect = null;
-            mw.Activate();
         }
 
         #endregion
-
-        public event PropertyChangedEventHandler PropertyChanged;
-        protected void OnPropertyChanged(string name)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
-        }
     }
 }

@@ -767,202 +767,11 @@ public abstract class ValueDesc
 // stored in the instrument's CBOR config as a map whose keys are the property names. Fields that
 // older configurations may lack fall back to a default when their key is missing.
 
-public class ValueDescSdi12 : ValueDesc
-{
-    public string Name { get; set; } = "";
-    public string Unit { get; set; } = "";
-    public string UUUID { get; set; } = "";
-    public string UUQID { get; set; } = "";
-    public string MsrID { get; set; } = "";
-    public string Command { get; set; } = "";
-    public bool Crc { get; set; }
-    public int Field { get; set; }
-    public bool UnitConversion { get; set; }
-    public float Multiplier { get; set; } = 1f;
-    public float Offset { get; set; }
-
-    public override CBORObject ToCbor()
-    {
-        var cborMap = ValueDescCbor.NewMap(Name, Unit, UUUID, UUQID, MsrID);
-        cborMap.Add("Command", Command);
-        cborMap.Add("Crc", Crc);
-        cborMap.Add("Field", Field);
-        cborMap.Add("UnitConversion", UnitConversion);
-        cborMap.Add("Multiplier", Multiplier);
-        cborMap.Add("Offset", Offset);
-        return cborMap;
-    }
-
-    public override void FromCbor(CBORObject obj)
-    {
-        Name = ValueDescCbor.GetString(obj, "Name");
-        Unit = ValueDescCbor.GetString(obj, "Unit");
-        UUUID = ValueDescCbor.GetString(obj, "UUUID");
-        UUQID = ValueDescCbor.GetString(obj, "UUQID");
-        MsrID = ValueDescCbor.GetString(obj, "MsrID");
-        Command = ValueDescCbor.GetString(obj, "Command");
-        Crc = ValueDescCbor.GetBool(obj, "Crc");
-        Field = ValueDescCbor.GetInt(obj, "Field");
-        UnitConversion = ValueDescCbor.GetBool(obj, "UnitConversion");
-        Multiplier = ValueDescCbor.GetFloat(obj, "Multiplier", 1f);
-        Offset = ValueDescCbor.GetFloat(obj, "Offset", 0f);
-    }
-
-    public override void Set(ValueParams valueParams, bool createNewMsrId)
-    {
-        Name = valueParams.Name;
-        Unit = valueParams.Unit;
-        UUUID = valueParams.UUUID;
-        UUQID = valueParams.UUQID;
-        MsrID = createNewMsrId ? CreateMsrId() : valueParams.MSRID;
-        Command = valueParams.Command;
-        Crc = valueParams.Crc;
-        Field = valueParams.Field;
-        UnitConversion = valueParams.UnitConversion;
-        Multiplier = valueParams.Multiplier;
-        Offset = valueParams.Offset;
-    }
-}
-
-public class ValueDescModbus : ValueDesc
-{
-    public string Name { get; set; } = "";
-    public string Unit { get; set; } = "";
-    public string UUUID { get; set; } = "";
-    public string UUQID { get; set; } = "";
-    public string MsrID { get; set; } = "";
-    public RegType RegType { get; set; }
-    public int RegAddress { get; set; }
-    public DataType DataType { get; set; }
-    public bool UnitConversion { get; set; }
-    public float Multiplier { get; set; } = 1f;
-    public float Offset { get; set; }
-
-    public override CBORObject ToCbor()
-    {
-        var cborMap = ValueDescCbor.NewMap(Name, Unit, UUUID, UUQID, MsrID);
-        cborMap.Add("RegType", (int)RegType);
-        cborMap.Add("RegAddress", RegAddress);
-        cborMap.Add("DataType", (int)DataType);
-        cborMap.Add("UnitConversion", UnitConversion);
-        cborMap.Add("Multiplier", Multiplier);
-        cborMap.Add("Offset", Offset);
-        return cborMap;
-    }
-
-    public override void FromCbor(CBORObject obj)
-    {
-        Name = ValueDescCbor.GetString(obj, "Name");
-        Unit = ValueDescCbor.GetString(obj, "Unit");
-        UUUID = ValueDescCbor.GetString(obj, "UUUID");
-        UUQID = ValueDescCbor.GetString(obj, "UUQID");
-        MsrID = ValueDescCbor.GetString(obj, "MsrID");
-        RegType = (RegType)ValueDescCbor.GetInt(obj, "RegType");
-        RegAddress = ValueDescCbor.GetInt(obj, "RegAddress");
-        DataType = (DataType)ValueDescCbor.GetInt(obj, "DataType");
-        UnitConversion = ValueDescCbor.GetBool(obj, "UnitConversion");
-        Multiplier = ValueDescCbor.GetFloat(obj, "Multiplier", 1f);
-        Offset = ValueDescCbor.GetFloat(obj, "Offset", 0f);
-    }
-
-    public override void Set(ValueParams valueParams, bool createNewMsrId)
-    {
-        Name = valueParams.Name;
-        Unit = valueParams.Unit;
-        UUUID = valueParams.UUUID;
-        UUQID = valueParams.UUQID;
-        MsrID = createNewMsrId ? CreateMsrId() : valueParams.MSRID;
-        RegType = (RegType)valueParams.RegType;
-        RegAddress = valueParams.RegAddress;
-        DataType = (DataType)valueParams.DataType;
-        UnitConversion = valueParams.UnitConversion;
-        Multiplier = valueParams.Multiplier;
-        Offset = valueParams.Offset;
-    }
-}
-
-public class ValueDescAnalogIn : ValueDesc
-{
-    public string Name { get; set; } = "";
-    public string Unit { get; set; } = "";
-    public string UUUID { get; set; } = "";
-    public string UUQID { get; set; } = "";
-    public string MsrID { get; set; } = "";
-    public float Multiplier { get; set; } = 1f;
-    public float Offset { get; set; }
-
-    public override CBORObject ToCbor()
-    {
-        var cborMap = ValueDescCbor.NewMap(Name, Unit, UUUID, UUQID, MsrID);
-        cborMap.Add("Multiplier", Multiplier);
-        cborMap.Add("Offset", Offset);
-        return cborMap;
-    }
-
-    public override void FromCbor(CBORObject obj)
-    {
-        Name = ValueDescCbor.GetString(obj, "Name");
-        Unit = ValueDescCbor.GetString(obj, "Unit");
-        UUUID = ValueDescCbor.GetString(obj, "UUUID");
-        UUQID = ValueDescCbor.GetString(obj, "UUQID");
-        MsrID = ValueDescCbor.GetString(obj, "MsrID");
-        Multiplier = ValueDescCbor.GetFloat(obj, "Multiplier", 1f);
-        Offset = ValueDescCbor.GetFloat(obj, "Offset", 0f);
-    }
-
-    public override void Set(ValueParams valueParams, bool createNewMsrId)
-    {
-        Name = valueParams.Name;
-        Unit = valueParams.Unit;
-        UUUID = valueParams.UUUID;
-        UUQID = valueParams.UUQID;
-        MsrID = createNewMsrId ? CreateMsrId() : valueParams.MSRID;
-        Multiplier = valueParams.Multiplier;
-        Offset = valueParams.Offset;
-    }
-}
-
-public class ValueDescDigitalIn : ValueDesc
-{
-    public string Name { get; set; } = "";
-    public string Unit { get; set; } = "";
-    public string UUUID { get; set; } = "";
-    public string UUQID { get; set; } = "";
-    public string MsrID { get; set; } = "";
-    public float Multiplier { get; set; } = 1f;
-
-    public override CBORObject ToCbor()
-    {
-        var cborMap = ValueDescCbor.NewMap(Name, Unit, UUUID, UUQID, MsrID);
-        cborMap.Add("Multiplier", Multiplier);
-        return cborMap;
-    }
-
-    public override void FromCbor(CBORObject obj)
-    {
-        Name = ValueDescCbor.GetString(obj, "Name");
-        Unit = ValueDescCbor.GetString(obj, "Unit");
-        UUUID = ValueDescCbor.GetString(obj, "UUUID");
-        UUQID = ValueDescCbor.GetString(obj, "UUQID");
-        MsrID = ValueDescCbor.GetString(obj, "MsrID");
-        Multiplier = ValueDescCbor.GetFloat(obj, "Multiplier", 1f);
-    }
-
-    public override void Set(ValueParams valueParams, bool createNewMsrId)
-    {
-        Name = valueParams.Name;
-        Unit = valueParams.Unit;
-        UUUID = valueParams.UUUID;
-        UUQID = valueParams.UUQID;
-        MsrID = createNewMsrId ? CreateMsrId() : valueParams.MSRID;
-        Multiplier = valueParams.Multiplier;
-    }
-}
-
 /// <summary>
-/// A value that a proprietary instrument reports by itself: only its name and unit are kept.
+/// The name, unit and quantity/unit IDs that every kind of value has; the subclasses add their
+/// own keys after these.
 /// </summary>
-public class ValueDescProprietary : ValueDesc
+public abstract class ValueDescNamed : ValueDesc
 {
     public string Name { get; set; } = "";
     public string Unit { get; set; } = "";
@@ -996,20 +805,182 @@ public class ValueDescProprietary : ValueDesc
     }
 }
 
-internal static class ValueDescCbor
+/// <summary>
+/// A value the logger measures itself, identified by its measurement ID.
+/// </summary>
+public abstract class ValueDescMeasured : ValueDescNamed
 {
-    /// <summary>The keys every measured value has; a null text is stored as "".</summary>
-    public static CBORObject NewMap(string name, string unit, string uuuid, string uuqid, string msrId)
+    public string MsrID { get; set; } = "";
+
+    public override CBORObject ToCbor()
     {
-        var cborMap = CBORObject.NewMap();
-        cborMap.Add("Name", name ?? "");
-        cborMap.Add("Unit", unit ?? "");
-        cborMap.Add("UUUID", uuuid ?? "");
-        cborMap.Add("UUQID", uuqid ?? "");
-        cborMap.Add("MsrID", msrId ?? "");
+        var cborMap = base.ToCbor();
+        cborMap.Add("MsrID", MsrID ?? "");
         return cborMap;
     }
 
+    public override void FromCbor(CBORObject obj)
+    {
+        base.FromCbor(obj);
+        MsrID = ValueDescCbor.GetString(obj, "MsrID");
+    }
+
+    public override void Set(ValueParams valueParams, bool createNewMsrId)
+    {
+        base.Set(valueParams, createNewMsrId);
+        MsrID = createNewMsrId ? CreateMsrId() : valueParams.MSRID;
+    }
+}
+
+public class ValueDescSdi12 : ValueDescMeasured
+{
+    public string Command { get; set; } = "";
+    public bool Crc { get; set; }
+    public int Field { get; set; }
+    public bool UnitConversion { get; set; }
+    public float Multiplier { get; set; } = 1f;
+    public float Offset { get; set; }
+
+    public override CBORObject ToCbor()
+    {
+        var cborMap = base.ToCbor();
+        cborMap.Add("Command", Command);
+        cborMap.Add("Crc", Crc);
+        cborMap.Add("Field", Field);
+        cborMap.Add("UnitConversion", UnitConversion);
+        cborMap.Add("Multiplier", Multiplier);
+        cborMap.Add("Offset", Offset);
+        return cborMap;
+    }
+
+    public override void FromCbor(CBORObject obj)
+    {
+        base.FromCbor(obj);
+        Command = ValueDescCbor.GetString(obj, "Command");
+        Crc = ValueDescCbor.GetBool(obj, "Crc");
+        Field = ValueDescCbor.GetInt(obj, "Field");
+        UnitConversion = ValueDescCbor.GetBool(obj, "UnitConversion");
+        Multiplier = ValueDescCbor.GetFloat(obj, "Multiplier", 1f);
+        Offset = ValueDescCbor.GetFloat(obj, "Offset", 0f);
+    }
+
+    public override void Set(ValueParams valueParams, bool createNewMsrId)
+    {
+        base.Set(valueParams, createNewMsrId);
+        Command = valueParams.Command;
+        Crc = valueParams.Crc;
+        Field = valueParams.Field;
+        UnitConversion = valueParams.UnitConversion;
+        Multiplier = valueParams.Multiplier;
+        Offset = valueParams.Offset;
+    }
+}
+
+public class ValueDescModbus : ValueDescMeasured
+{
+    public RegType RegType { get; set; }
+    public int RegAddress { get; set; }
+    public DataType DataType { get; set; }
+    public bool UnitConversion { get; set; }
+    public float Multiplier { get; set; } = 1f;
+    public float Offset { get; set; }
+
+    public override CBORObject ToCbor()
+    {
+        var cborMap = base.ToCbor();
+        cborMap.Add("RegType", (int)RegType);
+        cborMap.Add("RegAddress", RegAddress);
+        cborMap.Add("DataType", (int)DataType);
+        cborMap.Add("UnitConversion", UnitConversion);
+        cborMap.Add("Multiplier", Multiplier);
+        cborMap.Add("Offset", Offset);
+        return cborMap;
+    }
+
+    public override void FromCbor(CBORObject obj)
+    {
+        base.FromCbor(obj);
+        RegType = (RegType)ValueDescCbor.GetInt(obj, "RegType");
+        RegAddress = ValueDescCbor.GetInt(obj, "RegAddress");
+        DataType = (DataType)ValueDescCbor.GetInt(obj, "DataType");
+        UnitConversion = ValueDescCbor.GetBool(obj, "UnitConversion");
+        Multiplier = ValueDescCbor.GetFloat(obj, "Multiplier", 1f);
+        Offset = ValueDescCbor.GetFloat(obj, "Offset", 0f);
+    }
+
+    public override void Set(ValueParams valueParams, bool createNewMsrId)
+    {
+        base.Set(valueParams, createNewMsrId);
+        RegType = (RegType)valueParams.RegType;
+        RegAddress = valueParams.RegAddress;
+        DataType = (DataType)valueParams.DataType;
+        UnitConversion = valueParams.UnitConversion;
+        Multiplier = valueParams.Multiplier;
+        Offset = valueParams.Offset;
+    }
+}
+
+public class ValueDescAnalogIn : ValueDescMeasured
+{
+    public float Multiplier { get; set; } = 1f;
+    public float Offset { get; set; }
+
+    public override CBORObject ToCbor()
+    {
+        var cborMap = base.ToCbor();
+        cborMap.Add("Multiplier", Multiplier);
+        cborMap.Add("Offset", Offset);
+        return cborMap;
+    }
+
+    public override void FromCbor(CBORObject obj)
+    {
+        base.FromCbor(obj);
+        Multiplier = ValueDescCbor.GetFloat(obj, "Multiplier", 1f);
+        Offset = ValueDescCbor.GetFloat(obj, "Offset", 0f);
+    }
+
+    public override void Set(ValueParams valueParams, bool createNewMsrId)
+    {
+        base.Set(valueParams, createNewMsrId);
+        Multiplier = valueParams.Multiplier;
+        Offset = valueParams.Offset;
+    }
+}
+
+public class ValueDescDigitalIn : ValueDescMeasured
+{
+    public float Multiplier { get; set; } = 1f;
+
+    public override CBORObject ToCbor()
+    {
+        var cborMap = base.ToCbor();
+        cborMap.Add("Multiplier", Multiplier);
+        return cborMap;
+    }
+
+    public override void FromCbor(CBORObject obj)
+    {
+        base.FromCbor(obj);
+        Multiplier = ValueDescCbor.GetFloat(obj, "Multiplier", 1f);
+    }
+
+    public override void Set(ValueParams valueParams, bool createNewMsrId)
+    {
+        base.Set(valueParams, createNewMsrId);
+        Multiplier = valueParams.Multiplier;
+    }
+}
+
+/// <summary>
+/// A value that a proprietary instrument reports by itself: only its name and unit are kept.
+/// </summary>
+public class ValueDescProprietary : ValueDescNamed
+{
+}
+
+internal static class ValueDescCbor
+{
     private static bool Has(CBORObject obj, string key)
     {
         return obj[key] != null && !obj[key].IsNull;

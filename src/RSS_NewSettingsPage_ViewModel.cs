@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using static TalveVio.App_SettingsPage;
+
+namespace TalveVio
+{
+    /// <summary>
+    /// What the settings view models of the RSS-2-300 W and WL radars share: the velocity unit,
+    /// the direction filter, the values kept in other units over Modbus, and the local port
+    /// following a new baud rate or Modbus address.
+    /// </summary>
+    public abstract class RSS_NewSettingsPage_ViewModel : Radar_NewSettingsPage_ViewModel
+    {
+        /// <summary>
+        /// Short velocity unit of the device ("mm/s", "m/s", ...), taken from "# units".
+        /// </summary>
+        public string VelocityUnit { get; set; } = "";
+        /// <summary>
+        /// True over RS-485 Modbus, where some settings are sent in other units than shown.
+        /// </summary>
+        public bool IsModbus { get; set; }
+
+        /// <summary>
+        /// Stores the properties and builds the rows. The units are known before the rows are
+        /// built, so the rows show them; the data pages read them from the main window's lists.
+        /// </summary>
+        protected void InitRows(List<DeviceProperty> properties)
+        {
+            Properties = properties;
+            IsModbus = SerialInterface.Connection == App_SerialInterface.ConnectionType.RS485ModbusConnection;
+
+            foreach (DeviceProperty dP in Properties)
+            {
+                dP.TryGetValueDescription(dP.GetValueString(), out string description);
+                SetUnits(dP.GetIdentification(), description, mw.DeviceCnt - 1);
+            }
+
+            InitGroups();
+        }
+
+        /// <summary>
+        /// Takes the description of a unit setting as the unit of its kind and stores it in the
+        /// main window's list for the device at deviceIndex. The direction filter is stored the
+        /// same way.
+        /// </summary>
+        protected virtual void SetUnits(string id, string description, int deviceIndex)
+        {
+            switch (id)
+            {
+                case "# units":
+                    SetVelocityUnit(description);
+                    StoreUnit(mw.Wunits, deviceIndex, VelocityUnit);
+                    break;
+                case "# direction":
+                    StoreUnit(mw.DirectionFilters, deviceIndex, GetDirectionFilter(description));
+                    break;
+            }
+        }
+
+        #region Values shown in the rows (used by App_Setting_ViewModelFactory)
+
+        /// <summary>
+        /// Slider position of an integer setting: the SNR threshold is kept in 1/256 dB by the
+        /// device and shown in dB; over Modbus the IIR constant is kept in thousandths and shown
+        /// as a fraction. Other settings are shown as they are.
+        /// </summary>
+        public override double GetIntValue(string id, int value)
+        {
+            if (id == "# thld_snr")
+                return value / 256;
+            if (IsModbus && id.Contains("IR_constant"))
+                return value / 1000.0;
+            return value;
+        }
+
+        /// <summary>
+        /// Device value of a slider position; the reverse of GetIntValue.
+        /// </summary>
+        public int GetDeviceIntValue(string id, double value)
+        {
+            if (id == "# thld_snr")
+                return Convert.ToInt32(value) * 256;
+            if (IsModbus && id.Contains("IR_constant"))
+                return Convert.ToInt32(Math.Round(value, 1) * 1000);
+            return Convert.ToInt32(value);
+        }
+
+        /// <summary>
+        /// Text under the slider: the filter length with its time, a tenth of the frame count
+        /// ("25 (2.5 s)").
+        /// </summary>
+        public override string GetIntValueText(string id, int value)
+        {
+            if (id.Contains("filter_len"))
+                return value.ToString() + " (" + (value / 10.0).ToString("0.0") + " s)";
+            return value.ToString();
+        }
+
+        /// <summary>
+        /// Settings given in the velocity unit show it, e.g. "[m/s]".
+        /// </summary>
+        protected override string GetUnitText(UnitDisplayed unit)
+        {
+            if (unit == UnitDisplayed.VelocityUnitDisplayed)
+                return "[" + VelocityUnit + "]";
+            return base.GetUnitText(unit);
+        }
+
+        /// <summary>
+        /// Text of a text row for a value received from the device. Over Modbus the velocity
+        /// limits come in mm/s and are shown in the velocity unit of the device.
+        /// </summary>
+        public override string GetValueText(string id, string value)
+        {
+            return ConvertVelocityLimit(id, value, "mm/s", VelocityUnit);
+        }
+
+        /// <summary>
+        /// Text sent for a text row: over Modbus the velocity limits go back to mm/s.
+        /// </summary>
+        protected override string GetTextToSend(string id, string text)
+        {
+            return ConvertVelocityLimit(id, text, VelocityUnit, "mm/s");
+        }
+
+        private string ConvertVelocityLimit(string id, string text, string fromUnit, string toUnit)
+        {
+            if (IsModbus && (id == "# min_velocity" || id == "# max_velocity") && VelocityUnit != "" && VelocityUnit != "mm/s"
+                && App_RegexFloatMatch.IsFloat(text, out double velocity))
+            {
+                double ratio = mw.GetUnitRatio(fromUnit, toUnit, App_MainWindow.WUnitsDictionary, App_MainWindow.WUnitsRatioDictionary);
+                return (ratio * velocity).ToString();
+            }
+            return text;
+        }
+
+        /// <summary>
+        /// Takes the unit description of "# units" ("Metres per second", ...) as the velocity unit
+        /// and returns the short unit.
+        /// </summary>
+        public string SetVelocityUnit(string unitDescription)
+        {
+            VelocityUnit = App_DataPage.GetWUnit(unitDescription);
+            return VelocityUnit;
+        }
+
+        /// <summary>
+        /// "No", "In" or "Out" for the direction filter choice, as the echo curve reads it.
+        /// </summary>
+        public static string GetDirectionFilter(string direction)
+        {
+            string key = App_LocalizationProvider.GetLocalizationKeyFromEnglish(direction);
+            if (key == "t_ENUM_bothdir")
+                return "No";
+            if (key == "t_ENUM_indir")
+                return "In";
+            return "Out";
+        }
+
+        #endregion
+
+        #region Row callbacks (commands built by App_Setting_ViewModelFactory)
+
+        public override void SetComboboxValue(App_SettingWithCombobox_ViewModel vm, DeviceProperty dP, string selectedOption)
+        {
+            SendComboboxValue(vm, dP, selectedOption);
+        }
+
+        /// <summary>
+        /// Sends a choice. A new unit is stored and shown in the text rows; after a new baud rate
+        /// the local port follows it, keeping parity and stop bits. True when the choice was sent.
+        /// </summary>
+        protected bool SendComboboxValue(App_SettingWithCombobox_ViewModel vm, DeviceProperty dP, string selectedOption)
+        {
+            if (selectedOption == null || !Send(vm, selectedOption, dP))
+                return false;
+
+            string id = dP.GetIdentification();
+            SetUnits(id, selectedOption, GetDeviceIndex());
+            if (id == "# units" || id.EndsWith("_units"))
+            {
+                RefreshUnits();
+            }
+            else if (id == "# baud_rate" && int.TryParse(selectedOption, out int baudrate))
+            {
+                if (IsModbus)
+                    System.Threading.Thread.Sleep(1000);
+                SerialInterface.ChangeBaudrate(baudrate, SerialInterface.COMPort, IsModbus, SerialInterface.SerialPort.Parity, SerialInterface.SerialPort.StopBits, DeviceName);
+            }
+            return true;
+        }
+
+        public override void SetScrollbarValue(App_SettingWithScollbar_ViewModel vm, DeviceProperty dP, double value)
+        {
+            string id = dP.GetIdentification();
+            string param = dP.GetValueType() == typeof(int) ? GetDeviceIntValue(id, value).ToString() : Math.Round(value, 1).ToString("0.0");
+            if (Send(vm, param, dP))
+            {
+                // Over Modbus a new device address must also become the address the interface
+                // polls.
+                if (IsModbus && (id == "# can_id" || id == "# modbus_id"))
+                {
+                    System.Threading.Thread.Sleep(1000);
+                    SerialInterface.ChangeModbusId(SerialInterface.COMPort, Convert.ToInt32(value), DeviceName);
+                }
+            }
+        }
+
+        #endregion
+    }
+}
