@@ -55,6 +55,20 @@ namespace TalveVio
         }
 
         /// <summary>
+        /// Reads a whole number the radar sent. Over Modbus each register is a 16-bit word that
+        /// MyDevice.PutDataModbus hands on as a signed number, so "-1" stands for the word 65535.
+        /// </summary>
+        public static bool TryGetWholeNumber(string data, bool modbus, out ulong value)
+        {
+            if (modbus && short.TryParse(data, out short word))
+            {
+                value = (ushort)word;
+                return true;
+            }
+            return ulong.TryParse(data, out value);
+        }
+
+        /// <summary>
         /// Maps the "# area_units" description to the short unit.
         /// </summary>
         public static string GetAreaUnit(string description)

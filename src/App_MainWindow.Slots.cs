@@ -46,6 +46,21 @@ namespace TalveVio
             slot.TryConnect(comPort, ralsatraDevice, connectionType, serialInterface, parity, stopBits, modbusId, baudrate);
         }
 
+        /// <summary>
+        /// A device on comPort answers to a new Modbus ID now: the ID list and the slot's device follow.
+        /// </summary>
+        public void ModbusIdChanged(string comPort, int oldId, int newId)
+        {
+            if (IDList.ContainsKey(comPort) && IDList[comPort] == oldId)
+            {
+                IDList[comPort] = newId;
+            }
+            if (slotKeys.TryGetValue(comPort, out string slotKey) && slots.ContainsKey(slotKey))
+            {
+                slots[slotKey].ChangeModbusId(oldId, newId);
+            }
+        }
+
         private void Slot_OnNewStatus(object myObject, NewSlotConnectionStatusArgs e)
         {
             App_Slot slot = (App_Slot)myObject;

@@ -387,6 +387,8 @@ namespace TalveVio
                 }
             }
             ModbusID = modbusId;
+            // The main window's list and the slot's device follow, so its data is still routed.
+            Application.Current?.Dispatcher.Invoke(() => (Application.Current.MainWindow as App_MainWindow)?.ModbusIdChanged(comPort, oldId, modbusId));
         }
 
         public void RemoveModbusDevice(int modbusId)

@@ -524,6 +524,20 @@ namespace TalveVio
             SemaphoreLock = false;
         }
 
+        /// <summary>
+        /// The device at oldId answers to newId now, so its data is routed by the new ID.
+        /// </summary>
+        public void ChangeModbusId(int oldId, int newId)
+        {
+            foreach (MyDevice dev in Devices.Values)
+            {
+                if (dev.ConnectionRS485 != null && dev.ConnectionRS485.ModbusID == oldId)
+                {
+                    dev.ConnectionRS485.ModbusID = newId;
+                }
+            }
+        }
+
         private void ConnectionAttempt(string comPort, RalsatraDevice ralsatraDevice,
                                     App_SerialInterface.ConnectionType connectionType, App_SerialInterface serialInterface,
                                     Parity parity, StopBits stopBits, int baudrate, int modbusId)
@@ -551,6 +565,16 @@ namespace TalveVio
                                       RS232Baudrates, ralsatraDevice.GetRequestStrings(), ralsatraDevice.GetReceiveStrings(),
                                       ralsatraDevice.GetFirmwareVersionTags(), ralsatraDevice.GetSerialNumberTags(), ralsatraDevice.GetMeasurementFrequencyTags(),
                                       ralsatraDevice.GetRangeTags());
+
+                // The LX-80 choice also finds an LX-80S: its reply names the other device type.
+                if (connectionStatus == App_SerialInterface.TryConnectionStatus.DeviceNotSupported && ralsatraDevice.GetName() == "LX-80")
+                {
+                    ralsatraDevice = new RalsatraFactory().GetDevice(RalsatraType.LX80S);
+                    connectionStatus = this.Serial.TryConnectToSlotRS232(comPort, parity, stopBits, ralsatraDevice,
+                                          ralsatraDevice.GetRS232Baudrate(), ralsatraDevice.GetRequestStrings(), ralsatraDevice.GetReceiveStrings(),
+                                          ralsatraDevice.GetFirmwareVersionTags(), ralsatraDevice.GetSerialNumberTags(), ralsatraDevice.GetMeasurementFrequencyTags(),
+                                          ralsatraDevice.GetRangeTags());
+                }
 
             }
             else if (connectionType == App_SerialInterface.ConnectionType.RS485ModbusConnection)

@@ -53,19 +53,7 @@ namespace TalveVio
         /// </summary>
         public int[] MostLikelyRS232BaudRateFirst(int baudrate)
         {
-            int[] baudrates = GetRS232Baudrate();
-            int[] output = new int[baudrates.Length];
-            output[0] = baudrate;
-            int n = 1;
-            for (int i = 0; i < baudrates.Length && n < output.Length; i++)
-            {
-                if (baudrates[i] != baudrate)
-                {
-                    output[n] = baudrates[i];
-                    n++;
-                }
-            }
-            return output;
+            return RalsatraDeviceBaudRates.MostLikelyFirst(GetRS232Baudrate(), baudrate);
         }
 
         public int[] GetRequestModbusFirmwareVersionRegister()

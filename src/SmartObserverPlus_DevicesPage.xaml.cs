@@ -520,28 +520,7 @@ namespace TalveVio
             StackPanel device = (StackPanel)stackpanel_devices.Children[deviceIndex];
             StackPanel measurements = (StackPanel)device.Children[2];
 
-            StackPanel row = new StackPanel();
-            row.Orientation = Orientation.Horizontal;
-            row.Margin = new Thickness(0, 0, 0, 4);
-
-            Button msrButton = new Button();
-            msrButton.Content = GetValueNameAndUnit(instrument.Values[valueIndex]);
-            msrButton.Foreground = Brushes.White;
-            msrButton.Background = Brushes.Transparent;
-            msrButton.BorderThickness = new Thickness(0);
-            msrButton.HorizontalContentAlignment = HorizontalAlignment.Left;
-            msrButton.MinWidth = 250;
-            msrButton.Click += button_viewMeasurement_Clicked;
-            row.Children.Add(msrButton);
-
-            Button deleteButton = new Button();
-            deleteButton.Content = "✕";
-            deleteButton.Foreground = Brushes.White;
-            deleteButton.Background = Brushes.Transparent;
-            deleteButton.BorderThickness = new Thickness(0);
-            deleteButton.Width = 26;
-            deleteButton.Click += button_deleteMeasurement_Clicked;
-            row.Children.Add(deleteButton);
+            StackPanel row = NewMeasurementRow(GetValueNameAndUnit(instrument.Values[valueIndex]), button_viewMeasurement_Clicked, button_deleteMeasurement_Clicked);
 
             if (insertAt == -1 || insertAt >= measurements.Children.Count)
             {
@@ -555,29 +534,45 @@ namespace TalveVio
         }
 
         /// <summary>
+        /// A measurement row: its name button opens it (view), the ✕ button removes it (delete).
+        /// </summary>
+        private StackPanel NewMeasurementRow(string text, RoutedEventHandler view, RoutedEventHandler delete)
+        {
+            StackPanel row = new StackPanel();
+            row.Orientation = Orientation.Horizontal;
+            row.Margin = new Thickness(0, 0, 0, 4);
+
+            Button msrButton = new Button();
+            msrButton.Content = text;
+            msrButton.Foreground = Brushes.White;
+            msrButton.Background = Brushes.Transparent;
+            msrButton.BorderThickness = new Thickness(0);
+            msrButton.HorizontalContentAlignment = HorizontalAlignment.Left;
+            msrButton.MinWidth = 250;
+            msrButton.Click += view;
+            row.Children.Add(msrButton);
+
+            Button deleteButton = new Button();
+            deleteButton.Content = "✕";
+            deleteButton.Foreground = Brushes.White;
+            deleteButton.Background = Brushes.Transparent;
+            deleteButton.BorderThickness = new Thickness(0);
+            deleteButton.Width = 26;
+            deleteButton.Click += delete;
+            row.Children.Add(deleteButton);
+            return row;
+        }
+
+        /// <summary>
         /// "name [unit]", as the measurement windows show a measurement.
         /// </summary>
         private string GetValueNameAndUnit(ValueDesc value)
         {
             string name = "";
             string unit = "";
-            switch (value)
+            if (value is ValueDescNamed v)
             {
-                case ValueDescSdi12 v:
-                    name = v.Name; unit = v.Unit;
-                    break;
-                case ValueDescModbus v:
-                    name = v.Name; unit = v.Unit;
-                    break;
-                case ValueDescAnalogIn v:
-                    name = v.Name; unit = v.Unit;
-                    break;
-                case ValueDescDigitalIn v:
-                    name = v.Name; unit = v.Unit;
-                    break;
-                case ValueDescProprietary v:
-                    name = v.Name; unit = v.Unit;
-                    break;
+                name = v.Name; unit = v.Unit;
             }
             return name + " [" + unit + "]";
         }
@@ -752,23 +747,7 @@ namespace TalveVio
         private void button_exportInstrument_Clicked(object sender, RoutedEventArgs e)
         {
             SOPInstrument instrument = (SOPInstrument)((FrameworkElement)sender).Tag;
-            SaveFileDialog sfd = new SaveFileDialog();
-            sfd.Filter = "JSON files (*.json)|*.json";
-            sfd.FileName = instrument.Type + ".json";
-            if (sfd.ShowDialog() == true)
-            {
-                string msg;
-                try
-                {
-                    File.WriteAllText(sfd.FileName, JsonConvert.SerializeObject(instrument, JsonSettings));
-                    msg = App_LocalizationProvider.GetLocalizedString("t_instrument_exported_to") + " " + sfd.FileName;
-                }
-                catch (Exception)
-                {
-                    msg = App_LocalizationProvider.GetLocalizedString("t_failed_to_export_instrument_to") + " " + sfd.FileName;
-                }
-                ShowMessageBlurred(msg);
-            }
+            ExportJson(instrument, instrument.Type + ".json", "t_instrument_exported_to", "t_failed_to_export_instrument_to");
         }
 
         /// <summary>
@@ -777,21 +756,9 @@ namespace TalveVio
         /// </summary>
         private void button_importInstrument_Clicked(object sender, RoutedEventArgs e)
         {
-            OpenFileDialog ofd = new OpenFileDialog();
-            ofd.Filter = "JSON files (*.json)|*.json";
-            if (ofd.ShowDialog() != true)
+            if (!TryImportJson(out SOPInstrument instrument, out string fileName))
             {
                 return;
-            }
-
-            SOPInstrument instrument;
-            try
-            {
-                instrument = JsonConvert.DeserializeObject<SOPInstrument>(File.ReadAllText(ofd.FileName), JsonSettings);
-            }
-            catch (Exception)
-            {
-                instrument = null;
             }
             if (instrument == null || instrument.InstrumentInterface == null || instrument.InstrumentInterface.Config == null)
             {
@@ -806,7 +773,7 @@ namespace TalveVio
                     " (" + GetInstrumentAddress(instrument) + ") " + App_LocalizationProvider.GetLocalizedString("t_already_exists") +
                     "\n\n" + App_LocalizationProvider.GetLocalizedString("t_choose_another_address");
                 mw.Effect = new BlurEffect();
-                SmartObserverPlus_SelectNewAddressWindow selectNewAddressWindow = new SmartObserverPlus_SelectNewAddressWindow(text, isModbus, this, instrument, ofd.FileName);
+                SmartObserverPlus_SelectNewAddressWindow selectNewAddressWindow = new SmartObserverPlus_SelectNewAddressWindow(text, isModbus, this, instrument, fileName);
                 selectNewAddressWindow.ShowDialog();
                 mw.Effect = null;
             }
@@ -826,23 +793,7 @@ namespace TalveVio
                 Instruments = SOPInstruments,
                 Measurement = VirtualMeasurements
             };
-            SaveFileDialog sfd = new SaveFileDialog();
-            sfd.Filter = "JSON files (*.json)|*.json";
-            sfd.FileName = "config_" + config.LoggerId + ".json";
-            if (sfd.ShowDialog() == true)
-            {
-                string msg;
-                try
-                {
-                    File.WriteAllText(sfd.FileName, JsonConvert.SerializeObject(config, JsonSettings));
-                    msg = App_LocalizationProvider.GetLocalizedString("t_config_exported_to") + " " + sfd.FileName;
-                }
-                catch (Exception)
-                {
-                    msg = App_LocalizationProvider.GetLocalizedString("t_failed_to_export_config_to") + " " + sfd.FileName;
-                }
-                ShowMessageBlurred(msg);
-            }
+            ExportJson(config, "config_" + config.LoggerId + ".json", "t_config_exported_to", "t_failed_to_export_config_to");
         }
 
         /// <summary>
@@ -850,21 +801,9 @@ namespace TalveVio
         /// </summary>
         private void button_importConfig_Clicked(object sender, RoutedEventArgs e)
         {
-            OpenFileDialog ofd = new OpenFileDialog();
-            ofd.Filter = "JSON files (*.json)|*.json";
-            if (ofd.ShowDialog() != true)
+            if (!TryImportJson(out InstrumentsAndVirtual config, out string fileName))
             {
                 return;
-            }
-
-            InstrumentsAndVirtual config;
-            try
-            {
-                config = JsonConvert.DeserializeObject<InstrumentsAndVirtual>(File.ReadAllText(ofd.FileName), JsonSettings);
-            }
-            catch (Exception)
-            {
-                config = null;
             }
             if (config == null || config.Instruments == null)
             {
@@ -877,7 +816,7 @@ namespace TalveVio
             ResetInstrumentsList(SOPInstruments);
             ResetVirtualMsrsList(VirtualMeasurements);
             SetChanged();
-            ShowMessageBlurred(App_LocalizationProvider.GetLocalizedString("t_config_imported_from") + " " + ofd.FileName);
+            ShowMessageBlurred(App_LocalizationProvider.GetLocalizedString("t_config_imported_from") + " " + fileName);
         }
 
         private void button_clearConfig_Clicked(object sender, RoutedEventArgs e)
@@ -958,28 +897,7 @@ namespace TalveVio
         /// </summary>
         public void AddVirtualMsrToStackPanel(VirtualMeasurement virtualMsr, bool fromDevice)
         {
-            StackPanel row = new StackPanel();
-            row.Orientation = Orientation.Horizontal;
-            row.Margin = new Thickness(0, 0, 0, 4);
-
-            Button msrButton = new Button();
-            msrButton.Content = " ⮜  " + virtualMsr.Name + "[" + virtualMsr.Unit + "]";
-            msrButton.Foreground = Brushes.White;
-            msrButton.Background = Brushes.Transparent;
-            msrButton.BorderThickness = new Thickness(0);
-            msrButton.HorizontalContentAlignment = HorizontalAlignment.Left;
-            msrButton.MinWidth = 250;
-            msrButton.Click += button_viewVirtualMsr_Clicked;
-            row.Children.Add(msrButton);
-
-            Button deleteButton = new Button();
-            deleteButton.Content = "✕";
-            deleteButton.Foreground = Brushes.White;
-            deleteButton.Background = Brushes.Transparent;
-            deleteButton.BorderThickness = new Thickness(0);
-            deleteButton.Width = 26;
-            deleteButton.Click += button_deleteVirtualMsr_Clicked;
-            row.Children.Add(deleteButton);
+            StackPanel row = NewMeasurementRow(" ⮜  " + virtualMsr.Name + "[" + virtualMsr.Unit + "]", button_viewVirtualMsr_Clicked, button_deleteVirtualMsr_Clicked);
 
             stackpanel_virtualMsrs.Children.Add(row);
 
@@ -1024,22 +942,7 @@ namespace TalveVio
 
         private void button_exportVirtualMsrs_Clicked(object sender, RoutedEventArgs e)
         {
-            SaveFileDialog sfd = new SaveFileDialog();
-            sfd.Filter = "JSON files (*.json)|*.json";
-            if (sfd.ShowDialog() == true)
-            {
-                string msg;
-                try
-                {
-                    File.WriteAllText(sfd.FileName, JsonConvert.SerializeObject(VirtualMeasurements, JsonSettings));
-                    msg = App_LocalizationProvider.GetLocalizedString("t_virtual_msrs_exported_to") + " " + sfd.FileName;
-                }
-                catch (Exception)
-                {
-                    msg = App_LocalizationProvider.GetLocalizedString("t_virtual_msrs_exported_to_fail") + " " + sfd.FileName;
-                }
-                ShowMessageBlurred(msg);
-            }
+            ExportJson(VirtualMeasurements, "", "t_virtual_msrs_exported_to", "t_virtual_msrs_exported_to_fail");
         }
 
         /// <summary>
@@ -1047,20 +950,9 @@ namespace TalveVio
         /// </summary>
         private void button_importVirtualMsrs_Clicked(object sender, RoutedEventArgs e)
         {
-            OpenFileDialog ofd = new OpenFileDialog();
-            ofd.Filter = "JSON files (*.json)|*.json";
-            if (ofd.ShowDialog() != true)
+            if (!TryImportJson(out List<VirtualMeasurement> imported, out string fileName))
             {
                 return;
-            }
-            List<VirtualMeasurement> imported;
-            try
-            {
-                imported = JsonConvert.DeserializeObject<List<VirtualMeasurement>>(File.ReadAllText(ofd.FileName), JsonSettings);
-            }
-            catch (Exception)
-            {
-                imported = null;
             }
             if (imported == null)
             {
@@ -1072,7 +964,58 @@ namespace TalveVio
                 VirtualMeasurements.Add(virtualMsr);
                 AddVirtualMsrToStackPanel(virtualMsr, false);
             }
-            ShowMessageBlurred(App_LocalizationProvider.GetLocalizedString("t_virtual_msr_imported_from") + " " + ofd.FileName);
+            ShowMessageBlurred(App_LocalizationProvider.GetLocalizedString("t_virtual_msr_imported_from") + " " + fileName);
+        }
+
+        /// <summary>
+        /// Asks for a JSON file and writes value to it; the message names the file, whether the
+        /// write worked (okKey) or not (failKey).
+        /// </summary>
+        private void ExportJson(object value, string fileName, string okKey, string failKey)
+        {
+            SaveFileDialog sfd = new SaveFileDialog();
+            sfd.Filter = "JSON files (*.json)|*.json";
+            sfd.FileName = fileName;
+            if (sfd.ShowDialog() == true)
+            {
+                string msg;
+                try
+                {
+                    File.WriteAllText(sfd.FileName, JsonConvert.SerializeObject(value, JsonSettings));
+                    msg = App_LocalizationProvider.GetLocalizedString(okKey) + " " + sfd.FileName;
+                }
+                catch (Exception)
+                {
+                    msg = App_LocalizationProvider.GetLocalizedString(failKey) + " " + sfd.FileName;
+                }
+                ShowMessageBlurred(msg);
+            }
+        }
+
+        /// <summary>
+        /// Asks for a JSON file and reads value from it. False when the dialog is cancelled; a
+        /// file that cannot be read as T gives a null value.
+        /// </summary>
+        private bool TryImportJson<T>(out T value, out string fileName) where T : class
+        {
+            OpenFileDialog ofd = new OpenFileDialog();
+            ofd.Filter = "JSON files (*.json)|*.json";
+            value = null;
+            fileName = "";
+            if (ofd.ShowDialog() != true)
+            {
+                return false;
+            }
+            fileName = ofd.FileName;
+            try
+            {
+                value = JsonConvert.DeserializeObject<T>(File.ReadAllText(ofd.FileName), JsonSettings);
+            }
+            catch (Exception)
+            {
+                value = null;
+            }
+            return true;
         }
 
         #endregion

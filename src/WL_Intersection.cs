@@ -778,17 +778,19 @@ namespace TalveVio
         }
 
         /// <summary>
-        /// Trapezoid area from the two widths d1 and d2 times level; pointcollection is not used.
+        /// Wet area of the trapezoid with top width d1 and bottom width d2; the first point of
+        /// pointcollection is a top corner, so its Y is the height. The water line is as wide as
+        /// the walls are at level.
         /// </summary>
         public static void AreaShape2(PointCollection pointcollection, double level, double d1, double d2, out double area)
         {
-            area = (d1 + d2) / 2 * level;
+            area = (d2 + (d1 - d2) * level / (2 * pointcollection[0].Y)) * level;
         }
 
         /// <summary>
-        /// Area for a circular bottom of radius R with a straight-sided part above height h2. Below
-        /// h2 only the circle counts; above it, the circle up to h2 is added to a strip of width d2
-        /// and two side triangles.
+        /// Area for a circular bottom of radius R with a straight-sided part of height h1 above
+        /// height h2. Below h2 only the circle counts; above it, the circle up to h2 is added to a
+        /// strip of width d2 and the wet parts of the two side triangles.
         /// </summary>
         public static void CombinedGeometryArea(double R, double level, double h1, double h2, double d1, double d2, double x1, double x2, Canvas canvas,
             double xLow, double xHigh, double yLow, double yHigh, out double Area)
@@ -804,7 +806,10 @@ namespace TalveVio
                 // the transition.
                 CircleAndLineIntersection(R, h2, canvas, xLow, xHigh, yLow, yHigh, false, out var area1);
                 double area2 = (level - h2) * d2;
-                double area3 = ((d1 / 2) - (d2 / 2)) * (h1 / 2);
+                // Each side triangle widens by (d1 - d2) / 2 over h1; the water fills it up to
+                // level - h2, and at most to the top.
+                double wet = Math.Min(level - h2, h1);
+                double area3 = h1 > 0 ? ((d1 / 2) - (d2 / 2)) * (wet / h1) * (wet / 2) : 0;
                 Area = area1 + area2 + area3 * 2;
             }
         }

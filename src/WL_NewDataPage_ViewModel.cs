@@ -656,7 +656,7 @@ namespace TalveVio
         /// </summary>
         private string GetTotalizerText(string identifier, string data)
         {
-            if (!ulong.TryParse(data, out ulong value))
+            if (!App_DataPage.TryGetWholeNumber(data, IsModbus, out ulong value))
                 return null;
 
             if (!IsModbus)
@@ -686,7 +686,7 @@ namespace TalveVio
         /// </summary>
         private string GetActiveTimeText(string data)
         {
-            if (!ulong.TryParse(data, out ulong value))
+            if (!App_DataPage.TryGetWholeNumber(data, IsModbus, out ulong value))
                 return null;
 
             if (IsModbus)

@@ -136,17 +136,17 @@ namespace TalveVio
                         #region Douglas-Peucker algorithm
                         double useless_unit_conversion = 1000;
                         int numLoadedPoints = pointCollection.Count;
-                        // The tolerance is one thousandth of that largest distance. For example, a
-                        // 500 distance gives 0.5. The loop reapplies the simplification with this
-                        // same tolerance until 128 or fewer points remain.
+                        // The tolerance starts at one thousandth of that largest distance. For
+                        // example, a 500 distance gives 0.5. The loop reapplies the simplification,
+                        // raising the tolerance by that step each pass, until 128 or fewer points
+                        // remain.
                         double param = maximumLineDistance / (1.0 * useless_unit_conversion);
                         PointCollection newPointCollection = pointCollection;
-                        // If a pass does not reduce the count, this loop never ends, because the
-                        // tolerance is never raised.
                         while (numLoadedPoints > 128)
                         {
                             newPointCollection = WL_DouglasPeucker.douglasPeucker(newPointCollection, param);
                             numLoadedPoints = newPointCollection.Count;
+                            param += maximumLineDistance / (1.0 * useless_unit_conversion);
                         }
                         //transform the final PointCollection back to coordinates (x,y) values which will be filled into a table on the UI
                         double[] newxValues = new double[newPointCollection.Count];

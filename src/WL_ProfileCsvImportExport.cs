@@ -81,12 +81,12 @@ namespace TalveVio
 
                     double epsilon = maxDistance / sliderMax;
                     PointCollection newPoints = points;
-                    // Simplifies the previous result again with the same epsilon until at most 128
-                    // points remain. If a pass removes nothing, the count never drops and this
-                    // loop does not end.
+                    // Simplifies the previous result again, raising epsilon by the same step each
+                    // pass, until at most 128 points remain.
                     while (backupCount > MaxPoints) {
                         newPoints = WL_DouglasPeucker.douglasPeucker(newPoints, epsilon);
                         backupCount = newPoints.Count;
+                        epsilon += maxDistance / sliderMax;
                     }
 
                     double[] newXValues = new double[newPoints.Count];

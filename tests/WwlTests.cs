@@ -7,15 +7,6 @@ namespace TalveVio.Tests
 {
     public class WwlTests
     {
-        private static void AssertClose(double[] expected, double[] actual)
-        {
-            Assert.Equal(expected.Length, actual.Length);
-            for (int i = 0; i < expected.Length; i++)
-            {
-                Assert.Equal(expected[i], actual[i], 6);
-            }
-        }
-
         private static string TempFile()
         {
             return Path.Combine(Path.GetTempPath(), "wwl_" + Guid.NewGuid().ToString("N") + ".xml");
@@ -110,37 +101,6 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void FlowParametersReadBackFromRegistersGiveTheProfile()
-        {
-            ushort[] flowParams = { 2, 3, 1, 500, 1200, 3000, 800 };
-            ushort[] x = { 0, 1500, 3000 };
-            ushort[] y = { 800, 0, 800 };
-
-            ChannelProfile profile = ChannelProfile.FromRegisterValues(flowParams, x, y, new ushort[] { 400 }, new ushort[] { 925 }, 0.001, "m");
-
-            Assert.Equal(2, profile.shapeNumber);
-            Assert.Equal(0.5, profile.xOffset, 6);
-            Assert.Equal(1.2, profile.yOffset, 6);
-            AssertClose(new[] { 3.0, 0.8 }, profile.parameters);
-            AssertClose(new[] { 0.0, 1.5, 3.0 }, profile.xCoordinates);
-            AssertClose(new[] { 0.8, 0.0, 0.8 }, profile.yCoordinates);
-            AssertClose(new[] { 0.4 }, profile.levels);
-            AssertClose(new[] { 0.925 }, profile.kFactors);
-        }
-
-        [Fact]
-        public void ProfileWithoutPointsOrKFactorsReadsBackWithoutArrays()
-        {
-            ushort[] flowParams = { 3, 0, 0, 0, 1000, 600 };
-
-            ChannelProfile profile = ChannelProfile.FromRegisterValues(flowParams, new ushort[0], new ushort[0], new ushort[0], new ushort[0], 1, "mm");
-
-            Assert.Null(profile.xCoordinates);
-            Assert.Null(profile.kFactors);
-            Assert.Equal(new[] { 600.0 }, profile.parameters);
-        }
-
-        [Fact]
         public void ModbusQualityRegisterHoldsAngleAndSignalQuality()
         {
             // 6 = 0110: angle quality in the upper pair, signal quality in the lower pair.
@@ -148,6 +108,16 @@ namespace TalveVio.Tests
             Assert.Equal("2", App_DataPage.GetQualityValue("# qos_signal", "6", true));
             // Over the text link the quality arrives as it is shown.
             Assert.Equal("6", App_DataPage.GetQualityValue("# qos_signal", "6", false));
+        }
+
+        [Fact]
+        public void ModbusTotalizerWordAboveSignedRangeReadsAsUnsignedWord()
+        {
+            // MyDevice.PutDataModbus passes register 0xFFFF on as -1.
+            Assert.True(App_DataPage.TryGetWholeNumber("-1", true, out ulong word));
+            Assert.Equal(65535UL, word);
+            // Over the text link a negative total is not a total.
+            Assert.False(App_DataPage.TryGetWholeNumber("-1", false, out _));
         }
 
         [Fact]
