@@ -913,11 +913,13 @@ namespace TalveVio
             App_RegexFloatMatch.IsFloat(range, out rangeNumber);
             App_RegexFloatMatch.IsFloat(measurementFreq, out frequency);
 
-            // Writes slot DeviceCnt - 1 only if it exists in all three lists. Otherwise nothing is
-            // updated, DeviceText included.
-            if ((mw.DeviceCnt <= mw.DeviceRange.Count) && (mw.DeviceCnt <= mw.DeviceRangeInMetres.Count) && (mw.DeviceCnt <= mw.MeasurementFrequency.Count))
+            // Writes this device's own slot (its position in the list; the timer runs on after
+            // other devices are added or removed) only if it exists in all three lists. Otherwise
+            // nothing is updated, DeviceText included.
+            int index = mw.ConnectedDevicesVM.IndexOf(this);
+            if ((index >= 0) && (index < mw.DeviceRange.Count) && (index < mw.DeviceRangeInMetres.Count) && (index < mw.MeasurementFrequency.Count))
             {
-                mw.DeviceRange[mw.DeviceCnt - 1] = Convert.ToInt32(rangeNumber, System.Globalization.CultureInfo.DefaultThreadCurrentCulture); //no unit ; after download or refresh prop
+                mw.DeviceRange[index] = Convert.ToInt32(rangeNumber, System.Globalization.CultureInfo.DefaultThreadCurrentCulture); //no unit ; after download or refresh prop
                 double ratio = 1;
                 // Only an RS-232 range is converted by unit. Over RS-485 the ratio stays 1, so the
                 // range is taken as metres.
@@ -927,13 +929,13 @@ namespace TalveVio
                 }
                 // Convert.ToInt32 on a double rounds to nearest, with halves to even: 2.5 gives 2
                 // and 3.5 gives 4. Example: range 15 with ratio 1 gives 15.
-                mw.DeviceRangeInMetres[mw.DeviceCnt - 1] = Convert.ToInt32((ratio * Convert.ToDouble(mw.DeviceRange[mw.DeviceCnt - 1])));
-                mw.MeasurementFrequency[mw.DeviceCnt - 1] = Convert.ToInt32(frequency);
+                mw.DeviceRangeInMetres[index] = Convert.ToInt32((ratio * Convert.ToDouble(mw.DeviceRange[index])));
+                mw.MeasurementFrequency[index] = Convert.ToInt32(frequency);
 
                 Convert.ToInt32(frequency);
                 freq = Convert.ToString(frequency);
 
-                rangeTotal = Convert.ToString(mw.DeviceRangeInMetres[mw.DeviceCnt - 1]);
+                rangeTotal = Convert.ToString(mw.DeviceRangeInMetres[index]);
                 if (!IsSnow)
                 {
                     // E.g. range 15 and rate 10 give "LX-80-15 10 sps". UpdateConnectedDevicesList

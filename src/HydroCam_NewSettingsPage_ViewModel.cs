@@ -85,6 +85,12 @@ namespace TalveVio
         protected override SettingOrDataType[] GroupTypes { get; } = { SettingOrDataType.CameraSetting, SettingOrDataType.CameraModbusSetting, SettingOrDataType.CameraNetworkSetting };
 
         protected override App_Setting_ViewModel CreateRow(DeviceProperty dP) => App_Setting_ViewModelFactory.Create(dP, this);
+
+        /// <summary>
+        /// The other parts of the autofocus point and the autoexposure region are set in the text
+        /// row of their first part, which the picture draws into.
+        /// </summary>
+        protected override bool HasRow(DeviceProperty dP) => (dP.GetType() != PropertyType.SelectPoint && dP.GetType() != PropertyType.SelectArea) || GetSplitGroup(dP.GetIdentification()) != null;
         protected override bool SendNewParameter(string param, DeviceProperty dP) => SettingsPage.SendNewParameter(param, dP);
         protected override object GetHelpContent(string id) => SettingsPage.GetHelpContent(id);
         protected override void UpdateFirmware() => App_SettingsPage.UpdateDevice(DeviceTypeEnum.Camera, SettingsPage.SerialInterface);

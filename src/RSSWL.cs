@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using static TalveVio.App_SerialInterface;
 
 namespace TalveVio
@@ -72,22 +73,24 @@ namespace TalveVio
 
         public int[] GetXCoordinatesRegisters()
         {
-            return new int[] { 2060, 2061, 2062, 2063, 2064, 2065, 2066, 2067, 2068, 2069, 2070, 2071, 2072, 2073, 2074, 2075, 2076, 2077, 2078, 2079 };
+            // Up to 128 profile points (a CSV import may bring that many), after the profiler block.
+            return Enumerable.Range(2200, 128).ToArray();
         }
 
         public int[] GetYCoordinatesRegisters()
         {
-            return new int[] { 2080, 2081, 2082, 2083, 2084, 2085, 2086, 2087, 2088, 2089, 2090, 2091, 2092, 2093, 2094, 2095, 2096, 2097, 2098, 2099 };
+            return Enumerable.Range(2328, 128).ToArray();
         }
 
         public int[] GetLevelRegisters()
         {
-            return new int[] { 2100, 2101, 2102, 2103, 2104, 2105, 2106, 2107, 2108, 2109 };
+            // Up to 20 level and k-factor pairs: the flow profiler needs at least 15.
+            return Enumerable.Range(2456, 20).ToArray();
         }
 
         public int[] GetKFactorRegisters()
         {
-            return new int[] { 2110, 2111, 2112, 2113, 2114, 2115, 2116, 2117, 2118, 2119 };
+            return Enumerable.Range(2476, 20).ToArray();
         }
 
         /// <summary>

@@ -312,6 +312,9 @@ namespace TalveVio
                     textbox_send.FontWeight = FontWeights.Normal;
 
                     ButtonClicked = state;
+                    // The scan timer handler detached above is attached again; an Enter in an
+                    // empty send box detached nothing, so it attaches nothing.
+                    SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
                 }
                 if (scrolviewer_rawView.Visibility == Visibility.Visible)
                 {
@@ -319,9 +322,6 @@ namespace TalveVio
                 }
 
                 scrolviewer_rawView.ScrollToBottom();
-                // The scan timer handler is attached again on every Enter, even when the send box
-                // was empty.
-                SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
             }
             else if (e.Key == Key.Up || e.Key == Key.Down)
             {

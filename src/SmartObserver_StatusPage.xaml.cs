@@ -283,6 +283,8 @@ namespace TalveVio
             {
                 InitProgressBar(Progressbar_modem);
                 CheckModemStatus();
+                // CheckModemStatus leaves the poll detached for its caller to attach again.
+                SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
             }
         }
 

@@ -270,7 +270,7 @@ namespace TalveVio
                 mw.Activate();
             }
 
-            SerialInterface.timer.Elapsed -= new ElapsedEventHandler(SerialInterface.OnTimedEvent);
+            SerialInterface.timer.Elapsed += new ElapsedEventHandler(SerialInterface.OnTimedEvent);
         }
 
         private void button_close_Clicked(object sender, RoutedEventArgs e)

@@ -451,10 +451,6 @@ namespace TalveVio
         {
 
             #region import
-            // Stops polling and the receive handler so the replies are read directly with
-            // ReadExisting. Cancelling the file dialog returns without adding them back.
-            SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
-            SerialInterface.SerialPort.DataReceived -= SerialInterface.DataReceivedHandler;
 
             LevelDPFMeasurements LayerMeasurements = new LevelDPFMeasurements();
             XmlSerializer xser = null;
@@ -519,6 +515,10 @@ namespace TalveVio
 					}
 				}
 
+                // Stops polling and the receive handler so the replies are read directly with
+                // ReadExisting. A cancelled dialog or an unreadable file leaves both running.
+                SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
+                SerialInterface.SerialPort.DataReceived -= SerialInterface.DataReceivedHandler;
 				BackgroundWorker importWorker = new BackgroundWorker();
                 importWorker.RunWorkerCompleted += bgw_import_RunWorkerCompleted;
                 importWorker.DoWork += delegate (object s, DoWorkEventArgs args)

@@ -662,6 +662,10 @@ namespace TalveVio
 
             //Restart timer
             this.SerialInterface.timer.Elapsed += this.SerialInterface.OnTimedEvent;
+            // Import took the receive handler off the port when it had values to send; it is put
+            // back once (removing first keeps it single when Import never took it off).
+            this.SerialInterface.SerialPort.DataReceived -= this.SerialInterface.DataReceivedHandler;
+            this.SerialInterface.SerialPort.DataReceived += this.SerialInterface.DataReceivedHandler;
         }
 
         /// <summary>

@@ -187,6 +187,7 @@ namespace TalveVio
                     // The mm distance goes into register 2129 cast to ushort, which drops the
                     // fraction (1500.7 becomes 1500). The table is not refreshed on this path.
                     SerialInterface.ModbusWriteFunction((byte)WL_DFPPage.ModbusID, 2129, (ushort)level);
+                    SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
                 }
             }
             // This clears the blur whatever the answer was, including No.

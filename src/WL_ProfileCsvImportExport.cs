@@ -47,6 +47,15 @@ namespace TalveVio
                 x = ReadXYValues(lines, xValues, yValues);
                 y = x;
 
+                // The preview shows the first, second and last pair, so a profile needs two points.
+                if (x < 2) {
+                    mw.Effect = new BlurEffect();
+                    App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_file_not_in_correct_format_for_import"));
+                    mw.Effect = null;
+
+                    return null;
+                }
+
                 // Get all points
                 PointCollection points = new PointCollection();
                 for (int i = 0; i < x; i++) {
@@ -123,8 +132,8 @@ namespace TalveVio
         public static int ReadXYValues(string[] lines, double[] xValues, double[] yValues) {
             int x = 0, y = 0;
             // Only the first line decides the delimiter. ';', tab, '|' and '#' are checked in
-            // that order, and ',' is the fallback. An empty file makes lines[0] throw.
-            string delimitier = GetDelimiter(lines[0]);
+            // that order, and ',' is the fallback. An empty file has no pairs.
+            string delimitier = GetDelimiter(lines.Length > 0 ? lines[0] : "");
 
             // Get valid x and y values from the file
             for (int i = 0; i < lines.Length; i++) {

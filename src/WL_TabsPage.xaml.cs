@@ -628,9 +628,9 @@ namespace TalveVio
 
             string unit = "";
 
-            // Falls back to an empty unit when the index is 1 or outside LXunits, so headers read
-            // "x []" instead of throwing.
-            if (mw.SelectedDeviceIndex != 1 && mw.SelectedDeviceIndex < mw.LXunits.Count)
+            // Falls back to an empty unit when no device is selected (-1) or the index is outside
+            // LXunits, so headers read "x []" instead of throwing.
+            if (mw.SelectedDeviceIndex != -1 && mw.SelectedDeviceIndex < mw.LXunits.Count)
             {
                 unit = mw.LXunits[mw.SelectedDeviceIndex];
             }

@@ -193,6 +193,19 @@ namespace TalveVio
                 VelocityRatio = mw.GetUnitRatio("mm/s", VelocityUnit, App_MainWindow.WUnitsDictionary, App_MainWindow.WUnitsRatioDictionary);
             }
 
+            // The handlers are added again below on every load; taking them off first keeps one
+            // copy of each, so one Set click sends the value once.
+            foreach (TextBox textbox in new[] { textbox_minLevel, textbox_maxLevel, textbox_ratio, textbox_levelSNR, textbox_velocitySNR })
+            {
+                textbox.TextChanged -= TextChanged;
+            }
+            combobox_ratioFilter.SelectionChanged -= SelectionChanged;
+            combobox_minVelocity.SelectionChanged -= SelectionChanged;
+            foreach (Button button in new[] { button_setMinLevel, button_setMaxLevel, button_setRatioFilter, button_setRatio, button_setLevelSNR, button_setVelocitySNR, button_setMinVelocity })
+            {
+                button.Click -= button_set_Clicked;
+            }
+
             foreach (DeviceProperty p in Properties)
             {
                 string identification = p.GetIdentification();
@@ -217,10 +230,6 @@ namespace TalveVio
                             var x = mw.formatLevelStringForDataAndSettings(MinLevel);
                             textbox_minLevel.Text = x;
                             textbox_minLevel.FontWeight = FontWeights.Bold;
-                            // These handlers are added every time the parameters are loaded, and
-                            // they are never removed. Calling this method again adds another copy
-                            // of each handler, so one Set click sends the value once per call made
-                            // so far.
                             textbox_minLevel.TextChanged += TextChanged;
                             button_setMinLevel.Click += button_set_Clicked;
                             button_setMinLevel.Visibility = Visibility.Hidden;
@@ -379,9 +388,9 @@ namespace TalveVio
 
             // get textboxes params
             StackPanel sp = (StackPanel)button.Parent;
-            // The label text is matched against the localized property names to find the property.
-            // Renaming the label or its localization breaks the lookup, and in that case nothing
-            // is sent.
+            // The label text is matched against the property names, as written in the XAML labels
+            // or localized, to find the property. Renaming a label breaks the lookup, and in that
+            // case nothing is sent.
             TextBlock tb = (TextBlock)sp.Children[0];
 
             string newValue = "";
@@ -405,7 +414,7 @@ namespace TalveVio
             //find corresponding device property
             foreach (var item in Properties)
             {
-                if (App_LocalizationProvider.GetLocalizedString(App_LocalizationProvider.GetLocalizationKeyFromEnglish(item.GetName())) == tb.Text)
+                if (item.GetName() == tb.Text || App_LocalizationProvider.GetLocalizedString(App_LocalizationProvider.GetLocalizationKeyFromEnglish(item.GetName())) == tb.Text)
                 {
                     // Changing either level limit invalidates the stored measurements, so the
                     // reset warning is shown whether or not the send succeeds.

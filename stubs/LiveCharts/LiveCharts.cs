@@ -21,14 +21,7 @@ namespace LiveCharts
         public ChartValues(System.Collections.Generic.IEnumerable<T> items) : base(items) { }
     }
 
-    /// <summary>A series as the chart sees it.</summary>
-    public interface ISeriesView
-    {
-        IChartValues Values { get; set; }
-        string Title { get; set; }
-    }
-
-    public class SeriesCollection : ObservableCollection<ISeriesView> { }
+    public class SeriesCollection : ObservableCollection<LiveCharts.Definitions.Series.ISeriesView> { }
 }
 
 namespace LiveCharts.Defaults
@@ -47,7 +40,15 @@ namespace LiveCharts.Defaults
 namespace LiveCharts.Charts { public abstract class ChartCore { } }
 namespace LiveCharts.Helpers { public static class Extentions { } }
 namespace LiveCharts.Definitions.Charts { public interface IChartView { } }
-namespace LiveCharts.Definitions.Series { public interface ISeriesView { } }
+namespace LiveCharts.Definitions.Series
+{
+    /// <summary>A series as the chart sees it.</summary>
+    public interface ISeriesView
+    {
+        IChartValues Values { get; set; }
+        string Title { get; set; }
+    }
+}
 namespace LiveCharts.Wpf.Charts { }
 
 namespace LiveCharts.Wpf.Charts.Base
@@ -118,7 +119,7 @@ namespace LiveCharts.Wpf
 
     public class AxesCollection : ObservableCollection<Axis> { }
 
-    public class LineSeries : FrameworkElement, ISeriesView
+    public class LineSeries : FrameworkElement, LiveCharts.Definitions.Series.ISeriesView
     {
         public IChartValues Values { get; set; }
         public string Title { get; set; }
