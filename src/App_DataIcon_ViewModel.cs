@@ -3,9 +3,11 @@ using System.Windows;
 namespace TalveVio
 {
     /// <summary>
-    /// Members shared by the data icons without a unit field (App_DataIconValueOnly_ViewModel,
-    /// App_DataIconIndicator_ViewModel); the data templates and the data pages tell them apart
-    /// by their type. Every setter stores the field first and then raises PropertyChanged.
+    /// Members shared by the data icons (App_DataIconValueAndUnit_ViewModel,
+    /// App_DataIconValueOnly_ViewModel, App_DataIconIndicator_ViewModel); the data templates and
+    /// the data pages tell them apart by their type. Every setter stores the field first and then
+    /// raises PropertyChanged, so handlers read the new value; the event fires on every
+    /// assignment, even when the value is unchanged.
     /// </summary>
     public abstract class App_DataIcon_ViewModel: INotifyPropertyChanged
     {

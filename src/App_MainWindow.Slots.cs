@@ -164,7 +164,10 @@ namespace TalveVio
             }
         }
 
-        private void ShowMessage(string message)
+        /// <summary>
+        /// Shows a message over the blurred main window.
+        /// </summary>
+        public void ShowMessage(string message)
         {
             Effect = new BlurEffect();
             App_MessageBoxWindow.Show("", message, App_MessageBoxWindow.MessageBoxButton.OK);

@@ -275,10 +275,7 @@ namespace TalveVio
             }
             catch (Exception ex)
             {
-                mw.Effect = new BlurEffect();
-                App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_save_config_fail") + "\n\n" + ex.Message);
-                mw.Effect = null;
-                mw.Activate();
+                mw.ShowMessage(App_LocalizationProvider.GetLocalizedString("t_save_config_fail") + "\n\n" + ex.Message);
                 return;
             }
 
@@ -762,7 +759,7 @@ namespace TalveVio
             }
             if (instrument == null || instrument.InstrumentInterface == null || instrument.InstrumentInterface.Config == null)
             {
-                ShowMessageBlurred(App_LocalizationProvider.GetLocalizedString("t_file_not_in_correct_format_for_import"));
+                mw.ShowMessage(App_LocalizationProvider.GetLocalizedString("t_file_not_in_correct_format_for_import"));
                 return;
             }
 
@@ -807,7 +804,7 @@ namespace TalveVio
             }
             if (config == null || config.Instruments == null)
             {
-                ShowMessageBlurred(App_LocalizationProvider.GetLocalizedString("t_file_not_in_correct_format_for_import"));
+                mw.ShowMessage(App_LocalizationProvider.GetLocalizedString("t_file_not_in_correct_format_for_import"));
                 return;
             }
 
@@ -816,7 +813,7 @@ namespace TalveVio
             ResetInstrumentsList(SOPInstruments);
             ResetVirtualMsrsList(VirtualMeasurements);
             SetChanged();
-            ShowMessageBlurred(App_LocalizationProvider.GetLocalizedString("t_config_imported_from") + " " + fileName);
+            mw.ShowMessage(App_LocalizationProvider.GetLocalizedString("t_config_imported_from") + " " + fileName);
         }
 
         private void button_clearConfig_Clicked(object sender, RoutedEventArgs e)
@@ -956,7 +953,7 @@ namespace TalveVio
             }
             if (imported == null)
             {
-                ShowMessageBlurred(App_LocalizationProvider.GetLocalizedString("t_file_not_in_correct_format_for_import"));
+                mw.ShowMessage(App_LocalizationProvider.GetLocalizedString("t_file_not_in_correct_format_for_import"));
                 return;
             }
             foreach (VirtualMeasurement virtualMsr in imported)
@@ -964,7 +961,7 @@ namespace TalveVio
                 VirtualMeasurements.Add(virtualMsr);
                 AddVirtualMsrToStackPanel(virtualMsr, false);
             }
-            ShowMessageBlurred(App_LocalizationProvider.GetLocalizedString("t_virtual_msr_imported_from") + " " + fileName);
+            mw.ShowMessage(App_LocalizationProvider.GetLocalizedString("t_virtual_msr_imported_from") + " " + fileName);
         }
 
         /// <summary>
@@ -988,7 +985,7 @@ namespace TalveVio
                 {
                     msg = App_LocalizationProvider.GetLocalizedString(failKey) + " " + sfd.FileName;
                 }
-                ShowMessageBlurred(msg);
+                mw.ShowMessage(msg);
             }
         }
 
@@ -1046,12 +1043,6 @@ namespace TalveVio
             App_MessageBoxWindow.Show("", text, App_MessageBoxWindow.MessageBoxButton.OK);
             mw.Effect = null;
             mw.Activate();
-        }
-
-        private void ShowMessageBlurred(string text)
-        {
-            mw.Effect = new BlurEffect();
-            ShowMessage(text);
         }
 
         #endregion

@@ -397,10 +397,7 @@ namespace TalveVio
                 if (((TextBox)row.Children[0]).Text == "" || ((TextBox)row.Children[1]).Text == "" || row.Children[2].Visibility == Visibility.Visible)
                 {
                     string key = panel == stackpanel_kFactor ? "t_finish_adding_k_factor" : "t_finish_adding_point";
-                    mw.Effect = new BlurEffect();
-                    App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString(key));
-                    mw.Effect = null;
-                    mw.Activate();
+                    mw.ShowMessage(App_LocalizationProvider.GetLocalizedString(key));
                     return false;
                 }
             }
@@ -408,10 +405,7 @@ namespace TalveVio
             if (((TextBox)inputRow.Children[0]).Text != "" || ((TextBox)inputRow.Children[1]).Text != "")
             {
                 string key = panel == stackpanel_kFactor ? "t_finish_adding_k_factor" : "t_finish_adding_point";
-                mw.Effect = new BlurEffect();
-                App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString(key));
-                mw.Effect = null;
-                mw.Activate();
+                mw.ShowMessage(App_LocalizationProvider.GetLocalizedString(key));
                 return false;
             }
             return true;
@@ -557,10 +551,7 @@ namespace TalveVio
             }
             else
             {
-                mw.Effect = new BlurEffect();
-                App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_wrong_input_format_warning"));
-                mw.Effect = null;
-                mw.Activate();
+                mw.ShowMessage(App_LocalizationProvider.GetLocalizedString("t_wrong_input_format_warning"));
             }
         }
 
@@ -784,10 +775,7 @@ namespace TalveVio
             }
             if (key != null)
             {
-                mw.Effect = new BlurEffect();
-                App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString(key));
-                mw.Effect = null;
-                mw.Activate();
+                mw.ShowMessage(App_LocalizationProvider.GetLocalizedString(key));
                 return null;
             }
 
@@ -911,10 +899,7 @@ namespace TalveVio
         {
             if (showError)
             {
-                mw.Effect = new BlurEffect();
-                App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_error_loading_profile"));
-                mw.Effect = null;
-                mw.Activate();
+                mw.ShowMessage(App_LocalizationProvider.GetLocalizedString("t_error_loading_profile"));
             }
         }
 
@@ -1089,10 +1074,7 @@ namespace TalveVio
         {
             if (!App_RegexFloatMatch.IsFloat(textbox.Text, out double value))
             {
-                mw.Effect = new BlurEffect();
-                App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_wrong_input_format_warning"));
-                mw.Effect = null;
-                mw.Activate();
+                mw.ShowMessage(App_LocalizationProvider.GetLocalizedString("t_wrong_input_format_warning"));
                 return;
             }
             textbox.FontWeight = FontWeights.Bold;
@@ -1161,10 +1143,7 @@ namespace TalveVio
             }
             if (key != null)
             {
-                mw.Effect = new BlurEffect();
-                App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString(key));
-                mw.Effect = null;
-                mw.Activate();
+                mw.ShowMessage(App_LocalizationProvider.GetLocalizedString(key));
                 return false;
             }
             AddRow(panel, first.Text, second.Text);
@@ -1234,20 +1213,14 @@ namespace TalveVio
             if (!App_RegexFloatMatch.IsFloat(textbox_xOffset.Text, out double xOffset) || !App_RegexFloatMatch.IsFloat(textbox_yOffset.Text, out double yOffset)
                 || ChannelProfile == null || !ChannelProfile.HasGeometry())
             {
-                mw.Effect = new BlurEffect();
-                App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_k_factor_estimation_warning"));
-                mw.Effect = null;
-                mw.Activate();
+                mw.ShowMessage(App_LocalizationProvider.GetLocalizedString("t_k_factor_estimation_warning"));
                 return;
             }
             SyncProfileFromTables();
 
             if (Velocity == 0)
             {
-                mw.Effect = new BlurEffect();
-                App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_k_factor_estimation_warning2"));
-                mw.Effect = null;
-                mw.Activate();
+                mw.ShowMessage(App_LocalizationProvider.GetLocalizedString("t_k_factor_estimation_warning2"));
                 return;
             }
             mw.Effect = new BlurEffect();
@@ -1258,10 +1231,7 @@ namespace TalveVio
         {
             if (stackpanel_kFactor.Children.Count - FixedTableFieldsNum < 2)
             {
-                mw.Effect = new BlurEffect();
-                App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_more_discharge_params_needed"));
-                mw.Effect = null;
-                mw.Activate();
+                mw.ShowMessage(App_LocalizationProvider.GetLocalizedString("t_more_discharge_params_needed"));
                 return;
             }
             mw.Effect = new BlurEffect();
