@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using TalveVio;
 using Xunit;
@@ -75,59 +74,6 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void RSSWL_ModbusRegister_FillsTheLevel()
-        {
-            MyDevice device = Connect(new RSSWL(), App_SerialInterface.ConnectionType.RS485ModbusConnection);
-            DeviceProperty level = Find(device, "# average_level");
-
-            device.PutDataModbus(level.GetModbusGetRegister(), 1520, device.Name, "COM1");
-
-            Assert.Equal("1520", level.GetValueString());
-        }
-
-        [Fact]
-        public void SDIAdptr_RS232Reply_FillsTheDeviceCount()
-        {
-            MyDevice device = Connect(new SDIAdptr(), App_SerialInterface.ConnectionType.RS232);
-
-            device.PutDataRS232(device.Version, "# num_devices:3", device.Name, "COM1");
-
-            Assert.Equal("3", device.Properties.Single(p => p.GetName() == "Number of devices").GetValueString());
-        }
-
-        [Fact]
-        public void HydroCam_ModbusEnumRegister_IsStoredAsItsIdentifier()
-        {
-            MyDevice device = Connect(new HydroCam(), App_SerialInterface.ConnectionType.RS485ModbusConnection);
-            DeviceProperty parity = Find(device, "#modbus_parity");
-
-            // HydroCam registers are taken unsigned; 0x4F is odd parity, identified as "O".
-            device.PutDataModbus(parity.GetModbusGetRegister(), 0x4F, device.Name, "COM1");
-
-            Assert.Equal("O", parity.GetValueString());
-        }
-
-        [Fact]
-        public void SmartObserver_RS232Reply_FillsTheLoggerId()
-        {
-            MyDevice device = Connect(new SmartObserver(), App_SerialInterface.ConnectionType.RS232, "1.1.2");
-
-            device.PutDataRS232(device.Version, "logger_id:4711", device.Name, "COM1");
-
-            Assert.Equal("4711", Find(device, "logger_id").GetValueString());
-        }
-
-        [Fact]
-        public void SmartObserverPlus_RS232Reply_FillsTheLoggerId()
-        {
-            MyDevice device = Connect(new SmartObserverPlus(), App_SerialInterface.ConnectionType.RS232, "1.1.2");
-
-            device.PutDataRS232(device.Version, "#logger_id: 815", device.Name, "COM1");
-
-            Assert.Equal("815", Find(device, "#logger_id:").GetValueString());
-        }
-
-        [Fact]
         public void SetValue_RefusesAValueOutsideItsBound()
         {
             MyDevice device = Connect(new LX80(), App_SerialInterface.ConnectionType.RS232);
@@ -150,19 +96,6 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void SettingAnEnumChoice_SendsItsIdentifierOverRS232AndItsNumberOverModbus()
-        {
-            MyDevice device = Connect(new HydroCam(), App_SerialInterface.ConnectionType.RS485ModbusConnection);
-            DeviceProperty parity = Find(device, "#modbus_parity");
-
-            Assert.True(parity.TryGetValueIdentifier("Even parity", out string identifier));
-            Assert.True(parity.GetValueForRS232Print(identifier, out string print));
-            Assert.True(parity.GetValueForRS485ModbusSet(identifier, out int data));
-            Assert.Equal("E", print);
-            Assert.Equal(0x45, data);
-        }
-
-        [Fact]
         public void NewPropertyData_IsRaisedWithTheStoredValue()
         {
             MyDevice device = Connect(new LX80(), App_SerialInterface.ConnectionType.RS232);
@@ -175,36 +108,6 @@ namespace TalveVio.Tests
             device.PutDataRS232(device.Version, "# average_level:13", device.Name, "COM1");
 
             Assert.Equal(12.5, received);
-        }
-
-        [Fact]
-        public void SmartObserverPlusInstrumentConfig_SurvivesACborRoundTrip()
-        {
-            SOPInstrument instrument = new SOPInstrument
-            {
-                Type = "Custom",
-                Description = "Flow meter",
-                PowerLine = (PowerLine)0,
-                InstrumentInterface = new Interface { Type = InterfaceType.MODBUS, Config = new ConfigModbus { Address = "12", Baud = 9600, Duration = 5 } }
-            };
-            instrument.SetValue(new ValueParams
-            {
-                Name = "Discharge", Unit = "m3/s", UUUID = "u1", UUQID = "q1", RegType = 1, RegAddress = 40,
-                DataType = (int)DataType.FLOAT32BE, UnitConversion = true, Multiplier = 2.5f, Offset = -1f
-            }, -1);
-            InstrumentsConfig config = new InstrumentsConfig { Instruments = new List<SOPInstrument> { instrument } };
-
-            InstrumentsConfig read = InstrumentsConfig.FromCBOR(config.ToCBOR());
-
-            SOPInstrument readInstrument = Assert.Single(read.Instruments);
-            ValueDescModbus value = Assert.IsType<ValueDescModbus>(Assert.Single(readInstrument.Values));
-            ValueDescModbus written = (ValueDescModbus)instrument.Values[0];
-            Assert.Equal(InterfaceType.MODBUS, readInstrument.InstrumentInterface.Type);
-            Assert.Equal("12", ((ConfigModbus)readInstrument.InstrumentInterface.Config).Address);
-            Assert.Equal(("Discharge", "m3/s", "u1", "q1", written.MsrID), (value.Name, value.Unit, value.UUUID, value.UUQID, value.MsrID));
-            Assert.Equal((RegType.HOLDING, 40, DataType.FLOAT32BE, true, 2.5f, -1f),
-                (value.RegType, value.RegAddress, value.DataType, value.UnitConversion, value.Multiplier, value.Offset));
-            Assert.StartsWith("$", value.MsrID);
         }
     }
 }

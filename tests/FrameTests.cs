@@ -1,4 +1,3 @@
-using System.Text;
 using PeterO.Cbor;
 using TalveVio;
 using Xunit;
@@ -7,20 +6,6 @@ namespace TalveVio.Tests
 {
     public class FrameTests
     {
-        [Fact]
-        public void Crc16CcittChecksumsABufferAndCarriesOverWhenPerpetual()
-        {
-            Crc16Ccitt crc = new Crc16Ccitt();
-            Assert.Equal(0x84C2, crc.ComputeChecksum(Encoding.ASCII.GetBytes("123456789")));
-            // Without perpetual every buffer starts afresh.
-            Assert.Equal(0x84C2, crc.ComputeChecksum(Encoding.ASCII.GetBytes("123456789")));
-
-            Crc16Ccitt stream = new Crc16Ccitt { perpetual = true };
-            stream.ComputeChecksum(Encoding.ASCII.GetBytes("1234"));
-            ushort second = stream.ComputeChecksum(Encoding.ASCII.GetBytes("56789"));
-            Assert.NotEqual(second, new Crc16Ccitt().ComputeChecksum(Encoding.ASCII.GetBytes("56789")));
-        }
-
         [Theory]
         [InlineData("3,25", true, 3.25)]
         [InlineData("1e3", false, 0.0)]

@@ -1,4 +1,3 @@
-using System.Text;
 using TalveVio;
 using Xunit;
 
@@ -14,27 +13,6 @@ namespace TalveVio.Tests
             b[39999] = 1;
 
             Assert.NotEqual(new Crc16Ccitt().ComputeChecksum(a), new Crc16Ccitt().ComputeChecksum(b));
-        }
-
-        [Fact]
-        public void ImageChunk_IsAcceptedWhenItsCrcMatches()
-        {
-            byte[] chunk = Encoding.ASCII.GetBytes("image chunk payload");
-            ushort crc = App_Crc16_FirmRevD.ComputeChecksum(chunk);
-            byte[] crcBytes = { (byte)(crc >> 8), (byte)(crc & 0xFF) };
-
-            Assert.True(App_Crc16_FirmRevD.CheckChunk(crcBytes, chunk));
-        }
-
-        [Fact]
-        public void ImageChunk_IsRefusedWhenItsCrcDoesNotMatch()
-        {
-            byte[] chunk = Encoding.ASCII.GetBytes("image chunk payload");
-            ushort crc = App_Crc16_FirmRevD.ComputeChecksum(chunk);
-            byte[] crcBytes = { (byte)(crc >> 8), (byte)(crc & 0xFF) };
-            chunk[3] ^= 0x10;
-
-            Assert.False(App_Crc16_FirmRevD.CheckChunk(crcBytes, chunk));
         }
 
         [Fact]

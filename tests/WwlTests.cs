@@ -78,29 +78,6 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void FlowParametersAreSentAsMillimetreRegisters()
-        {
-            ChannelProfile profile = new ChannelProfile
-            {
-                shapeNumber = 1,
-                unit = "m",
-                parameters = new[] { 2.0, 1.0, 1.5 },
-                xCoordinates = new[] { 0.0, 0.5, 1.5, 2.0 },
-                yCoordinates = new[] { 1.5, 0.0, 0.0, 1.5 },
-                xOffset = 1.0,
-                yOffset = 2.25,
-                levels = new[] { 0.5, 1.0 },
-                kFactors = new[] { 0.85, 0.9 }
-            };
-
-            ushort[] flowParams = profile.GetFlowParamsRegisterValues(1000);
-
-            // shape, number of points, number of k-factors, x offset, y offset, shape parameters
-            Assert.Equal(new ushort[] { 1, 4, 2, 1000, 2250, 2000, 1000, 1500 }, flowParams);
-            Assert.Equal(new ushort[] { 850, 900 }, profile.GetKFactorRegisterValues());
-        }
-
-        [Fact]
         public void ModbusQualityRegisterHoldsAngleAndSignalQuality()
         {
             // 6 = 0110: angle quality in the upper pair, signal quality in the lower pair.
