@@ -70,8 +70,6 @@ namespace TalveVio
 
         public SmartObserverPlus_CustomScriptPage CustomScripPage;
 
-        public SmartObserverPlus_StatusReportPage StatusReportPage;
-
         private WriteToLogDelegate Write;
 
         private WriteToLogDelegate Append;
@@ -112,7 +110,6 @@ namespace TalveVio
             this.DataStoragePage = dataStoragePage;
             this.DevicesPage = smartObserverPlusDevicesPage;
             this.CustomScripPage = customScripPage;
-            this.StatusReportPage = new SmartObserverPlus_StatusReportPage(serialInterface);
 
             gradientBrush.StartPoint = new Point(1, 1);
             gradientBrush.EndPoint = new Point(0, 1);
@@ -251,9 +248,6 @@ namespace TalveVio
                     border_devices.BorderThickness = new Thickness(0, 0, 0, 1);
                     border_dataUpload.BorderThickness = new Thickness(0, 0, 0, 1);
                     border_customScript.BorderThickness = new Thickness(0, 0, 0, 1);
-                    textblock_statusReport.Foreground = brush;
-                    border_statusReport.Background = transparentBrush;
-                    border_statusReport.BorderThickness = new Thickness(0, 0, 0, 1);
                 }));
             }
         }
@@ -291,9 +285,6 @@ namespace TalveVio
                     border_devices.BorderThickness = new Thickness(0, 0, 0, 1);
                     border_dataUpload.BorderThickness = new Thickness(0, 0, 0, 1);
                     border_customScript.BorderThickness = new Thickness(0, 0, 0, 1);
-                    textblock_statusReport.Foreground = brush;
-                    border_statusReport.Background = transparentBrush;
-                    border_statusReport.BorderThickness = new Thickness(0, 0, 0, 1);
                 }));
             }
         }
@@ -324,9 +315,6 @@ namespace TalveVio
                     border_dataStorage.BorderThickness = new Thickness(0, 0, 0, 1);
                     border_devices.BorderThickness = new Thickness(0, 0, 0, 1);
                     border_customScript.BorderThickness = new Thickness(0, 0, 0, 1);
-                    textblock_statusReport.Foreground = brush;
-                    border_statusReport.Background = transparentBrush;
-                    border_statusReport.BorderThickness = new Thickness(0, 0, 0, 1);
                 }));
             }
         }
@@ -357,9 +345,6 @@ namespace TalveVio
                     border_dataStorage.BorderThickness = new Thickness(0, 0, 0, 1);
                     border_dataUpload.BorderThickness = new Thickness(0, 0, 0, 1);
                     border_customScript.BorderThickness = new Thickness(0, 0, 0, 1);
-                    textblock_statusReport.Foreground = brush;
-                    border_statusReport.Background = transparentBrush;
-                    border_statusReport.BorderThickness = new Thickness(0, 0, 0, 1);
                 }));
             }
         }
@@ -390,46 +375,6 @@ namespace TalveVio
                     border_settings.BorderThickness = new Thickness(1, 0, 0, 1);
                     border_dataStorage.BorderThickness = new Thickness(0, 0, 0, 1);
                     border_dataUpload.BorderThickness = new Thickness(0, 0, 0, 1);
-                    textblock_statusReport.Foreground = brush;
-                    border_statusReport.Background = transparentBrush;
-                    border_statusReport.BorderThickness = new Thickness(0, 0, 0, 1);
-                }));
-            }
-        }
-
-        /// <summary>
-        /// The status report polls the logger only while it is shown (its Loaded/Unloaded).
-        /// </summary>
-        private void button_statusReport_clicked(object sender, RoutedEventArgs e)
-        {
-            bool check = NewSettingsPage._viewModel.CheckAllSettings();
-            bool saved = DevicesPage.CheckIfSaved(false);
-            bool savedDataUpload = DataUploadPage.CheckIfSaved(false);
-            bool savedCustomScript = CustomScripPage.CheckIfSaved(false);
-            if (check && saved && savedDataUpload && savedCustomScript)
-            {
-                Dispatcher.BeginInvoke(new Action(() =>
-                {
-                    frame_settingsAndImage.Navigate(StatusReportPage);
-                    textblock_statusReport.Foreground = selectedBrush;
-                    textblock_settings.Foreground = brush;
-                    textblock_devices.Foreground = brush;
-                    textblock_dataStorage.Foreground = brush;
-                    textblock_dataUpload.Foreground = brush;
-                    textblock_customScript.Foreground = brush;
-                    border_statusReport.Background = gradientBrush;
-                    border_settings.Background = transparentBrush;
-                    border_devices.Background = transparentBrush;
-                    border_dataStorage.Background = transparentBrush;
-                    border_dataUpload.Background = transparentBrush;
-                    border_customScript.Background = transparentBrush;
-
-                    border_statusReport.BorderThickness = new Thickness(1, 0, 1, 0);
-                    border_settings.BorderThickness = new Thickness(1, 0, 0, 1);
-                    border_devices.BorderThickness = new Thickness(0, 0, 0, 1);
-                    border_dataStorage.BorderThickness = new Thickness(0, 0, 0, 1);
-                    border_dataUpload.BorderThickness = new Thickness(0, 0, 0, 1);
-                    border_customScript.BorderThickness = new Thickness(0, 0, 0, 1);
                 }));
             }
         }

@@ -331,7 +331,7 @@ namespace TalveVio
                 }
                 string[] stringSeparatorFinalLoggerProgramData = new string[] { "#check_device_info=", "&DEVICE", "\r\n" };
                 string[] stringSeparatorMainLoggerProgramDataSingle = new string[] { "logger_id:", "&number_of_devices:" };
-                string[] stringSeparatorDeviceParameters = new string[] { "&channel:", "&id:", "&baud:", "&priority:" };
+                string[] stringSeparatorDeviceParameters = new string[] { "&channel:", "&id:", "&outputState:", "&priority:", "&boudrate:" };
                 // Splitting on "&DEVICE" gives the logger header first and then one element per
                 // device, each numbered by its position in the list.
                 string[] devicesInfo = response.Split(stringSeparatorFinalLoggerProgramData, StringSplitOptions.RemoveEmptyEntries);
@@ -356,27 +356,27 @@ namespace TalveVio
 
                 for (int i = 1; i < devicesInfo.Length; i++)
                 {
-                    // Each device splits into channel, id, baud index and priority; outputState is
-                    // not a separator, so it stays attached to the id text.
+                    // Each device splits into its number, channel, id, output state, priority and
+                    // baud index.
                     string[] Device = devicesInfo[i].Split(stringSeparatorDeviceParameters, StringSplitOptions.RemoveEmptyEntries);
-                    // A device that does not split into four fields ends the loop after the
+                    // A device that does not split into six fields ends the loop after the
                     // current pass is written.
-                    if (Device.Length != 4)
+                    if (Device.Length != 6)
                     {
                         i = devicesInfo.Length;
                     }
                     textbox_check.Text += "\r\n" + App_LocalizationProvider.GetLocalizedString("t_device") + " : " + i.ToString() + "\r\n";
                     textbox_check.Height += 30;
-                    textbox_check.Text += " " + App_LocalizationProvider.GetLocalizedString("t_id") + ": " + Device[1] + "\r\n";
+                    textbox_check.Text += " " + App_LocalizationProvider.GetLocalizedString("t_id") + ": " + Device[2] + "\r\n";
                     textbox_check.Height += 15;
                     // The baud field is an index into LoggerBaudrate and the channel field is an
                     // index into LoggerChannel, so values 0 to 13 and 0 to 9 are the ones that
                     // map.
-                    textbox_check.Text += " " + App_LocalizationProvider.GetLocalizedString("t_baud_rate") + ": " + LoggerBaudrate[Int32.Parse(Device[2])] + "\r\n";
+                    textbox_check.Text += " " + App_LocalizationProvider.GetLocalizedString("t_baud_rate") + ": " + LoggerBaudrate[Int32.Parse(Device[5])] + "\r\n";
                     textbox_check.Height += 15;
-                    textbox_check.Text += " " + App_LocalizationProvider.GetLocalizedString("t_priority_level") + ": " + Device[3] + "\r\n";
+                    textbox_check.Text += " " + App_LocalizationProvider.GetLocalizedString("t_priority_level") + ": " + Device[4] + "\r\n";
                     textbox_check.Height += 15;
-                    textbox_check.Text += " " + App_LocalizationProvider.GetLocalizedString("t_channel") + ": " + LoggerChannel[Int32.Parse(Device[0])] + "\r\n";
+                    textbox_check.Text += " " + App_LocalizationProvider.GetLocalizedString("t_channel") + ": " + LoggerChannel[Int32.Parse(Device[1])] + "\r\n";
                     textbox_check.Height += 15;
 
                 }
@@ -416,7 +416,7 @@ namespace TalveVio
                     // The separators leave input voltage, battery voltage and charging current in
                     // that order; a reply with fewer than three values would make the lookups
                     // below throw.
-                    string[] stringSeparatorFinalLoggerProgramData = new string[] { "#check_status_power=", "&input_voltage:", "&battery_voltage:", "&charging_current:", "\r\n" };
+                    string[] stringSeparatorFinalLoggerProgramData = new string[] { "#check_status_power=", "input_voltage:", "&battery_voltage:", "&charging_current:", "\r\n" };
                     string[] deviceParams = response.Split(stringSeparatorFinalLoggerProgramData, StringSplitOptions.RemoveEmptyEntries);
 
                     if (deviceParams.Length == 0)
