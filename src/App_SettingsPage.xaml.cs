@@ -29,8 +29,8 @@ namespace TalveVio
 
         /// <summary>
         /// Writes the DFP section of a report. Flow parameters are read from the device only when
-        /// no channel profile is loaded yet or the profile button is on its first click; otherwise
-        /// the values already on the page are taken as read.
+        /// the channel profile page holds no geometry or the profile button is on its first click;
+        /// otherwise the values already on the page are taken as read.
         /// </summary>
         private static void WriteDFPParams(StreamWriter writer)
         {
@@ -40,7 +40,7 @@ namespace TalveVio
             WL_DFPPage wl_dfpPage = wl_tabsPage.WL_DFPPage;
             WL_ChannelProfilePage wl_channelProfilePage = wl_tabsPage.WL_ChannelProfilePage;
             bool paramsRead = false;
-            if (wl_channelProfilePage.ChannelProfile == null || wl_tabsPage.profileButtonFirstClick)
+            if (!wl_channelProfilePage.ChannelProfile.HasGeometry() || wl_tabsPage.profileButtonFirstClick)
             {
                 // Up to three read attempts are made. Each one resets the canvas first, so a
                 // failed attempt leaves no partial drawing behind.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 
@@ -58,6 +59,25 @@ namespace TalveVio
         public ushort[] GetKFactorRegisterValues()
         {
             return (kFactors ?? new double[0]).Select(k => (ushort)Math.Round(k * KFactorScale)).ToArray();
+        }
+
+        /// <summary>
+        /// Every register write of the profile on the device's map, in the order they are sent:
+        /// the flow parameter block, x and y coordinates, levels and k-factors, each from the first
+        /// address of its block. Null when any of them holds more values than its block has
+        /// addresses, so that nothing is written.
+        /// </summary>
+        public List<(int[] registers, ushort[] values)> GetRegisterWrites(RalsatraDevice device, double toMm)
+        {
+            List<(int[] registers, ushort[] values)> writes = new List<(int[] registers, ushort[] values)>
+            {
+                (device.GetFlowParamsRegisters(), GetFlowParamsRegisterValues(toMm)),
+                (device.GetXCoordinatesRegisters(), GetLengthRegisterValues(xCoordinates, toMm)),
+                (device.GetYCoordinatesRegisters(), GetLengthRegisterValues(yCoordinates, toMm)),
+                (device.GetLevelRegisters(), GetLengthRegisterValues(levels, toMm)),
+                (device.GetKFactorRegisters(), GetKFactorRegisterValues())
+            };
+            return writes.All(w => w.values.Length <= w.registers.Length) ? writes : null;
         }
 
         /// <summary>

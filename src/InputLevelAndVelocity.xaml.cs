@@ -37,7 +37,7 @@ namespace TalveVio
             if (App_RegexFloatMatch.IsFloat(textbox_inputLevel.Text, out CPage.InputLevel) 
                 && App_RegexFloatMatch.IsFloat(textbox_inputVelocity.Text, out CPage.InputVelocity))
             {
-                Close();
+                DialogResult = true;
                 // The blur is applied to the owner window after this dialog closes.
                 mw.Effect = new BlurEffect();
             }

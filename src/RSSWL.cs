@@ -84,13 +84,15 @@ namespace TalveVio
 
         public int[] GetLevelRegisters()
         {
-            // Up to 20 level and k-factor pairs: the flow profiler needs at least 15.
-            return Enumerable.Range(2456, 20).ToArray();
+            // Up to 1000 level and k-factor pairs, as many as the profile page can make: the
+            // estimation gives up to one per y axis step (at most 1000), Expand up to 100. The flow
+            // profiler needs at least 15.
+            return Enumerable.Range(2456, 1000).ToArray();
         }
 
         public int[] GetKFactorRegisters()
         {
-            return Enumerable.Range(2476, 20).ToArray();
+            return Enumerable.Range(3456, 1000).ToArray();
         }
 
         /// <summary>

@@ -22,10 +22,10 @@ namespace TalveVio
 
         public WL_DrawChannelProfile Draw;
         /// <summary>
-        /// Profile shown on the page, kept in step with the tables. Null until a profile has been
-        /// read from the device or defined.
+        /// Profile shown on the page, kept in step with the tables. An empty profile until one has
+        /// been read from the device or defined.
         /// </summary>
-        public ChannelProfile ChannelProfile;
+        public ChannelProfile ChannelProfile = new ChannelProfile();
         /// <summary>
         /// Last profile read from or saved to the device, restored by Discard changes.
         /// </summary>
@@ -726,7 +726,7 @@ namespace TalveVio
             {
                 WL_TabsPage tabsPage = (WL_TabsPage)mw.TabsPages[mw.SelectedDeviceIndex];
                 tabsPage.ResetCanvas();
-                ChannelProfile = null;
+                ChannelProfile = new ChannelProfile();
                 tabsPage.NavigateToPage(WL_TabsPage.ProfileStatus.Empty);
             }
             HideChangeButtons();
@@ -738,21 +738,13 @@ namespace TalveVio
             return SerialInterface.GetRS232Response(SetProfileReply, RS232Timeout).Trim() == "OK";
         }
 
+        /// <summary>
+        /// Writes the whole profile, or nothing when a part of it does not fit the register map.
+        /// </summary>
         private bool SaveModbusProfile(ChannelProfile profile)
         {
-            RalsatraDevice device = CurrentDevice();
-            double toMm = ToMm();
-            ushort[] flowParams = profile.GetFlowParamsRegisterValues(toMm);
-            int[] flowRegisters = device.GetFlowParamsRegisters();
-            if (flowRegisters.Length < flowParams.Length)
-            {
-                return false;
-            }
-            return WriteRegisters(flowRegisters, flowParams)
-                && WriteRegisters(device.GetXCoordinatesRegisters(), ChannelProfile.GetLengthRegisterValues(profile.xCoordinates, toMm))
-                && WriteRegisters(device.GetYCoordinatesRegisters(), ChannelProfile.GetLengthRegisterValues(profile.yCoordinates, toMm))
-                && WriteRegisters(device.GetLevelRegisters(), ChannelProfile.GetLengthRegisterValues(profile.levels, toMm))
-                && WriteRegisters(device.GetKFactorRegisters(), profile.GetKFactorRegisterValues());
+            List<(int[] registers, ushort[] values)> writes = profile.GetRegisterWrites(CurrentDevice(), ToMm());
+            return writes != null && writes.All(w => WriteRegisters(w.registers, w.values));
         }
 
         /// <summary>
@@ -846,30 +838,25 @@ namespace TalveVio
             ushort[] values = new ushort[count];
             for (int i = 0; i < count; i++)
             {
-                SerialInterface.ModbusReadFunction(Convert.ToByte(SerialInterface.ModbusID), (ushort)registers[i], 1);
-                if (SerialInterface.modbusResponse.Response != App_SerialInterface.ModbusResponseType.ReadOK)
+                App_SerialInterface.ModbusResponse response = SerialInterface.ModbusReadFunction(Convert.ToByte(SerialInterface.ModbusID), (ushort)registers[i], 1);
+                if (response.Response != App_SerialInterface.ModbusResponseType.ReadOK)
                 {
                     return null;
                 }
-                values[i] = unchecked((ushort)Convert.ToInt32(SerialInterface.modbusResponse.ValuesOut[0]));
+                values[i] = response.ValuesOut[0];
             }
             return values;
         }
 
         /// <summary>
-        /// Writes the values to the first addresses, one register each. False when there are more
-        /// values than addresses or a write is not confirmed.
+        /// Writes the values to the first addresses, one register each. False when a write is not
+        /// confirmed.
         /// </summary>
         private bool WriteRegisters(int[] registers, ushort[] values)
         {
-            if (values.Length > registers.Length)
-            {
-                return false;
-            }
             for (int i = 0; i < values.Length; i++)
             {
-                SerialInterface.ModbusWriteFunction(Convert.ToByte(SerialInterface.ModbusID), (ushort)registers[i], values[i]);
-                if (SerialInterface.modbusResponse.Response != App_SerialInterface.ModbusResponseType.WriteOK)
+                if (SerialInterface.ModbusWriteFunction(Convert.ToByte(SerialInterface.ModbusID), (ushort)registers[i], values[i]).Response != App_SerialInterface.ModbusResponseType.WriteOK)
                 {
                     return false;
                 }
@@ -1206,7 +1193,7 @@ namespace TalveVio
 
         /// <summary>
         /// The estimation needs a geometry, the sensor position, and the level and surface velocity
-        /// last reported by the device.
+        /// last reported by the device; while the device reports no velocity, the user types both.
         /// </summary>
         private void button_estimateKFactors_Clicked(object sender, RoutedEventArgs e)
         {
@@ -1218,13 +1205,20 @@ namespace TalveVio
             }
             SyncProfileFromTables();
 
-            if (Velocity == 0)
+            double level = Level, velocity = Velocity;
+            if (velocity == 0)
             {
-                mw.ShowMessage(App_LocalizationProvider.GetLocalizedString("t_k_factor_estimation_warning2"));
-                return;
+                mw.Effect = new BlurEffect();
+                if (new InputLevelAndVelocity(this).ShowDialog() != true)
+                {
+                    mw.Effect = null;
+                    return;
+                }
+                level = InputLevel;
+                velocity = InputVelocity;
             }
             mw.Effect = new BlurEffect();
-            new WL_kFactorEstimationInputParamsWindow(this, Level, Velocity, yLow, yOffset, xOffset).Show();
+            new WL_kFactorEstimationInputParamsWindow(this, level, velocity, yLow, yOffset, xOffset).Show();
         }
 
         private void button_expandKFactors_Clicked(object sender, RoutedEventArgs e)

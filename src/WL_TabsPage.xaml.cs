@@ -355,10 +355,10 @@ namespace TalveVio
             if (profileSaved && allSettingsSet)
             {
                 bool g = false;
-                // The profile is reloaded from the device when none is held or the profile tab has
-                // never loaded one. Reloading makes up to three attempts and stops at the first
-                // success.
-                if (WL_ChannelProfilePage.ChannelProfile == null || profileButtonFirstClick)
+                // The profile is reloaded from the device when the page holds no geometry or the
+                // profile tab has never loaded one. Reloading makes up to three attempts and stops
+                // at the first success.
+                if (!WL_ChannelProfilePage.ChannelProfile.HasGeometry() || profileButtonFirstClick)
                 {
                     int h = 3;
                     while (!g && h > 0)

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml.Serialization;
 using TalveVio;
 using Xunit;
@@ -23,8 +25,10 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void ProfileSavedToRegistersIsReadBackUnchanged()
+        public void ThirtyPairProfileSavedToTheWLRegistersIsReadBackWhole()
         {
+            double[] levels = Enumerable.Range(1, 30).Select(i => i * 0.05).ToArray();
+            double[] kFactors = Enumerable.Range(1, 30).Select(i => 0.8 + i * 0.005).ToArray();
             ChannelProfile saved = new ChannelProfile
             {
                 shapeNumber = 0,
@@ -32,28 +36,50 @@ namespace TalveVio.Tests
                 yOffset = 1.5,
                 xCoordinates = new[] { 0.0, 1.0, 2.0 },
                 yCoordinates = new[] { 0.8, 0.0, 0.8 },
-                levels = new[] { 0.1, 0.4 },
-                kFactors = new[] { 0.85, 0.9 }
+                levels = levels,
+                kFactors = kFactors
             };
 
-            // metres to millimetres and back
-            ushort[] flowParams = saved.GetFlowParamsRegisterValues(1000);
-            ushort[] x = ChannelProfile.GetLengthRegisterValues(saved.xCoordinates, 1000);
-            ushort[] y = ChannelProfile.GetLengthRegisterValues(saved.yCoordinates, 1000);
-            ushort[] levels = ChannelProfile.GetLengthRegisterValues(saved.levels, 1000);
-            ushort[] k = saved.GetKFactorRegisterValues();
+            // A device memory written as the page sends it: metres to millimetres and back.
+            RSSWL device = new RSSWL();
+            Dictionary<int, ushort> memory = new Dictionary<int, ushort>();
+            foreach ((int[] registers, ushort[] values) in saved.GetRegisterWrites(device, 1000))
+            {
+                for (int i = 0; i < values.Length; i++)
+                {
+                    memory[registers[i]] = values[i];
+                }
+            }
+            ushort[] Read(int[] registers) => registers.Select(r => memory.TryGetValue(r, out ushort v) ? v : (ushort)0).ToArray();
 
-            Assert.Equal(new ushort[] { 0, 3, 2, 500, 1500 }, flowParams);
-            Assert.Equal(new ushort[] { 850, 900 }, k);
+            ushort[] flowParams = Read(device.GetFlowParamsRegisters());
+            Assert.Equal(new ushort[] { 0, 3, 30, 500, 1500 }, flowParams[..5]);
+            Assert.Equal((ushort)850, Read(device.GetKFactorRegisters())[9]);
 
-            ChannelProfile read = ChannelProfile.FromRegisterValues(flowParams, x, y, levels, k, 0.001, "m");
+            ChannelProfile read = ChannelProfile.FromRegisterValues(flowParams, Read(device.GetXCoordinatesRegisters()), Read(device.GetYCoordinatesRegisters()),
+                Read(device.GetLevelRegisters()), Read(device.GetKFactorRegisters()), 0.001, "m");
             Assert.Equal("m", read.unit);
             Assert.Equal(0.5, read.xOffset, 6);
             Assert.Equal(1.5, read.yOffset, 6);
             AssertClose(saved.xCoordinates, read.xCoordinates);
             AssertClose(saved.yCoordinates, read.yCoordinates);
-            AssertClose(saved.levels, read.levels);
-            AssertClose(saved.kFactors, read.kFactors);
+            AssertClose(levels, read.levels);
+            AssertClose(kFactors, read.kFactors);
+        }
+
+        [Fact]
+        public void ProfileLargerThanTheRegisterMapIsRefusedWhole()
+        {
+            int pairs = new RSSWL().GetLevelRegisters().Length + 1;
+            ChannelProfile profile = new ChannelProfile
+            {
+                shapeNumber = 3,
+                parameters = new[] { 1.2 },
+                levels = Enumerable.Repeat(0.5, pairs).ToArray(),
+                kFactors = Enumerable.Repeat(0.9, pairs).ToArray()
+            };
+
+            Assert.Null(profile.GetRegisterWrites(new RSSWL(), 1000));
         }
 
         [Fact]
