@@ -771,7 +771,8 @@ namespace TalveVio
                     // combine serial number
                     serialNumber = value1 + value2;
                 }
-                else if (DeviceName == "HydroCam")
+                // Until the first poll has read registers 9 and 10 the serial stays empty.
+                else if (DeviceName == "HydroCam" && value1 != "" && value2 != "")
                 {
                     // Each value is written in binary. A negative int gives 32 digits; the sixteen
                     // leading 1s are removed, keeping the low sixteen bits. Example: -2 becomes

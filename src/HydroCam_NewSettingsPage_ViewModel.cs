@@ -60,7 +60,7 @@ namespace TalveVio
             ToggleCameraParametersCommand = new RelayCommand(_ => ToggleGroup(SettingOrDataType.CameraSetting));
             ToggleCameraModbusCommand = new RelayCommand(_ => ToggleGroup(SettingOrDataType.CameraModbusSetting));
             ToggleNetworkCommand = new RelayCommand(_ => ToggleGroup(SettingOrDataType.CameraNetworkSetting));
-            ResetHydroCamCommand = new RelayCommand(_ => App_SettingsPage.ResetDevice(DeviceTypeEnum.Camera, SettingsPage.SerialInterface));
+            ResetHydroCamCommand = new RelayCommand(_ => ResetHydroCam());
             ReconnectHydroCamCommand = new RelayCommand(_ => ReconnectHydroCam());
         }
 
@@ -86,11 +86,6 @@ namespace TalveVio
 
         protected override App_Setting_ViewModel CreateRow(DeviceProperty dP) => App_Setting_ViewModelFactory.Create(dP, this);
 
-        /// <summary>
-        /// The other parts of the autofocus point and the autoexposure region are set in the text
-        /// row of their first part, which the picture draws into.
-        /// </summary>
-        protected override bool HasRow(DeviceProperty dP) => (dP.GetType() != PropertyType.SelectPoint && dP.GetType() != PropertyType.SelectArea) || GetSplitGroup(dP.GetIdentification()) != null;
         protected override bool SendNewParameter(string param, DeviceProperty dP) => SettingsPage.SendNewParameter(param, dP);
         protected override object GetHelpContent(string id) => SettingsPage.GetHelpContent(id);
         protected override void UpdateFirmware() => App_SettingsPage.UpdateDevice(DeviceTypeEnum.Camera, SettingsPage.SerialInterface);
@@ -170,9 +165,9 @@ namespace TalveVio
         }
 
         /// <summary>
-        /// A split value with the wrong number of parts is refused and the row gets the device
-        /// value back; a part outside its property's limits is refused and stays for correction.
-        /// Other texts are checked as on every page.
+        /// A split value with the wrong number of parts, or a part that is not a whole number, is
+        /// refused and the row gets the device value back; a part outside its property's limits is
+        /// refused and stays for correction. Other texts are checked as on every page.
         /// </summary>
         public override void SetTextBoxValue(App_SettingWithTextbox_ViewModel vm, DeviceProperty dP, string text)
         {
@@ -192,6 +187,11 @@ namespace TalveVio
             for (int i = 0; i < group.Length; i++)
             {
                 DeviceProperty part = FindProperty(group[i]);
+                if (part != null && !int.TryParse(parts[i].Trim(), out _))
+                {
+                    RefuseText("t_input_value_must_be_int", vm, dP);
+                    return;
+                }
                 if (part != null && !CheckBoundary(part, parts[i].Trim()))
                 {
                     RefuseText("t_value_out_of_bounds");
@@ -219,6 +219,19 @@ namespace TalveVio
         #endregion
 
         #region Page buttons
+
+        /// <summary>
+        /// Over RS-485 the camera is reset by setting #hydrocam_reset, as every other setting is
+        /// sent; over RS-232 by App_SettingsPage.ResetDevice.
+        /// </summary>
+        private void ResetHydroCam()
+        {
+            DeviceProperty reset = FindProperty("#hydrocam_reset");
+            if (SettingsPage.SerialInterface.Connection == App_SerialInterface.ConnectionType.RS485ModbusConnection && reset != null)
+                SettingsPage.SendNewParameter("1", reset);
+            else
+                App_SettingsPage.ResetDevice(DeviceTypeEnum.Camera, SettingsPage.SerialInterface);
+        }
 
         /// <summary>
         /// After new Modbus settings and a camera reset, the link follows the camera: on RS-485 the
@@ -343,11 +356,12 @@ namespace TalveVio
 
         /// <summary>
         /// The autofocus point and the autoexposure region are drawn on the camera picture from the
-        /// row's text, so they can be dragged from where they are.
+        /// row's text, so they can be dragged from where they are; nothing is drawn until every
+        /// part is a whole number (before the camera's values have come the text is ",").
         /// </summary>
         private void DrawOnPicture(App_Setting_ViewModel vm)
         {
-            if (!(vm is App_SettingWithTextbox_ViewModel textbox) || textbox.Text == null)
+            if (!(vm is App_SettingWithTextbox_ViewModel textbox) || textbox.Text == null || !System.Array.TrueForAll(textbox.Text.Split(','), part => int.TryParse(part, out _)))
                 return;
 
             HydroCam_NewSettingsPage page = SettingsPage;

@@ -5,7 +5,7 @@ using static TalveVio.App_SerialInterface;
 namespace TalveVio
 {
     /// <summary>
-    /// The SDI-12 adapter, which reads up to twelve Modbus instruments and answers for them on an
+    /// The SDI-12 adapter, which reads up to eight Modbus instruments and answers for them on an
     /// SDI-12 line. Its device list is read and written by SDI12Communication; the device itself
     /// holds only the adapter's own information and settings.
     /// </summary>
@@ -173,7 +173,7 @@ namespace TalveVio
             device.AddProperty<int, List<int>>("Serial number1", "# serial_number1", "This is the unique serial number of the device. Use this serial number when reporting any problems back to the manufacturer.", new List<int> { }, BoundriesList.NoBoundry, PropertyType.Administrator, SettingOrDataType.NotASetting, UnitDisplayed.NotDisplayed, request, false, "", false, 21, isModbus, 0, false);
             device.AddProperty<int, List<int>>("Serial number2", "# serial_number2", "This is the unique serial number of the device. Use this serial number when reporting any problems back to the manufacturer.", new List<int> { }, BoundriesList.NoBoundry, PropertyType.Administrator, SettingOrDataType.NotASetting, UnitDisplayed.NotDisplayed, request, false, "", false, 22, isModbus, 0, false);
             device.AddProperty<int, List<int>>("Device type", "# device_type", "Device type", new List<int> { }, BoundriesList.NoBoundry, PropertyType.Administrator, SettingOrDataType.NotASetting, UnitDisplayed.NotDisplayed, request, isRS232, "", false, 9, isModbus, 0, false);
-            device.AddProperty<int, List<int>>("Number of devices", "# num_devices", "The number of Modbus instruments the adapter reads and offers on its SDI-12 line.", new List<int> { 0, 12 }, BoundriesList.MergedBoundry, PropertyType.Administrator, SettingOrDataType.NotASetting, UnitDisplayed.NotDisplayed, request, isRS232, "", false, 10, isModbus, 0, false);
+            device.AddProperty<int, List<int>>("Number of devices", "# num_devices", "The number of Modbus instruments the adapter reads and offers on its SDI-12 line.", new List<int> { 0, 8 }, BoundriesList.MergedBoundry, PropertyType.Administrator, SettingOrDataType.NotASetting, UnitDisplayed.NotDisplayed, request, isRS232, "", false, 10, isModbus, 0, false);
             device.AddProperty<string, CustomEnumClass>("Baud rate", "# baud_rate", "Configures the baud rate (bits per second) for serial communication on the RS-232 data line.", new CustomEnumClass<LX_RS232BaudRateEnum>(), BoundriesList.ArrayBoundry, PropertyType.UserConfigEnum, SettingOrDataType.InterfacesSetting, UnitDisplayed.NotDisplayed, request, isRS232, "#set_baud_rate=", isRS232, 11, isModbus, 11, isModbus);
             device.AddProperty<string, CustomEnumClass>("Power management", "# sdi_sleep", "Switching the adapter between operational mode and sleep mode.", new CustomEnumClass<SDI12ADPTR_PowerManagementEnum>(), BoundriesList.ArrayBoundry, PropertyType.UserConfigEnum, SettingOrDataType.MeasurementSetting, UnitDisplayed.NotDisplayed, request, isRS232, "#set_sdi_sleep=", isRS232, 12, isModbus, 12, isModbus);
         }

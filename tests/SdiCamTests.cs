@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using TalveVio;
 using Xunit;
 
@@ -5,6 +7,41 @@ namespace TalveVio.Tests
 {
     public class SdiCamTests
     {
+        private static MyDevice ConnectCamera(App_SerialInterface.ConnectionType connection)
+        {
+            MyDevice device = new MyDevice(1);
+            new HydroCam().SetMyDevice(ref device, new[] { Version.Parse("2.0.7") }, connection, false, "", false, 1);
+            return device;
+        }
+
+        [Fact]
+        public void HydroCamSplitSettings_AreSplitValuesAndTheResolutionOffersItsSizes()
+        {
+            MyDevice device = ConnectCamera(App_SerialInterface.ConnectionType.RS232);
+            string[] split = { "#resolution_x", "#resolution_y", "#autofocus_point_x", "#autofocus_point_y", "#autoexposure_region_x",
+                "#autoexposure_region_y", "#autoexposure_region_w", "#autoexposure_region_h", "#wb_offset_r", "#wb_offset_g", "#wb_offset_b" };
+            DeviceProperty width = device.Properties.Single(p => p.GetIdentification() == "#resolution_x");
+
+            device.PutDataRS232(device.Version, "#resolution_x:1920", device.Name, "COM1");
+
+            Assert.All(split, id => Assert.Equal(PropertyType.UserValueSplit, device.Properties.Single(p => p.GetIdentification() == id).GetType()));
+            Assert.Equal("1920", width.GetValueString());
+            Assert.True(width.TryGetAllPosibleValuesDescription("", out string[] sizes));
+            Assert.Contains("1920x1080", sizes);
+        }
+
+        [Fact]
+        public void HydroCamResetOverModbus_WritesOneToRegister22()
+        {
+            MyDevice device = ConnectCamera(App_SerialInterface.ConnectionType.RS485ModbusConnection);
+            DeviceProperty reset = device.Properties.Single(p => p.GetIdentification() == "#hydrocam_reset");
+
+            Assert.True(reset.CanISetValue());
+            Assert.True(reset.GetValueForRS485ModbusSet(1, out int data));
+            Assert.Equal(1, data);
+            Assert.Equal(22, reset.GetModbusSetRegister());
+        }
+
         [Fact]
         public void Crc16Ccitt_CoversBuffersLongerThan32767Bytes()
         {
