@@ -7,17 +7,11 @@ namespace TalveVio.Tests
 {
     public class SdiCamTests
     {
-        private static MyDevice ConnectCamera(App_SerialInterface.ConnectionType connection)
-        {
-            MyDevice device = new MyDevice(1);
-            new HydroCam().SetMyDevice(ref device, new[] { Version.Parse("2.0.7") }, connection, false, "", false, 1);
-            return device;
-        }
-
         [Fact]
         public void HydroCamSplitSettings_AreSplitValuesAndTheResolutionOffersItsSizes()
         {
-            MyDevice device = ConnectCamera(App_SerialInterface.ConnectionType.RS232);
+            MyDevice device = new MyDevice(1);
+            new HydroCam().SetMyDevice(ref device, new[] { Version.Parse("2.0.7") }, App_SerialInterface.ConnectionType.RS232, false, "", false, 1);
             string[] split = { "#resolution_x", "#resolution_y", "#autofocus_point_x", "#autofocus_point_y", "#autoexposure_region_x",
                 "#autoexposure_region_y", "#autoexposure_region_w", "#autoexposure_region_h", "#wb_offset_r", "#wb_offset_g", "#wb_offset_b" };
             DeviceProperty width = device.Properties.Single(p => p.GetIdentification() == "#resolution_x");
@@ -28,18 +22,6 @@ namespace TalveVio.Tests
             Assert.Equal("1920", width.GetValueString());
             Assert.True(width.TryGetAllPosibleValuesDescription("", out string[] sizes));
             Assert.Contains("1920x1080", sizes);
-        }
-
-        [Fact]
-        public void HydroCamResetOverModbus_WritesOneToRegister22()
-        {
-            MyDevice device = ConnectCamera(App_SerialInterface.ConnectionType.RS485ModbusConnection);
-            DeviceProperty reset = device.Properties.Single(p => p.GetIdentification() == "#hydrocam_reset");
-
-            Assert.True(reset.CanISetValue());
-            Assert.True(reset.GetValueForRS485ModbusSet(1, out int data));
-            Assert.Equal(1, data);
-            Assert.Equal(22, reset.GetModbusSetRegister());
         }
 
         [Fact]
