@@ -47,15 +47,12 @@ namespace TalveVio
             IsSnow = settingsPage.IsSnow;
             Hz10 = settingsPage.SerialInterface.Hz10;
 
-            // The level unit is known before the rows are built, so the text rows show it.
+            // A level unit known before the rows are built is shown in the text rows; one that
+            // arrives later is taken in DeviceProperty_NewPropertyData.
             foreach (DeviceProperty dP in Properties)
             {
-                if (dP.GetIdentification() == "# unit_type")
-                {
-                    dP.TryGetValueDescription(dP.GetValueString(), out string unitDescription);
-                    SetLevelUnit(unitDescription);
+                if (TakeLevelUnit(dP))
                     StoreUnit(mw.LXunits, mw.DeviceCnt - 1, LevelUnit);
-                }
             }
 
             InitGroups();
@@ -64,6 +61,7 @@ namespace TalveVio
         protected override string DeviceName => IsSnow ? "LX-80S" : "LX-80";
         protected override DeviceTypeEnum DeviceType => DeviceTypeEnum.LX;
         protected override App_SerialInterface SerialInterface => SettingsPage.SerialInterface;
+        private bool IsModbus => SerialInterface.Connection == App_SerialInterface.ConnectionType.RS485ModbusConnection;
 
         protected override App_Setting_ViewModel CreateRow(DeviceProperty dP) => App_Setting_ViewModelFactory.Create(dP, this);
         protected override bool SendNewParameter(string param, DeviceProperty dP) => SettingsPage.SendNewParameter(param, dP);
@@ -84,7 +82,9 @@ namespace TalveVio
 
         /// <summary>
         /// A value read from the device (also one it changed itself, e.g. the zones after a unit
-        /// change) is shown in its row, unless the row holds an edit not yet sent.
+        /// change) is shown in its row, unless the row holds an edit not yet sent. The level unit
+        /// is stored and shown as a chosen one is, so the data page, the unit labels and the
+        /// staff gauge use the unit the device reports.
         /// </summary>
         private void DeviceProperty_NewPropertyData(object sender, DataPropertyNewDataArgs e)
         {
@@ -94,6 +94,11 @@ namespace TalveVio
 
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
+                if (TakeLevelUnit(dP))
+                {
+                    StoreUnit(mw.LXunits, GetDeviceIndex(), LevelUnit);
+                    RefreshUnits();
+                }
                 foreach (App_Setting_ViewModel row in AllRows())
                 {
                     if (row.Id == dP.GetIdentification() && row.ButtonVisibility != Visibility.Visible)
@@ -166,6 +171,18 @@ namespace TalveVio
             return LevelUnit;
         }
 
+        /// <summary>
+        /// Takes the value of "# unit_type", as read from the device, as the level unit; false for
+        /// another property or a value that is not a unit.
+        /// </summary>
+        public bool TakeLevelUnit(DeviceProperty dP)
+        {
+            if (dP.GetIdentification() != "# unit_type" || !dP.TryGetValueDescription(dP.GetValueString(), out string unitDescription))
+                return false;
+            SetLevelUnit(unitDescription);
+            return true;
+        }
+
         #endregion
 
         #region Row callbacks (commands built by App_Setting_ViewModelFactory)
@@ -194,6 +211,31 @@ namespace TalveVio
                 {
                     SetWaveParamsTabVisibility(dP, selectedOption);
                 }
+                else if (id == (IsModbus ? "# rs485_baud_rate" : "# baud_rate") && int.TryParse(selectedOption, out int baudrate))
+                {
+                    FollowPortSettings(baudrate, SerialInterface.SerialPort.Parity, SerialInterface.SerialPort.StopBits);
+                }
+                else if (IsModbus && dP.GetName() == "Modbus settings" && dP.TryGetValueIdentifier(selectedOption, out string settings))
+                {
+                    // The choice packs the parity (value / 2: none, odd, even) and the stop bits
+                    // (value % 2: one, two). On the LX-80S it has no identification, so it is
+                    // found by its name.
+                    int value = Convert.ToInt32(settings);
+                    FollowPortSettings(SerialInterface.SerialPort.BaudRate, (System.IO.Ports.Parity)(value / 2), value % 2 == 1 ? System.IO.Ports.StopBits.Two : System.IO.Ports.StopBits.One);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Over Modbus a new device address also becomes the address the interface polls.
+        /// </summary>
+        public override void SetScrollbarValue(App_SettingWithScollbar_ViewModel vm, DeviceProperty dP, double value)
+        {
+            string param = dP.GetValueType() == typeof(int) ? Convert.ToInt32(value).ToString() : value.ToString();
+            if (Send(vm, param, dP) && IsModbus && dP.GetIdentification() == "# modbus_id")
+            {
+                System.Threading.Thread.Sleep(1000);
+                SerialInterface.ChangeModbusId(SerialInterface.COMPort, Convert.ToInt32(value), DeviceName);
             }
         }
 
@@ -243,6 +285,19 @@ namespace TalveVio
             if (vm.Id == "# nmea_protocol_flags" && !Hz10)
                 return App_LocalizationProvider.GetLocalizedString("t_lx_rs232_settings_desc2");
             return vm.Description;
+        }
+
+        /// <summary>
+        /// The local port follows a new baud rate, parity or stop bits once the device has been
+        /// told at the old ones: the RS-232 command goes out 750 ms after the request
+        /// (App_Slot.SetNewProperty), the Modbus write at the next poll.
+        /// </summary>
+        private void FollowPortSettings(int baudrate, System.IO.Ports.Parity parity, System.IO.Ports.StopBits stopBits)
+        {
+            System.Threading.Thread.Sleep(1000);
+            if (IsModbus)
+                WaitForModbusWrite(SerialInterface, SerialInterface.ModbusID);
+            SerialInterface.ChangeBaudrate(baudrate, SerialInterface.COMPort, IsModbus, parity, stopBits, DeviceName);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows;
 using static TalveVio.App_SettingsPage;
 
 namespace TalveVio
@@ -33,6 +34,7 @@ namespace TalveVio
             {
                 dP.TryGetValueDescription(dP.GetValueString(), out string description);
                 SetUnits(dP.GetIdentification(), description, mw.DeviceCnt - 1);
+                dP.NewPropertyData += DeviceProperty_NewPropertyData;
             }
 
             InitGroups();
@@ -54,6 +56,27 @@ namespace TalveVio
                 case "# direction":
                     StoreUnit(mw.DirectionFilters, deviceIndex, GetDirectionFilter(description));
                     break;
+            }
+        }
+
+        /// <summary>
+        /// A unit read from the device, which may come after the rows are built, is stored and
+        /// shown as a chosen one is.
+        /// </summary>
+        private void DeviceProperty_NewPropertyData(object sender, DataPropertyNewDataArgs e)
+        {
+            DeviceProperty dP = (DeviceProperty)sender;
+            string id = dP.GetIdentification();
+            if ((id == "# units" || id.EndsWith("_units")) && Application.Current != null)
+            {
+                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    if (dP.TryGetValueDescription(dP.GetValueString(), out string description))
+                    {
+                        SetUnits(id, description, GetDeviceIndex());
+                        RefreshUnits();
+                    }
+                }));
             }
         }
 

@@ -83,6 +83,20 @@ namespace TalveVio.Tests
         }
 
         [Fact]
+        public void UnitInTheInfoReplyBecomesTheLevelUnit()
+        {
+            MyDevice device = new MyDevice(1);
+            new LX80().SetMyDevice(ref device, new[] { new Version(2, 6, 0) }, App_SerialInterface.ConnectionType.RS232, false, "", true);
+            LX_NewSettingsPage_ViewModel vm = ViewModel(device.Properties, true);
+
+            device.PutDataRS232(device.Version, "# unit_type:2", device.Name, "COM1");
+
+            Assert.True(vm.TakeLevelUnit(Find(device.Properties, "# unit_type")));
+            Assert.Equal("[m]", vm.GetUnit("# sensor_height"));
+            Assert.False(vm.TakeLevelUnit(Find(device.Properties, "# sensor_height")));
+        }
+
+        [Fact]
         public void MergedBoundsAreCheckedInclusively()
         {
             List<DeviceProperty> properties = LxProperties(App_SerialInterface.ConnectionType.RS232);
