@@ -1339,15 +1339,14 @@ namespace TalveVio
         private void combobox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ComboBox comboBox = (ComboBox)sender;
-            // The displayed text is mapped back to its localization key, so the choice does not
-            // depend on the UI language.
-            string s = App_LocalizationProvider.GetLocalizationKeyFromCurrentLanguage(((ComboBoxItem)comboBox.SelectedItem).Content.ToString(), null);
+            // The choice is taken by its index, in the XAML order that InitPrivacySettings also
+            // uses (Enabled/Disabled, Black/Pattern), so it does not depend on the shown text.
             string command = "";
             string expectedResponse = "";
             if (comboBox == combobox_privacyEnabled)
             {
                 expectedResponse = "#set_blackout_mode:";
-                if (s == "t_ENUM_enabled")
+                if (comboBox.SelectedIndex == 0)
                 {
                     command = "#set_blackout_mode=on"; 
                 }
@@ -1359,7 +1358,7 @@ namespace TalveVio
             else if (comboBox == combobox_privacyPattern)
             {
                 expectedResponse = "#set_blackout_fill:";
-                if (s == "t_black")
+                if (comboBox.SelectedIndex == 0)
                 {
                     command = "#set_blackout_fill=black";
                 }

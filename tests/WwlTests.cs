@@ -77,6 +77,36 @@ namespace TalveVio.Tests
             }
         }
 
+        private static DeviceProperty WlProperty(string identification)
+        {
+            MyDevice device = new MyDevice(1);
+            new RSSWL().SetMyDevice(ref device, new[] { Version.Parse("2.4.1") }, App_SerialInterface.ConnectionType.RS232, false, "", false, 1);
+            return device.Properties.Find(p => p.GetIdentification() == identification);
+        }
+
+        [Fact]
+        public void SettingsRowNameFindsItsKeyInTheEnglishTexts()
+        {
+            // The settings rows take their key from the device class's English name; the WL
+            // page finds its RS-485 protocol row by this key.
+            DeviceProperty protocol = WlProperty("# 485_proto");
+
+            string key = App_LocalizationProvider.GetLocalizationKeyFromEnglish(protocol.GetName());
+
+            Assert.Equal("t_wl_rs485_protocol_name", key);
+            Assert.Equal(protocol.GetName(), App_LocalizationProvider.GetLocalizedString(key));
+            Assert.NotEqual("", App_LocalizationProvider.GetLocalizationKeyFromEnglish(protocol.GetDescription()));
+        }
+
+        [Fact]
+        public void DirectionFilterChoiceIsStoredAsItsDirection()
+        {
+            // "No filter" is also the text of a filter type choice.
+            WlProperty("# direction").TryGetAllPosibleValuesDescription("", out string[] choices);
+
+            Assert.Equal(new[] { "No", "In", "Out" }, Array.ConvertAll(choices, RSS_NewSettingsPage_ViewModel.GetDirectionFilter));
+        }
+
         [Fact]
         public void ModbusQualityRegisterHoldsAngleAndSignalQuality()
         {
