@@ -498,7 +498,7 @@ namespace TalveVio
         /// still holds the same port, it lets go of it first.
         /// </summary>
         public TryConnectionStatus TryConnectToSlotRS485(string comPort, Parity parity, StopBits stopBits, int baudrate, int modbusId,
-            int[] firmwareVersionRegisters, int deviceTypeRegister, int freqAndRangeRegister, App_SerialInterface serialInterface)
+            int[] firmwareVersionRegisters, int deviceTypeRegister, int freqAndRangeRegister, App_SerialInterface serialInterface, string[] receiveStrings)
         {
             COMPort = comPort;
             Connection = ConnectionType.RS485ModbusConnection;
@@ -511,7 +511,7 @@ namespace TalveVio
             {
                 return TryConnectionStatus.ErrorConnecting;
             }
-            TryConnectionStatus status = ProbeModbusDevice(modbusId, firmwareVersionRegisters, deviceTypeRegister, freqAndRangeRegister,
+            TryConnectionStatus status = ProbeModbusDevice(modbusId, firmwareVersionRegisters, deviceTypeRegister, freqAndRangeRegister, receiveStrings,
                 TryConnectionStatus.InInitialDeviceFound, TryConnectionStatus.InInitialDeviceNotFound);
             if (status != TryConnectionStatus.InInitialDeviceFound)
             {
@@ -525,7 +525,7 @@ namespace TalveVio
         /// devices waits meanwhile. The bus keeps its baud rate.
         /// </summary>
         public TryConnectionStatus TryNewDeviceRS485(string comPort, int baudrate, int modbusId, int[] firmwareVersionRegisters,
-            int deviceTypeRegister, int freqAndRangeRegister, App_SerialInterface serialInterface)
+            int deviceTypeRegister, int freqAndRangeRegister, App_SerialInterface serialInterface, string[] receiveStrings)
         {
             if (!SerialPort.IsOpen || comPort != COMPort)
             {
@@ -534,17 +534,19 @@ namespace TalveVio
             RaiseStatus(InterfaceStatus.FindingDevice, modbusId);
             lock (PollLock)
             {
-                return ProbeModbusDevice(modbusId, firmwareVersionRegisters, deviceTypeRegister, freqAndRangeRegister,
+                return ProbeModbusDevice(modbusId, firmwareVersionRegisters, deviceTypeRegister, freqAndRangeRegister, receiveStrings,
                     TryConnectionStatus.InUseDeviceFound, TryConnectionStatus.InUseDeviceNotFound);
             }
         }
 
         /// <summary>
         /// Reads the firmware version, device type and the frequency and range registers (the
-        /// frequency register followed by the range register) of one Modbus device.
+        /// frequency register followed by the range register) of one Modbus device. As on RS232,
+        /// a model whose receive strings name its device type ("# device_type:997") is not
+        /// supported when the device reports another one.
         /// </summary>
         private TryConnectionStatus ProbeModbusDevice(int modbusId, int[] firmwareVersionRegisters, int deviceTypeRegister,
-            int freqAndRangeRegister, TryConnectionStatus found, TryConnectionStatus notFound)
+            int freqAndRangeRegister, string[] receiveStrings, TryConnectionStatus found, TryConnectionStatus notFound)
         {
             if (firmwareVersionRegisters.Length == 0)
             {
@@ -574,6 +576,11 @@ namespace TalveVio
                 if (type.Response == ModbusResponseType.ReadOK)
                 {
                     VersionDictionary["device_type"] = type.ValuesOut[0].ToString();
+                    string typeTag = receiveStrings.FirstOrDefault(r => r.StartsWith("# device_type:", StringComparison.Ordinal));
+                    if (typeTag != null && typeTag != "# device_type:" + type.ValuesOut[0])
+                    {
+                        return TryConnectionStatus.DeviceNotSupported;
+                    }
                 }
             }
             if (freqAndRangeRegister > 0)
@@ -918,17 +925,17 @@ namespace TalveVio
         }
 
         /// <summary>
-        /// The part of a reply line after the search string, e.g. "OK" from
-        /// "#move_zoom:OK".
+        /// The part of a reply line after the search string without the spaces around it, e.g.
+        /// "OK" from "#move_zoom:OK" and "ERROR" from "#get_script: ERROR".
         /// </summary>
         public static string GetRS232ReplyValue(string line, string searchString)
         {
             int index = line.IndexOf(searchString, StringComparison.Ordinal);
             if (index < 0)
             {
-                return line.TrimEnd('\r', '\n');
+                return line.Trim();
             }
-            return line.Substring(index + searchString.Length).TrimEnd('\r', '\n');
+            return line.Substring(index + searchString.Length).Trim();
         }
 
         /// <summary>

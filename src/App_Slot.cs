@@ -163,10 +163,18 @@ namespace TalveVio
                                 // "#x=" is expected to be answered with "#x:OK".
                                 string responseIfOk = prop.GetRS232SetString().Replace("=", "") + ":OK";
                                 string responseIfError = "#Error";
+                                this.Serial.SerialPort.DataReceived -= this.Serial.DataHandler;
                                 this.Serial.SerialPort.DiscardInBuffer();
                                 this.Serial.SendString(prop.GetRS232SetString() + print);
                                 Thread.Sleep(750);
                                 string response = this.Serial.SerialPort.ReadExisting();
+                                this.Serial.SerialPort.DataReceived += this.Serial.DataHandler;
+                                // The settings shown are read again (a new unit changes other
+                                // values too) with the info request the link already sends.
+                                if (response.Contains(responseIfOk))
+                                {
+                                    this.Serial.SendString(this.Serial.AliveRequest);
+                                }
                                 // Only the named models at the given versions are forced into a
                                 // disconnected state. This happens only when the setting is not a
                                 // baud rate, ID or unit change and the reply had neither the OK
@@ -566,16 +574,6 @@ namespace TalveVio
                                       ralsatraDevice.GetFirmwareVersionTags(), ralsatraDevice.GetSerialNumberTags(), ralsatraDevice.GetMeasurementFrequencyTags(),
                                       ralsatraDevice.GetRangeTags());
 
-                // The LX-80 choice also finds an LX-80S: its reply names the other device type.
-                if (connectionStatus == App_SerialInterface.TryConnectionStatus.DeviceNotSupported && ralsatraDevice.GetName() == "LX-80")
-                {
-                    ralsatraDevice = new RalsatraFactory().GetDevice(RalsatraType.LX80S);
-                    connectionStatus = this.Serial.TryConnectToSlotRS232(comPort, parity, stopBits, ralsatraDevice,
-                                          ralsatraDevice.GetRS232Baudrate(), ralsatraDevice.GetRequestStrings(), ralsatraDevice.GetReceiveStrings(),
-                                          ralsatraDevice.GetFirmwareVersionTags(), ralsatraDevice.GetSerialNumberTags(), ralsatraDevice.GetMeasurementFrequencyTags(),
-                                          ralsatraDevice.GetRangeTags());
-                }
-
             }
             else if (connectionType == App_SerialInterface.ConnectionType.RS485ModbusConnection)
             {
@@ -586,13 +584,21 @@ namespace TalveVio
                     connectionStatus = this.Serial.TryConnectToSlotRS485(comPort, parity, stopBits, baudrate, modbusId,
                                                     ralsatraDevice.GetRequestModbusFirmwareVersionRegister(),
                                                     ralsatraDevice.GetDeviceTypeRegister(),
-                                                    ralsatraDevice.GetFreqAndRangeRegister(), serialInterface);
+                                                    ralsatraDevice.GetFreqAndRangeRegister(), serialInterface, ralsatraDevice.GetReceiveStrings());
                 }
                 else    //ostali
                 {
                     connectionStatus = this.Serial.TryNewDeviceRS485(comPort, baudrate, modbusId, ralsatraDevice.GetRequestModbusFirmwareVersionRegister(),
-                           ralsatraDevice.GetDeviceTypeRegister(), ralsatraDevice.GetFreqAndRangeRegister(), serialInterface);
+                           ralsatraDevice.GetDeviceTypeRegister(), ralsatraDevice.GetFreqAndRangeRegister(), serialInterface, ralsatraDevice.GetReceiveStrings());
                 }
+            }
+
+            // The LX-80 choice also finds an LX-80S: its reply or its device type register names
+            // the other device type, and the attempt is made again for that one.
+            if (connectionStatus == App_SerialInterface.TryConnectionStatus.DeviceNotSupported && ralsatraDevice.GetName() == "LX-80")
+            {
+                ConnectionAttempt(comPort, new RalsatraFactory().GetDevice(RalsatraType.LX80S), connectionType, serialInterface, parity, stopBits, baudrate, modbusId);
+                return;
             }
 
             switch (connectionStatus)

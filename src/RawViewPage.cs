@@ -258,6 +258,7 @@ namespace TalveVio
                     ButtonClicked = buttonClicked.stopClicked;
                     //wait for the scan to finish
                     SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
+                    SerialInterface.SerialPort.DataReceived -= SerialInterface.DataHandler;
 
                     Thread.Sleep(1500);
                     SerialInterface.SerialPort.DiscardInBuffer();
@@ -312,9 +313,14 @@ namespace TalveVio
                     textbox_send.FontWeight = FontWeights.Normal;
 
                     ButtonClicked = state;
-                    // The scan timer handler detached above is attached again; an Enter in an
-                    // empty send box detached nothing, so it attaches nothing.
-                    SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+                    // The handlers detached above are attached again, unless a running
+                    // SmartObserver view had them off already (Start); an Enter in an empty send
+                    // box detached nothing, so it attaches nothing.
+                    if (Device.Name != "SmartObserver" || state != buttonClicked.startClicked)
+                    {
+                        SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+                        SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;
+                    }
                 }
                 if (scrolviewer_rawView.Visibility == Visibility.Visible)
                 {

@@ -575,6 +575,14 @@ namespace TalveVio
 
             if (ImageStatus != GettingImageStatus.GettingImageActive)
             {
+                // Remembers whether the raw view was running so that it is restarted only when
+                // it had been started before the download.
+                // It is stopped before the handlers come off, since its Stop puts them back.
+                PreviousButtonState = RawViewPage.ButtonClicked;
+                if (PreviousButtonState == RawViewPage.buttonClicked.startClicked)
+                {
+                    DisableRawDataView();
+                }
                 // The serial data handler and the status timer are both detached for the whole
                 // download so that neither one reads bytes out of the image stream; every exit
                 // path of the worker below reattaches them.
@@ -589,21 +597,11 @@ namespace TalveVio
                 EnableDisableButtonsDelegate enableButtonsDelegate = new EnableDisableButtonsDelegate(EnableButtons);
                 EnableDisableButtonsDelegate disableButtonsDelegate = new EnableDisableButtonsDelegate(DisableButtons);
                 EnableDisableRawDataViewDelegate enableRawDataViewDelegate = new EnableDisableRawDataViewDelegate(EnableRawDataView);
-                EnableDisableRawDataViewDelegate disableRawDataViewDelegate = new EnableDisableRawDataViewDelegate(DisableRawDataView);
                 Dispatcher dispatcher = this.Dispatcher;
 
                 worker = new BackgroundWorker();
                 worker.DoWork += (s, args) =>
                 {
-                    // Remembers whether the raw view was running so that it is restarted only when
-                    // it had been started before the download.
-                    PreviousButtonState = RawViewPage.ButtonClicked;
-
-                    if(PreviousButtonState == RawViewPage.buttonClicked.startClicked)
-                    {
-                        dispatcher.BeginInvoke(disableRawDataViewDelegate);
-                    }
-
                     dispatcher.BeginInvoke(disableButtonsDelegate);
                     dispatcher.BeginInvoke(updateImageProgressDelegate, new object[] { App_LocalizationProvider.GetLocalizedString("t_preparing_to_get_image") + "...", 0, 100 });
                     int counter = 25;
@@ -693,13 +691,12 @@ namespace TalveVio
                                 // locked into download mode.
                                 ImageStatus = GettingImageStatus.GettingImageInactive;
 
+                                SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+                                SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;
                                 if (PreviousButtonState == RawViewPage.buttonClicked.startClicked)
                                 {
                                     dispatcher.BeginInvoke(enableRawDataViewDelegate);
                                 }
-
-                                SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
-                                SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;
 
                                 return;
                             }
@@ -708,13 +705,12 @@ namespace TalveVio
                                 dispatcher.BeginInvoke(enableButtonsDelegate);
                                 ImageStatus = GettingImageStatus.GettingImageInactive;
 
+                                SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+                                SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;
                                 if (PreviousButtonState == RawViewPage.buttonClicked.startClicked)
                                 {
                                     dispatcher.BeginInvoke(enableRawDataViewDelegate);
                                 }
-
-                                SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
-                                SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;
                                 return;
                             }
                            
@@ -726,13 +722,12 @@ namespace TalveVio
                             dispatcher.BeginInvoke(enableButtonsDelegate);
                             ImageStatus = GettingImageStatus.GettingImageInactive;
 
+                            SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+                            SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;
                             if (PreviousButtonState == RawViewPage.buttonClicked.startClicked)
                             {
                                 dispatcher.BeginInvoke(enableRawDataViewDelegate);
                             }
-
-                            SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
-                            SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;
 
                             return;
                         }
@@ -743,13 +738,12 @@ namespace TalveVio
                         dispatcher.BeginInvoke(enableButtonsDelegate);
                         ImageStatus = GettingImageStatus.GettingImageInactive;
 
+                        SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+                        SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;
                         if (PreviousButtonState == RawViewPage.buttonClicked.startClicked)
                         {
                             dispatcher.BeginInvoke(enableRawDataViewDelegate);
                         }
-
-                        SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
-                        SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;
                         return;
                     }
                 };

@@ -105,6 +105,7 @@ namespace TalveVio
             // Detaches the serial interface's periodic handler before this window writes to and
             // reads from the port directly.
             SerialInterface.timer.Elapsed -= new ElapsedEventHandler(SerialInterface.OnTimedEvent);
+            SerialInterface.SerialPort.DataReceived -= SerialInterface.DataReceivedHandler;
             System.Threading.Thread.Sleep(1000);
 
             button_ok.IsEnabled = false;
@@ -271,6 +272,7 @@ namespace TalveVio
             }
 
             SerialInterface.timer.Elapsed += new ElapsedEventHandler(SerialInterface.OnTimedEvent);
+            SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
         }
 
         private void button_close_Clicked(object sender, RoutedEventArgs e)

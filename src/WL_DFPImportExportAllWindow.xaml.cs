@@ -264,6 +264,7 @@ namespace TalveVio
             // Stops periodic polling so its traffic does not mix with the replies read below.
             // Every completion path adds the handler back.
             SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
+            SerialInterface.SerialPort.DataReceived -= SerialInterface.DataReceivedHandler;
             // Gives any poll already running time to finish before the port is used.
             Thread.Sleep(500);
 
@@ -418,6 +419,7 @@ namespace TalveVio
                 // Polling is restored on both paths. The failure path returns here, before the
                 // success handling below.
                 SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+                SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
                 return;
             }
             mw.Effect = new BlurEffect();
@@ -445,6 +447,7 @@ namespace TalveVio
             mw.Activate();
 
             SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+            SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
         }
 
         public void button_okImport_Clicked(object sender, RoutedEventArgs e)

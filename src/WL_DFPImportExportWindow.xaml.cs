@@ -177,6 +177,7 @@ namespace TalveVio
 
             //Stop timer to be able to write on receive port
             this.SerialInterface.timer.Elapsed -= this.SerialInterface.OnTimedEvent;
+            this.SerialInterface.SerialPort.DataReceived -= this.SerialInterface.DataReceivedHandler;
 
             //Wait for timer to finish
             Thread.Sleep(500);
@@ -354,6 +355,7 @@ namespace TalveVio
 
             //Restart timer
             this.SerialInterface.timer.Elapsed += this.SerialInterface.OnTimedEvent;
+            this.SerialInterface.SerialPort.DataReceived += this.SerialInterface.DataReceivedHandler;
         }
 
         void button_ok_import_Clicked(object sender, RoutedEventArgs e)

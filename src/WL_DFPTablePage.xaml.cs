@@ -150,6 +150,7 @@ namespace TalveVio
                     // Answering Yes ("keep last block") sends flag 0, and No sends flag 1.
                     if (msgboxResult == App_MessageBoxWindow.MessageBoxResult.Yes) command = "#dfp_reset_lvl_mm=" + level.ToString() + ",0\r\n";
                     else command = "#dfp_reset_lvl_mm=" + level.ToString() + ",1\r\n";
+                    SerialInterface.SerialPort.DataReceived -= SerialInterface.DataReceivedHandler;
                     // The reply may arrive in pieces, so reads are appended until the
                     // acknowledgement text appears.
                     SerialInterface.SerialPort.Write(command);
@@ -179,6 +180,7 @@ namespace TalveVio
                         RefreshTable(true);
                     }
                     SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent; // Starts it again after
+                    SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
                     mw.Effect = null;
                     mw.Activate();
                 }

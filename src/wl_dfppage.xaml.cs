@@ -599,6 +599,7 @@ namespace TalveVio
                 // The periodic timer handler is detached so it cannot read the port while this
                 // request is running. It is reattached after the request completes.
                 SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
+                SerialInterface.SerialPort.DataReceived -= SerialInterface.DataReceivedHandler;
 
                 // Waits one timer period so that a read already in progress finishes before the
                 // input buffer is discarded.
@@ -636,6 +637,7 @@ namespace TalveVio
                 button_resetAll.IsEnabled = true;
 
                 SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+                SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
             }
         }
 
@@ -1159,6 +1161,7 @@ namespace TalveVio
         private void button_saveLevelMeasurements_Clicked(object sender, RoutedEventArgs e)
         {
             SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
+            SerialInterface.SerialPort.DataReceived -= SerialInterface.DataReceivedHandler;
             string command = "#set_dfp_custom_lvl_point=";
             string text = combobox_save.SelectedItem.ToString();
             double num = 0;
@@ -1238,6 +1241,7 @@ namespace TalveVio
                 MessageBox.Show(App_LocalizationProvider.GetLocalizedString("t_msrs_saved_fail") + ":\n\n" + statsBuffer);
             }
             SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+            SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
         }
 
         private void button_exportAll_Clicked(object sender, RoutedEventArgs e)

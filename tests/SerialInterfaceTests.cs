@@ -143,6 +143,8 @@ namespace TalveVio.Tests
         public void CommandReplyIsTheTextAfterTheSearchString()
         {
             Assert.Equal("OK", App_SerialInterface.GetRS232ReplyValue("#move_zoom:OK", "#move_zoom:"));
+            // The script page knows "no script on the device" only by the bare "ERROR".
+            Assert.Equal("ERROR", App_SerialInterface.GetRS232ReplyValue("#get_script: ERROR", "#get_script:"));
         }
 
         [Fact]
