@@ -25,6 +25,43 @@ namespace TalveVio
         }
 
         /// <summary>
+        /// True when the link sends a velocity whole, as an integer in tenths (GetTenthsText):
+        /// Modbus and USB. Over RS-232 it comes as an integer and a decimal part.
+        /// </summary>
+        public static bool IsVelocityInTenths(App_SerialInterface.ConnectionType connection)
+        {
+            return connection == App_SerialInterface.ConnectionType.RS485ModbusConnection || connection == App_SerialInterface.ConnectionType.USBConnection;
+        }
+
+        /// <summary>
+        /// Velocity sent as a whole number: in tenths for every unit but mm/s (123 is shown as
+        /// 12.3); in mm/s it is shown as a whole number.
+        /// </summary>
+        public static string GetTenthsText(string data, string unit)
+        {
+            App_RegexFloatMatch.IsFloat(data, out double value);
+            if (unit != "mm/s" && unit != "")
+            {
+                value /= 10.0;
+                return value.ToString("0.0");
+            }
+            return System.Convert.ToInt32(value).ToString();
+        }
+
+        /// <summary>
+        /// Over Modbus an SNR register holds 256 times the dB value; the integer division drops
+        /// any fraction (5120 gives 20).
+        /// </summary>
+        public static string GetSNRText(string data, bool modbus)
+        {
+            if (modbus && int.TryParse(data, out int registerValue))
+            {
+                return (registerValue / 256).ToString();
+            }
+            return data;
+        }
+
+        /// <summary>
         /// Maps the "# discharge_units" description to the short unit, as in
         /// App_MainWindow.DischargeUnitsDictionary.
         /// </summary>

@@ -220,7 +220,7 @@ namespace TalveVio
         /// <summary>
         /// Unit label of a text row, e.g. "[V]"; empty when the setting shows no unit.
         /// </summary>
-        public string GetUnit(string id)
+        public virtual string GetUnit(string id)
         {
             DeviceProperty dP = FindProperty(id);
             if (dP == null)
@@ -561,8 +561,16 @@ namespace TalveVio
                         writer.WriteLine("\t" + row.Name + ": " + GetExportValue(row) + unit);
                     }
                 }
+                WriteMoreParameters(writer);
             }
             ShowMessage(App_LocalizationProvider.GetLocalizedString("t_exported_successfully"));
+        }
+
+        /// <summary>
+        /// Sections a device writes after its groups of settings.
+        /// </summary>
+        protected virtual void WriteMoreParameters(StreamWriter writer)
+        {
         }
 
         protected virtual string GetExportValue(App_Setting_ViewModel row)

@@ -216,17 +216,18 @@ namespace TalveVio
 
 
         /// <summary>
-        /// BasicConnection is the text protocol on a serial port (RS-232 or the USB console);
-        /// callers name it RS232Connection, RS232, USBConnection or Port.
+        /// BasicConnection is the text protocol on a serial port (RS-232); callers name it
+        /// RS232Connection, RS232 or Port. USBConnection is a link of its own, which no connection
+        /// of this program opens.
         /// </summary>
         public enum ConnectionType
         {
             BasicConnection,
             PROConnection,
             RS485ModbusConnection,
+            USBConnection,
             RS232Connection = BasicConnection,
             RS232 = BasicConnection,
-            USBConnection = BasicConnection,
             Port = BasicConnection
         }
 

@@ -32,7 +32,7 @@ namespace TalveVio
         /// the channel profile page holds no geometry or the profile button is on its first click;
         /// otherwise the values already on the page are taken as read.
         /// </summary>
-        private static void WriteDFPParams(StreamWriter writer)
+        public static void WriteDFPParams(StreamWriter writer)
         {
             writer.WriteLine("\n\nDFP\n");
             App_MainWindow mainWindow = (App_MainWindow)System.Windows.Application.Current.MainWindow;

@@ -118,8 +118,8 @@ namespace TalveVio
 
         public string[] GetReceiveStrings()
         {
-            // The velocity settings mark this model's get_info reply.
-            return new string[] { "firmware", "# thld_snr" };
+            // The velocity range marks this model's get_info reply; the WL reports a level range.
+            return new string[] { "firmware", "velocity_range:" };
         }
 
         public string[] GetFirmwareVersionTags()
@@ -162,7 +162,7 @@ namespace TalveVio
             else
             {
                 // The polled registers cover every get register used below.
-                RS485ConnectionType rect = new RS485ConnectionType(5, modbusID, new int[] { 0, 1, 2, 3, 4, 5, 6, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29 });
+                RS485ConnectionType rect = new RS485ConnectionType(5, modbusID, new int[] { 0, 1, 2, 3, 4, 5, 6, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30 });
                 device.SetupConnection(rect);
                 communication_type = "Modbus";
                 isModbus = true;
@@ -172,8 +172,8 @@ namespace TalveVio
 
             // Measurements. Over RS-232 a velocity comes as an integer part and a decimal part,
             // which the data page merges; over Modbus one register holds the whole velocity.
-            device.AddProperty<double, List<double>>("Average velocity", "# average_velocity", "Average surface velocity", new List<double> { -100_000, 100_000 }, BoundriesList.NoBoundry, PropertyType.Measurement, SettingOrDataType.DataVisible, UnitDisplayed.VelocityUnitDisplayed, "", isRS232, "", false, 0, isModbus, 0, false);
-            device.AddProperty<double, List<double>>("Current velocity", "# current_velocity", "Current surface velocity", new List<double> { -100_000, 100_000 }, BoundriesList.NoBoundry, PropertyType.Measurement, SettingOrDataType.DataCollapsed, UnitDisplayed.VelocityUnitDisplayed, "", isRS232, "", false, 1, isModbus, 0, false);
+            device.AddProperty<double, List<double>>("Average velocity", "# average_velocity", "Average surface velocity", new List<double> { -100_000, 100_000 }, BoundriesList.NoBoundry, PropertyType.Measurement, SettingOrDataType.DataVisible, UnitDisplayed.VelocityUnitDisplayed, "", false, "", false, 0, isModbus, 0, false);
+            device.AddProperty<double, List<double>>("Current velocity", "# current_velocity", "Current surface velocity", new List<double> { -100_000, 100_000 }, BoundriesList.NoBoundry, PropertyType.Measurement, SettingOrDataType.DataCollapsed, UnitDisplayed.VelocityUnitDisplayed, "", false, "", false, 1, isModbus, 0, false);
             device.AddProperty<double, List<double>>("Average velocity integer part", "# average_velocity_int_part", "Average surface velocity", new List<double> { -100_000, 100_000 }, BoundriesList.NoBoundry, PropertyType.Measurement, SettingOrDataType.DataVisible, UnitDisplayed.VelocityUnitDisplayed, "", isRS232, "", false, 0, false, 0, false);
             device.AddProperty<double, List<double>>("Average velocity decimal part", "# average_velocity_dec_part", "Average surface velocity", new List<double> { -100_000, 100_000 }, BoundriesList.NoBoundry, PropertyType.Measurement, SettingOrDataType.DataNotShown, UnitDisplayed.VelocityUnitDisplayed, "", isRS232, "", false, 0, false, 0, false);
             device.AddProperty<double, List<double>>("Current velocity integer part", "# current_velocity_int_part", "Current surface velocity", new List<double> { -100_000, 100_000 }, BoundriesList.NoBoundry, PropertyType.Measurement, SettingOrDataType.DataCollapsed, UnitDisplayed.VelocityUnitDisplayed, "", isRS232, "", false, 0, false, 0, false);
@@ -199,7 +199,8 @@ namespace TalveVio
             // Measurement and processing settings
             device.AddProperty<string, CustomEnumClass>("Velocity unit", "# units", "The unit in which the velocity is measured and reported on every interface.", new CustomEnumClass<W_velocityUnitEnum>(), BoundriesList.ArrayBoundry, PropertyType.UserConfigEnum, SettingOrDataType.MeasurementSetting, UnitDisplayed.NotDisplayed, request, isRS232, "#set_units=", isRS232, 10, isModbus, 10, isModbus);
             device.AddProperty<string, CustomEnumClass>("Direction filter", "# direction", "Selects which flow direction is measured: toward the instrument, away from it, or both.", new CustomEnumClass<DirectionFilterEnum>(), BoundriesList.ArrayBoundry, PropertyType.UserConfigEnum, SettingOrDataType.ProcessingSetting, UnitDisplayed.NotDisplayed, request, isRS232, "#set_direction=", isRS232, 11, isModbus, 11, isModbus);
-            device.AddProperty<int, List<int>>("SNR threshold", "# thld_snr", "Velocities measured with a signal-to-noise ratio below this threshold are discarded.", new List<int> { 0, 100 }, BoundriesList.MergedBoundry, PropertyType.UserConfigNumber, SettingOrDataType.ProcessingSetting, UnitDisplayed.NotDisplayed, request, isRS232, "#set_thld_snr=", isRS232, 12, isModbus, 12, isModbus);
+            // The device keeps the SNR threshold in 1/256 dB (0 to 100 dB); the settings show dB.
+            device.AddProperty<int, List<int>>("SNR threshold", "# thld_snr", "Velocities measured with a signal-to-noise ratio below this threshold are discarded.", new List<int> { 0, 25_600 }, BoundriesList.MergedBoundry, PropertyType.UserConfigNumber, SettingOrDataType.ProcessingSetting, UnitDisplayed.NotDisplayed, request, isRS232, "#set_thld_snr=", isRS232, 12, isModbus, 12, isModbus);
             device.AddProperty<int, List<int>>("Filter length", "# filter_len", "The length of the averaging filter, in number of readings, used to smooth the measured velocity.", new List<int> { 1, 300 }, BoundriesList.MergedBoundry, PropertyType.UserConfigNumber, SettingOrDataType.ProcessingSetting, UnitDisplayed.NotDisplayed, request, isRS232, "#set_filter_len=", isRS232, 13, isModbus, 13, isModbus);
             device.AddProperty<double, List<double>>("Minimum velocity", "# min_velocity", "Velocities below this value are discarded.", new List<double> { 0, 30_000 }, BoundriesList.MergedBoundry, PropertyType.UserInputNumber, SettingOrDataType.ProcessingSetting, UnitDisplayed.VelocityUnitDisplayed, request, isRS232, "#set_min_velocity=", isRS232, 14, isModbus, 14, isModbus);
             device.AddProperty<double, List<double>>("Maximum velocity", "# max_velocity", "Velocities above this value are discarded.", new List<double> { 0, 30_000 }, BoundriesList.MergedBoundry, PropertyType.UserInputNumber, SettingOrDataType.ProcessingSetting, UnitDisplayed.VelocityUnitDisplayed, request, isRS232, "#set_max_velocity=", isRS232, 15, isModbus, 15, isModbus);
@@ -207,9 +208,17 @@ namespace TalveVio
             device.AddProperty<string, CustomEnumClass>("Peak width", "# peak_width", "Width of the spectral peak that is accepted as the surface velocity.", new CustomEnumClass<W_PeakWidthEnum>(), BoundriesList.ArrayBoundry, PropertyType.UserConfigEnum, SettingOrDataType.ProcessingSetting, UnitDisplayed.NotDisplayed, request, isRS232, "#set_peak_width=", isRS232, 17, isModbus, 17, isModbus);
             device.AddProperty<string, CustomEnumClass>("Operation mode", "# power_save", "Switching the device from operating mode to standby mode and back.", new CustomEnumClass<W_OperationModeEnum>(), BoundriesList.ArrayBoundry, PropertyType.UserConfigEnum, SettingOrDataType.MeasurementSetting, UnitDisplayed.NotDisplayed, request, isRS232, "#set_power_save=", isRS232, 18, isModbus, 18, isModbus);
 
-            // Interfaces
+            // Interfaces. The second 4-20 mA output is listed only by instruments that have it, over
+            // RS-232.
+            device.AddProperty<string, CustomEnumClass>("4-20 mA output", "# an420_type", "Selects whether the 4-20 mA analog output gives the velocity or nothing.", new CustomEnumClass<W_OutputType420Enum>(), BoundriesList.ArrayBoundry, PropertyType.UserConfigEnum, SettingOrDataType.InterfacesSetting, UnitDisplayed.NotDisplayed, request, isRS232, "#set_an420_type=", isRS232, 30, isModbus, 30, isModbus);
             device.AddProperty<double, List<double>>("4-20 mA min.", "# an420_min", "The velocity which corresponds to 4 mA analog output.", new List<double> { -30_000, 30_000 }, BoundriesList.NoBoundry, PropertyType.UserInputNumber, SettingOrDataType.InterfacesSetting, UnitDisplayed.VelocityUnitDisplayed, request, isRS232, "#set_an420_min=", isRS232, 27, isModbus, 27, isModbus);
             device.AddProperty<double, List<double>>("4-20 mA max.", "# an420_max", "The velocity which corresponds to 20 mA analog output.", new List<double> { -30_000, 30_000 }, BoundriesList.NoBoundry, PropertyType.UserInputNumber, SettingOrDataType.InterfacesSetting, UnitDisplayed.VelocityUnitDisplayed, request, isRS232, "#set_an420_max=", isRS232, 28, isModbus, 28, isModbus);
+            if (second420)
+            {
+                device.AddProperty<string, CustomEnumClass>("Second 4-20 mA output", "# an420Sec_type", "Selects whether the second 4-20 mA analog output gives the velocity or nothing.", new CustomEnumClass<W_OutputType420Enum>(), BoundriesList.ArrayBoundry, PropertyType.UserConfigEnum, SettingOrDataType.InterfacesSetting, UnitDisplayed.NotDisplayed, request, isRS232, "#set_an420Sec_type=", isRS232, 0, false, 0, false);
+                device.AddProperty<double, List<double>>("Second 4-20 mA min.", "# an420Sec_min", "The velocity which corresponds to 4 mA on the second analog output.", new List<double> { -30_000, 30_000 }, BoundriesList.NoBoundry, PropertyType.UserInputNumber, SettingOrDataType.InterfacesSetting, UnitDisplayed.VelocityUnitDisplayed, request, isRS232, "#set_an420Sec_min=", isRS232, 0, false, 0, false);
+                device.AddProperty<double, List<double>>("Second 4-20 mA max.", "# an420Sec_max", "The velocity which corresponds to 20 mA on the second analog output.", new List<double> { -30_000, 30_000 }, BoundriesList.NoBoundry, PropertyType.UserInputNumber, SettingOrDataType.InterfacesSetting, UnitDisplayed.VelocityUnitDisplayed, request, isRS232, "#set_an420Sec_max=", isRS232, 0, false, 0, false);
+            }
             device.AddProperty<string, CustomEnumClass>("RS-232 baud rate", "# baud_rate", "Configures the baud rate (bits per second) for serial communication on the RS-232 data line.", new CustomEnumClass<W_baudRateEnum>(), BoundriesList.ArrayBoundry, PropertyType.UserConfigEnum, SettingOrDataType.InterfacesSetting, UnitDisplayed.NotDisplayed, request, isRS232, "#set_baud_rate=", isRS232, 19, isModbus, 19, isModbus);
             device.AddProperty<string, CustomEnumClass>("RS-232 protocol", "# proto", "Protocol used on the RS-232 data line.", new CustomEnumClass<R232ProtocolEnum>(), BoundriesList.ArrayBoundry, PropertyType.UserConfigEnum, SettingOrDataType.InterfacesSetting, UnitDisplayed.NotDisplayed, request, isRS232, "#set_proto=", isRS232, 0, false, 0, false);
             device.AddProperty<string, CustomEnumClass>("RS-485 protocol", "# 485_proto", "Protocol used on the RS-485 data line.", new CustomEnumClass<RS485ProtocolEnum>(), BoundriesList.ArrayBoundry, PropertyType.UserConfigEnum, SettingOrDataType.InterfacesSetting, UnitDisplayed.NotDisplayed, request, isRS232, "#set_485_proto=", isRS232, 0, false, 0, false);

@@ -149,6 +149,15 @@ namespace TalveVio
         }
 
         /// <summary>
+        /// True when the link reads a reading that is shown on the icon with this identifier: a
+        /// whole value comes only over Modbus, its integer and decimal parts only over RS-232.
+        /// </summary>
+        protected bool IsIconRead(string iconIdentifier)
+        {
+            return PageProperties.Exists(p => p.CanIGetValue() && GetIconIdentifier(p.GetIdentification()) == iconIdentifier);
+        }
+
+        /// <summary>
         /// Adds the icon of a property under the given identifier, showing its current value, and
         /// collapses the icons listed as collapsed or hidden.
         /// </summary>
@@ -458,23 +467,14 @@ namespace TalveVio
         }
 
         /// <summary>
-        /// Text of a velocity reading in the given unit.
+        /// Text of a velocity reading in the given unit: a whole value in tenths over Modbus, an
+        /// integer and a decimal part merged over RS-232.
         /// </summary>
-        protected abstract string GetVelocityText(string identifier, string data, string unit);
-
-        /// <summary>
-        /// Velocity sent as a whole number: in tenths for every unit but mm/s (123 is shown as
-        /// 12.3); in mm/s it is shown as a whole number.
-        /// </summary>
-        protected static string GetTenthsText(string data, string unit)
+        private string GetVelocityText(string identifier, string data, string unit)
         {
-            App_RegexFloatMatch.IsFloat(data, out double value);
-            if (unit != "mm/s" && unit != "")
-            {
-                value /= 10.0;
-                return value.ToString("0.0");
-            }
-            return Convert.ToInt32(value).ToString();
+            if (App_DataPage.IsVelocityInTenths(PageSerialInterface.Connection))
+                return App_DataPage.GetTenthsText(data, unit);
+            return GetPartsText(identifier, data, unit);
         }
 
         /// <summary>

@@ -38,6 +38,7 @@ namespace TalveVio
             }
 
             InitGroups();
+            Set420Rows();
         }
 
         /// <summary>
@@ -61,13 +62,13 @@ namespace TalveVio
 
         /// <summary>
         /// A unit read from the device, which may come after the rows are built, is stored and
-        /// shown as a chosen one is.
+        /// shown as a chosen one is; so is the type of a 4-20 mA output.
         /// </summary>
         private void DeviceProperty_NewPropertyData(object sender, DataPropertyNewDataArgs e)
         {
             DeviceProperty dP = (DeviceProperty)sender;
             string id = dP.GetIdentification();
-            if ((id == "# units" || id.EndsWith("_units")) && Application.Current != null)
+            if ((id == "# units" || id.EndsWith("_units") || (id.StartsWith("# an420") && id.EndsWith("_type"))) && Application.Current != null)
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
@@ -75,9 +76,15 @@ namespace TalveVio
                     {
                         SetUnits(id, description, GetDeviceIndex());
                         RefreshUnits();
+                        Set420Rows();
                     }
                 }));
             }
+        }
+
+        protected override void OnRefreshed()
+        {
+            Set420Rows();
         }
 
         #region Values shown in the rows (used by App_Setting_ViewModelFactory)
@@ -127,6 +134,50 @@ namespace TalveVio
             if (unit == UnitDisplayed.VelocityUnitDisplayed)
                 return "[" + VelocityUnit + "]";
             return base.GetUnitText(unit);
+        }
+
+        /// <summary>
+        /// The limits of a 4-20 mA output are in the unit of what the output gives, as
+        /// App_SettingsPage.Set420Units shows them; other rows as their setting says.
+        /// </summary>
+        public override string GetUnit(string id)
+        {
+            string output = Get420Output(id);
+            return output != null ? Get420Unit(output) : base.GetUnit(id);
+        }
+
+        /// <summary>
+        /// Unit label of the limits of an output that gives the velocity, level or discharge.
+        /// </summary>
+        protected virtual string Get420Unit(string output)
+        {
+            return GetUnitText(UnitDisplayed.VelocityUnitDisplayed);
+        }
+
+        /// <summary>
+        /// What the 4-20 mA output of a limit row ("# an420_min", "# an420Sec_max", ...) gives,
+        /// as the English choice of its type ("Velocity", "Level", "Discharge" or "None"); null for
+        /// other rows or while the type is not known.
+        /// </summary>
+        private string Get420Output(string id)
+        {
+            if (!id.StartsWith("# an420") || !(id.EndsWith("_min") || id.EndsWith("_max")))
+                return null;
+            DeviceProperty type = FindProperty(id.Substring(0, id.Length - 4) + "_type");
+            return type != null && type.TryGetValueDescription(type.GetValueString(), out string output) ? output : null;
+        }
+
+        /// <summary>
+        /// The limit rows of a 4-20 mA output that gives nothing are hidden.
+        /// </summary>
+        protected void Set420Rows()
+        {
+            foreach (App_Setting_ViewModel row in AllRows())
+            {
+                string output = Get420Output(row.Id);
+                if (output != null)
+                    row.ControlVisibility = output == "None" ? Visibility.Collapsed : Visibility.Visible;
+            }
         }
 
         /// <summary>
@@ -206,8 +257,9 @@ namespace TalveVio
             }
             else if (id == "# baud_rate" && int.TryParse(selectedOption, out int baudrate))
             {
-                if (IsModbus)
-                    System.Threading.Thread.Sleep(1000);
+                // The slot sends the set command 750 ms after the request (over Modbus at the next
+                // poll), at the old rate.
+                System.Threading.Thread.Sleep(1000);
                 SerialInterface.ChangeBaudrate(baudrate, SerialInterface.COMPort, IsModbus, SerialInterface.SerialPort.Parity, SerialInterface.SerialPort.StopBits, DeviceName);
             }
             return true;
@@ -220,8 +272,8 @@ namespace TalveVio
             if (Send(vm, param, dP))
             {
                 // Over Modbus a new device address must also become the address the interface
-                // polls.
-                if (IsModbus && (id == "# can_id" || id == "# modbus_id"))
+                // polls; the CAN ID is set over RS-232 only and is no Modbus address.
+                if (IsModbus && id == "# modbus_id")
                 {
                     System.Threading.Thread.Sleep(1000);
                     SerialInterface.ChangeModbusId(SerialInterface.COMPort, Convert.ToInt32(value), DeviceName);

@@ -123,7 +123,7 @@ namespace TalveVio
             InBrush = YellowBrush;
             OutBrush = BlueBrush;
 
-            // Background actions need the USB text protocol, so the buttons are hidden on RS-485
+            // Background actions need the RS-232 text protocol, so the buttons are hidden on RS-485
             // Modbus.
             if (SerialInterface.Connection == App_SerialInterface.ConnectionType.RS485ModbusConnection && button_setBackground.Visibility == Visibility.Visible)
             {
@@ -1424,10 +1424,10 @@ namespace TalveVio
         }
         private void button_clearBackground_Clicked(object sender, RoutedEventArgs e)
         {
-            if (SerialInterface.Connection == App_SerialInterface.ConnectionType.USBConnection)
+            if (SerialInterface.Connection == App_SerialInterface.ConnectionType.RS232Connection)
             {
                 SerialInterface.SerialPort.DiscardInBuffer();
-                // Over USB the text command is sent after a line break so any partial input on the
+                // Over RS-232 the text command is sent after a line break so any partial input on the
                 // device is ended first; over Modbus, register 56 is written with 0.
                 SerialInterface.SerialPort.Write("\r\n#save_background=1\r\n");
             }

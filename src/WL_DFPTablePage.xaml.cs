@@ -30,7 +30,7 @@ namespace TalveVio
             // Graph, export and import run only over the serial port, so Modbus hides them. The
             // negative top margin pulls the first button row up into the space of the hidden
             // second row.
-            if (SerialInterface.Connection == App_SerialInterface.ConnectionType.USBConnection)
+            if (SerialInterface.Connection == App_SerialInterface.ConnectionType.RS232Connection)
             {
                 button_viewGraph.Visibility = Visibility.Visible;
                 stackpanel_buttons2.Visibility = Visibility.Visible;
@@ -143,7 +143,7 @@ namespace TalveVio
                 // Converts the value to mm (1000mm = 1m) - currently previously selected units
                 level = level * unit;
 
-                if (SerialInterface.Connection == App_SerialInterface.ConnectionType.USBConnection)
+                if (SerialInterface.Connection == App_SerialInterface.ConnectionType.RS232Connection)
                 {
                     App_MessageBoxWindow.MessageBoxResult msgboxResult = App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_keep_last_block_confirm"), App_MessageBoxWindow.MessageBoxButton.YesNo);
                     string command = "";

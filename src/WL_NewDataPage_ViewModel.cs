@@ -115,7 +115,7 @@ namespace TalveVio
                 if (dp.GetType() == DevicePropertyType.Data && dp.GetSettingOrDataType() != SettingOrDataType.AdvancedWaveParameter)
                 {
                     string iconIdentifier = GetIconIdentifier(dp.GetIdentification());
-                    if (added.Contains(iconIdentifier))
+                    if (added.Contains(iconIdentifier) || !IsIconRead(iconIdentifier))
                         continue;
                     added.Add(iconIdentifier);
 
@@ -233,10 +233,10 @@ namespace TalveVio
             }
             else if (Identifier.Contains("_snr"))
             {
-                icon.PropValue = data;
+                icon.PropValue = App_DataPage.GetSNRText(data, IsModbus);
                 measurementUnit = "dB";
 
-                if (App_RegexFloatMatch.IsFloat(data, out doubleValue))
+                if (App_RegexFloatMatch.IsFloat(icon.PropValue, out doubleValue))
                 {
                     if (Identifier == "# average_velocity_snr" || Identifier == "# average_snr")
                         PlotValue(PlotRadarSignals, 0, doubleValue, "", "", false);
@@ -288,18 +288,6 @@ namespace TalveVio
                 return false;
             }
             return true;
-        }
-
-        /// <summary>
-        /// Over USB the velocity is an integer in tenths for every unit but mm/s (123 is shown as
-        /// 12.3); in mm/s it is a whole number. Otherwise it arrives in an integer and a decimal
-        /// part, which are merged.
-        /// </summary>
-        protected override string GetVelocityText(string identifier, string data, string unit)
-        {
-            if (IsUSB)
-                return GetTenthsText(data, unit);
-            return GetPartsText(identifier, data, unit);
         }
 
         /// <summary>

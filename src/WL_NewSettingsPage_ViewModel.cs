@@ -20,6 +20,7 @@ namespace TalveVio
         /// </summary>
         public string LevelUnit { get; set; } = "";
         public string TotalizerUnit { get; set; } = "";
+        public string DischargeUnit { get; set; } = "";
         public string AreaUnit { get; set; } = "";
 
         public string StaffGaugeHeader => App_LocalizationProvider.GetLocalizedString("t_enter_staff_gauge_btn");
@@ -37,6 +38,10 @@ namespace TalveVio
             SettingsPage = settingsPage;
             InitRows(properties);
             SetDependentRows();
+            // The flow profiler tab follows "# dfp_en" whenever its value arrives.
+            DeviceProperty dfpEn = FindProperty("# dfp_en");
+            if (dfpEn != null)
+                dfpEn.NewPropertyData += (sender, e) => Application.Current?.Dispatcher.BeginInvoke(new Action(() => SetDependentRows()));
         }
 
         protected override string DeviceName => "RSS-2-300 WL";
@@ -49,7 +54,17 @@ namespace TalveVio
 
         protected override void OnRefreshed()
         {
+            base.OnRefreshed();
             SetDependentRows();
+        }
+
+        /// <summary>
+        /// While the flow profiler is on, its parameters follow the groups of settings.
+        /// </summary>
+        protected override void WriteMoreParameters(System.IO.StreamWriter writer)
+        {
+            if (FindProperty("# dfp_en")?.GetValueString() == "1")
+                App_SettingsPage.WriteDFPParams(writer);
         }
 
         public override void RefreshLocalization()
@@ -75,6 +90,18 @@ namespace TalveVio
                 default:
                     return base.GetUnitText(unit);
             }
+        }
+
+        /// <summary>
+        /// Besides the velocity, a 4-20 mA output gives the level or the discharge.
+        /// </summary>
+        protected override string Get420Unit(string output)
+        {
+            if (output == "Level")
+                return GetUnitText(UnitDisplayed.LevelUnitDisplayed);
+            if (output == "Discharge")
+                return "[" + App_MainWindow.Superscript(DischargeUnit) + "]";
+            return base.Get420Unit(output);
         }
 
         /// <summary>
@@ -117,7 +144,8 @@ namespace TalveVio
                     StoreUnit(mw.LXunits, deviceIndex, LevelUnit);
                     break;
                 case "# discharge_units":
-                    StoreUnit(mw.WLDischargeUnits, deviceIndex, App_DataPage.GetDischargeUnit(description));
+                    DischargeUnit = App_DataPage.GetDischargeUnit(description);
+                    StoreUnit(mw.WLDischargeUnits, deviceIndex, DischargeUnit);
                     break;
                 case "# totalizer_units":
                     TotalizerUnit = App_DataPage.GetTotalizerUnit(description);

@@ -87,7 +87,7 @@ namespace TalveVio
 
             foreach (DeviceProperty dp in dataPage.Properties)
             {
-                if (dp.GetType() == DevicePropertyType.Data)
+                if (dp.GetType() == DevicePropertyType.Data && IsIconRead(dp.GetIdentification()))
                 {
                     Canvas icon = dataPage.Resources[dataPage.GetCanvasName(dp.GetIdentification(), false)] as Canvas;
 
@@ -160,7 +160,7 @@ namespace TalveVio
             }
             else if (Identifier.Contains("_snr"))
             {
-                icon.PropValue = GetSNRText(data, IsModbus);
+                icon.PropValue = App_DataPage.GetSNRText(data, IsModbus);
                 measurementUnit = "dB";
 
                 // Only the average SNR feeds the radar signal graph.
@@ -184,32 +184,6 @@ namespace TalveVio
                 PlotAngle.LastValues[0] = value;
                 PlotAngle.SetMinMaxValue(0, value);
             });
-        }
-
-        /// <summary>
-        /// Text of a velocity reading. Over Modbus a velocity in any unit other than mm/s arrives
-        /// scaled by ten (123 is shown as 12.3); in mm/s it is shown as a whole number. Over the
-        /// text connection a value sent in an integer and a decimal part is merged from both
-        /// parts.
-        /// </summary>
-        protected override string GetVelocityText(string identifier, string data, string unit)
-        {
-            if (IsModbus)
-                return GetTenthsText(data, unit);
-            return GetPartsText(identifier, data, unit);
-        }
-
-        /// <summary>
-        /// Over Modbus the SNR register holds 256 times the dB value; the integer division drops
-        /// any fraction (5120 gives 20).
-        /// </summary>
-        private static string GetSNRText(string data, bool modbus)
-        {
-            if (modbus && int.TryParse(data, out int registerValue))
-            {
-                return (registerValue / 256).ToString();
-            }
-            return data;
         }
 
         #endregion

@@ -122,7 +122,7 @@ namespace TalveVio
                 textblock_minLevelUnit.Text = unit;
                 textblock_maxLevelUnit.Text = unit;
 
-                if (SerialInterface.Connection == App_SerialInterface.ConnectionType.USBConnection)
+                if (SerialInterface.Connection == App_SerialInterface.ConnectionType.RS232Connection)
                 {
                     //usb connection (can write)
                     SetVisibility(stackpanel_desc, 1, Visibility.Visible);
@@ -472,7 +472,7 @@ namespace TalveVio
         /// </summary>
         public static void getValuesForOneLevel(double levelToSend, App_SerialInterface SerialInterface, out string[] dfp_status_values, out string[] dfp_incoming_values, out string[] dfp_outgoing_values)
         {
-            if (SerialInterface.Connection == App_SerialInterface.ConnectionType.USBConnection)
+            if (SerialInterface.Connection == App_SerialInterface.ConnectionType.RS232Connection)
             {
                 //Ask status of a level
                 string command = "#dfp_get_status_lvl_mm=" + levelToSend.ToString() + "\r\n";
@@ -826,7 +826,7 @@ namespace TalveVio
             Thread.Sleep(1000); //wait 1 period to make sure there is no readExisting while getting all level status
             SerialInterface.SerialPort.DiscardInBuffer();
 
-            if (SerialInterface.Connection == App_SerialInterface.ConnectionType.USBConnection)
+            if (SerialInterface.Connection == App_SerialInterface.ConnectionType.RS232Connection)
             {
                 BackgroundWorker bgw = new BackgroundWorker();
                 bgw.RunWorkerCompleted += bgw_export_RunWorkerCompleted;
@@ -1123,7 +1123,7 @@ namespace TalveVio
                 // The reset is sent without waiting for a reply. The Modbus path writes 1234 to
                 // register 2128. Either way, the profile tab is marked as up to date right after
                 // the send.
-                if (SerialInterface.Connection == App_SerialInterface.ConnectionType.USBConnection)
+                if (SerialInterface.Connection == App_SerialInterface.ConnectionType.RS232Connection)
                 {
                     SerialInterface.SerialPort.Write("#dfp_reset\r\n");
                 }

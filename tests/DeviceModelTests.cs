@@ -74,6 +74,49 @@ namespace TalveVio.Tests
         }
 
         [Fact]
+        public void RSSWL_SnrThresholdArrivesAndIsSentIn256thsOfADecibel()
+        {
+            MyDevice device = Connect(new RSSWL(), App_SerialInterface.ConnectionType.RS485ModbusConnection);
+            DeviceProperty threshold = Find(device, "# thld_snr");
+            W_NewSettingsPage_ViewModel settings = new W_NewSettingsPage_ViewModel();
+
+            device.PutDataModbus(threshold.GetModbusGetRegister(), 2560, device.Name, "COM1");
+            Assert.True(threshold.GetValue(out int value));
+            Assert.Equal(10, settings.GetIntValue("# thld_snr", value));
+
+            // The slider at 30 dB is written as 30 * 256.
+            Assert.True(threshold.GetValueForRS485ModbusSet(settings.GetDeviceIntValue("# thld_snr", 30), out int register));
+            Assert.Equal(7680, register);
+        }
+
+        /// <summary>
+        /// A get_info reply as the device class reads it: the firmware, the range tag and every
+        /// setting.
+        /// </summary>
+        private static string InfoReply(RalsatraDevice radar)
+        {
+            MyDevice device = Connect(radar, App_SerialInterface.ConnectionType.RS232);
+            string reply = "# firmware:2.4.1\r\n# " + radar.GetRangeTags()[0] + "15\r\n";
+            foreach (DeviceProperty p in device.Properties.Where(p => p.GetType() != PropertyType.Measurement))
+            {
+                reply += p.GetIdentification() + ":0\r\n";
+            }
+            return reply;
+        }
+
+        [Fact]
+        public void W_And_WL_AreEachKnownByWhatOnlyTheirOwnReplyHolds()
+        {
+            string wReply = InfoReply(new RSSW());
+            string wlReply = InfoReply(new RSSWL());
+
+            Assert.True(new RSSW().GetReceiveStrings().All(wReply.Contains));
+            Assert.False(new RSSW().GetReceiveStrings().All(wlReply.Contains));
+            Assert.True(new RSSWL().GetReceiveStrings().All(wlReply.Contains));
+            Assert.False(new RSSWL().GetReceiveStrings().All(wReply.Contains));
+        }
+
+        [Fact]
         public void SetValue_RefusesAValueOutsideItsBound()
         {
             MyDevice device = Connect(new LX80(), App_SerialInterface.ConnectionType.RS232);

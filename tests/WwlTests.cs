@@ -98,6 +98,22 @@ namespace TalveVio.Tests
         }
 
         [Fact]
+        public void VelocityComesInPartsOverTheTextLinkAndInTenthsOverModbus()
+        {
+            Assert.False(App_DataPage.IsVelocityInTenths(App_SerialInterface.ConnectionType.RS232Connection));
+            Assert.True(App_DataPage.IsVelocityInTenths(App_SerialInterface.ConnectionType.RS485ModbusConnection));
+            Assert.Equal(12.3, double.Parse(App_DataPage.GetTenthsText("123", "m/s"), System.Globalization.CultureInfo.CurrentCulture));
+            Assert.Equal("123", App_DataPage.GetTenthsText("123", "mm/s"));
+        }
+
+        [Fact]
+        public void ModbusSnrRegisterIsShownInDecibels()
+        {
+            Assert.Equal("20", App_DataPage.GetSNRText("5120", true));
+            Assert.Equal("20", App_DataPage.GetSNRText("20", false));
+        }
+
+        [Fact]
         public void FlowDirectionCodesDependOnTheConnection()
         {
             Assert.Equal("Out", App_DataPage.GetDirection(App_SerialInterface.ConnectionType.RS485ModbusConnection, "1"));
