@@ -124,7 +124,7 @@ namespace TalveVio
 
                 if (SerialInterface.Connection == App_SerialInterface.ConnectionType.RS232Connection)
                 {
-                    //usb connection (can write)
+                    //text connection (can write)
                     SetVisibility(stackpanel_desc, 1, Visibility.Visible);
                     SetVisibility(stackpanel_value, 1, Visibility.Visible);
                     SetVisibility(stackpanel_unit, 1, Visibility.Visible);
