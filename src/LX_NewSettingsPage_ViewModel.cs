@@ -232,11 +232,8 @@ namespace TalveVio
         public override void SetScrollbarValue(App_SettingWithScollbar_ViewModel vm, DeviceProperty dP, double value)
         {
             string param = dP.GetValueType() == typeof(int) ? Convert.ToInt32(value).ToString() : value.ToString();
-            if (Send(vm, param, dP) && IsModbus && dP.GetIdentification() == "# modbus_id")
-            {
-                System.Threading.Thread.Sleep(1000);
-                SerialInterface.ChangeModbusId(SerialInterface.COMPort, Convert.ToInt32(value), DeviceName);
-            }
+            if (Send(vm, param, dP))
+                FollowModbusId(dP, value);
         }
 
         #endregion

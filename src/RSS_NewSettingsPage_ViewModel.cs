@@ -270,15 +270,7 @@ namespace TalveVio
             string id = dP.GetIdentification();
             string param = dP.GetValueType() == typeof(int) ? GetDeviceIntValue(id, value).ToString() : Math.Round(value, 1).ToString("0.0");
             if (Send(vm, param, dP))
-            {
-                // Over Modbus a new device address must also become the address the interface
-                // polls; the CAN ID is set over RS-232 only and is no Modbus address.
-                if (IsModbus && id == "# modbus_id")
-                {
-                    System.Threading.Thread.Sleep(1000);
-                    SerialInterface.ChangeModbusId(SerialInterface.COMPort, Convert.ToInt32(value), DeviceName);
-                }
-            }
+                FollowModbusId(dP, value);
         }
 
         #endregion

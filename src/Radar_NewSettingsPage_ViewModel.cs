@@ -55,6 +55,19 @@ namespace TalveVio
         protected override void UpdateFirmware() => App_SettingsPage.UpdateDevice(DeviceType, SerialInterface);
 
         /// <summary>
+        /// Over Modbus a new device address, once sent, also becomes the address the interface
+        /// polls; the CAN ID is set over RS-232 only and is no Modbus address.
+        /// </summary>
+        protected void FollowModbusId(DeviceProperty dP, double value)
+        {
+            if (SerialInterface.Connection == App_SerialInterface.ConnectionType.RS485ModbusConnection && dP.GetIdentification() == "# modbus_id")
+            {
+                System.Threading.Thread.Sleep(1000);
+                SerialInterface.ChangeModbusId(SerialInterface.COMPort, System.Convert.ToInt32(value), DeviceName);
+            }
+        }
+
+        /// <summary>
         /// Builds the rows of the three groups from Properties and shows them.
         /// </summary>
         protected void InitGroups()
