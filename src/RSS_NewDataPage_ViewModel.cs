@@ -159,15 +159,18 @@ namespace TalveVio
 
         /// <summary>
         /// Adds the icon of a property under the given identifier, showing its current value, and
-        /// collapses the icons listed as collapsed or hidden.
+        /// collapses the icons listed as collapsed or hidden. The icon is named after the property
+        /// of the whole value: a value sent in parts or words shows its whole value's name.
         /// </summary>
         protected void AddIcon(DeviceProperty dp, string identification, Canvas background, Canvas icon)
         {
-            string propName = dp.GetName();
+            DeviceProperty whole = PageProperties.Find(p => p.GetIdentification() == identification.Replace("_int_part", "")) ?? dp;
+
+            string propName = whole.GetName();
             string nameKey = App_LocalizationProvider.GetLocalizationKeyFromEnglish(propName);
             propName = App_LocalizationProvider.GetLocalizedString(nameKey);
 
-            string propDesc = dp.GetDescription();
+            string propDesc = whole.GetDescription();
             string descKey = App_LocalizationProvider.GetLocalizationKeyFromEnglish(propDesc);
             propDesc = App_LocalizationProvider.GetLocalizedString(descKey);
 
