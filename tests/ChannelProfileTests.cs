@@ -171,41 +171,25 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void CsvProfileIsReadWithoutHeaderAndInvalidRows()
+        public void CsvProfileIsReadByItsFirstLinesDelimiterWithoutHeaderAndInvalidRows()
         {
-            string file = TempFile(".csv");
-            File.WriteAllLines(file, new[] { "x;y", "0;1,5", "0,5;0", "note", "1;abc", "1,25;1,5" });
-
-            try
-            {
-                string[] lines = File.ReadAllLines(file);
-                double[] x = new double[lines.Length];
-                double[] y = new double[lines.Length];
-
-                int count = WL_ProfileCsvImportExport.ReadXYValues(lines, x, y);
-
-                Assert.Equal(3, count);
-                AssertClose(new[] { 0.0, 0.5, 1.25 }, x[..count]);
-                AssertClose(new[] { 1.5, 0.0, 1.5 }, y[..count]);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
-        }
-
-        [Fact]
-        public void CsvWithoutOtherDelimiterInFirstLineIsReadAsCommaSeparated()
-        {
-            string[] lines = { "0,2.0", "1.0,0.0", "2.0,2.0" };
+            string[] lines = { "x;y", "0;1,5", "0,5;0", "note", "1;abc", "1,25;1,5" };
             double[] x = new double[lines.Length];
             double[] y = new double[lines.Length];
 
             int count = WL_ProfileCsvImportExport.ReadXYValues(lines, x, y);
 
             Assert.Equal(3, count);
-            AssertClose(new[] { 0.0, 1.0, 2.0 }, x);
-            AssertClose(new[] { 2.0, 0.0, 2.0 }, y);
+            AssertClose(new[] { 0.0, 0.5, 1.25 }, x[..count]);
+            AssertClose(new[] { 1.5, 0.0, 1.5 }, y[..count]);
+
+            // Without ';', tab, '|' or '#' in the first line the values are comma-separated.
+            lines = new[] { "0,2.0", "1.0,0.0", "2.0,2.0" };
+            count = WL_ProfileCsvImportExport.ReadXYValues(lines, x, y);
+
+            Assert.Equal(3, count);
+            AssertClose(new[] { 0.0, 1.0, 2.0 }, x[..count]);
+            AssertClose(new[] { 2.0, 0.0, 2.0 }, y[..count]);
         }
     }
 }

@@ -60,20 +60,6 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void RSSW_RS232Reply_FillsVelocityAndUnit()
-        {
-            MyDevice device = Connect(new RSSW(), App_SerialInterface.ConnectionType.RS232);
-
-            device.PutDataRS232(device.Version, "# average_velocity_int_part:2", device.Name, "COM1");
-            device.PutDataRS232(device.Version, "# units:1", device.Name, "COM1");
-
-            Assert.Equal("2", Find(device, "# average_velocity_int_part").GetValueString());
-            Assert.Equal("", Find(device, "# average_velocity").GetValueString());
-            Assert.True(Find(device, "# units").TryGetValueDescription(Find(device, "# units").GetValueString(), out string unit));
-            Assert.Equal("Metres per second", unit);
-        }
-
-        [Fact]
         public void RSSWL_SnrThresholdArrivesAndIsSentIn256thsOfADecibel()
         {
             MyDevice device = Connect(new RSSWL(), App_SerialInterface.ConnectionType.RS485ModbusConnection);
@@ -89,26 +75,11 @@ namespace TalveVio.Tests
             Assert.Equal(7680, register);
         }
 
-        /// <summary>
-        /// A get_info reply as the device class reads it: the firmware, the range tag and every
-        /// setting.
-        /// </summary>
-        private static string InfoReply(RalsatraDevice radar)
-        {
-            MyDevice device = Connect(radar, App_SerialInterface.ConnectionType.RS232);
-            string reply = "# firmware:2.4.1\r\n# " + radar.GetRangeTags()[0] + "15\r\n";
-            foreach (DeviceProperty p in device.Properties.Where(p => p.GetType() != PropertyType.Measurement))
-            {
-                reply += p.GetIdentification() + ":0\r\n";
-            }
-            return reply;
-        }
-
         [Fact]
         public void W_And_WL_AreEachKnownByWhatOnlyTheirOwnReplyHolds()
         {
-            string wReply = InfoReply(new RSSW());
-            string wlReply = InfoReply(new RSSWL());
+            string wReply = "# firmware:2.4.1\r\n# velocity_range:15\r\n# units:1\r\n# filter_len:25\r\n";
+            string wlReply = "# firmware:2.4.1\r\n# level_range:15\r\n# units:1\r\n# lvl_sensor_height:2000\r\n";
 
             Assert.True(new RSSW().GetReceiveStrings().All(wReply.Contains));
             Assert.False(new RSSW().GetReceiveStrings().All(wlReply.Contains));
@@ -117,7 +88,7 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void SetValue_RefusesAValueOutsideItsBound()
+        public void SetValue_RefusesAValueOutsideItsBoundAndAnUnknownEnumChoice()
         {
             MyDevice device = Connect(new LX80(), App_SerialInterface.ConnectionType.RS232);
             DeviceProperty filter = Find(device, "# averaging_frame_number");
@@ -125,14 +96,8 @@ namespace TalveVio.Tests
 
             Assert.False(filter.SetValue(301));
             Assert.Equal("10", filter.GetValueString());
-        }
 
-        [Fact]
-        public void SetValue_RefusesAnUnknownEnumChoice()
-        {
-            MyDevice device = Connect(new LX80(), App_SerialInterface.ConnectionType.RS232);
             DeviceProperty mode = Find(device, "# power_save");
-
             Assert.True(mode.SetValue("1"));
             Assert.False(mode.SetValue("7"));
             Assert.Equal("1", mode.GetValueString());

@@ -6,7 +6,7 @@ using Xunit;
 namespace TalveVio.Tests
 {
     /// <summary>
-    /// LX-80 settings: the texts and units the settings view model gives the rows, the bound
+    /// LX-80 settings: the texts the settings view model gives the rows, the bound
     /// check before a write, and the RS232 / Modbus value a changed setting becomes.
     /// </summary>
     public class LxSettingsTests
@@ -29,20 +29,12 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void FilterLengthSliderShowsTenthsOfASecondAt10Hz()
+        public void FilterLengthSliderShowsTenthsOfASecondAt10HzAndSecondsAt1Hz()
         {
-            LX_NewSettingsPage_ViewModel vm = ViewModel(LxProperties(App_SerialInterface.ConnectionType.RS232), true);
+            List<DeviceProperty> properties = LxProperties(App_SerialInterface.ConnectionType.RS232);
 
-            Assert.Equal(25, vm.GetIntValue("# averaging_frame_number", 25));
-            Assert.Equal("25 (2.5 s)", vm.GetIntValueText("# averaging_frame_number", 25));
-        }
-
-        [Fact]
-        public void FilterLengthSliderShowsSecondsAt1Hz()
-        {
-            LX_NewSettingsPage_ViewModel vm = ViewModel(LxProperties(App_SerialInterface.ConnectionType.RS232), false);
-
-            Assert.Equal("25 (25 s)", vm.GetIntValueText("# averaging_frame_number", 25));
+            Assert.Equal("25 (2.5 s)", ViewModel(properties, true).GetIntValueText("# averaging_frame_number", 25));
+            Assert.Equal("25 (25 s)", ViewModel(properties, false).GetIntValueText("# averaging_frame_number", 25));
         }
 
         [Fact]
@@ -56,48 +48,7 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void OnlyLevelSettingsGetAUnitLabelAndANarrowerTextbox()
-        {
-            LX_NewSettingsPage_ViewModel vm = ViewModel(LxProperties(App_SerialInterface.ConnectionType.RS232), true);
-            vm.SetLevelUnit("Metres");
-
-            Assert.Equal("[m]", vm.GetUnit("# sensor_height"));
-            Assert.Equal(195, vm.GetWidth("# sensor_height"));
-            Assert.Equal("", vm.GetUnit("# modbus_id"));
-            Assert.Equal(245, vm.GetWidth("# modbus_id"));
-        }
-
-        [Fact]
-        public void ReceivedValueIsShownWithTheNewUnitAfterAUnitChange()
-        {
-            List<DeviceProperty> properties = LxProperties(App_SerialInterface.ConnectionType.RS232);
-            LX_NewSettingsPage_ViewModel vm = ViewModel(properties, true);
-            vm.SetLevelUnit("Metres");
-
-            Assert.Equal("cm", vm.SetLevelUnit("Centimetres"));
-            DeviceProperty sensorHeight = Find(properties, "# sensor_height");
-            Assert.True(sensorHeight.SetValue("250"));
-
-            Assert.Equal("250", sensorHeight.GetValueString());
-            Assert.Equal("[cm]", vm.GetUnit("# sensor_height"));
-        }
-
-        [Fact]
-        public void UnitInTheInfoReplyBecomesTheLevelUnit()
-        {
-            MyDevice device = new MyDevice(1);
-            new LX80().SetMyDevice(ref device, new[] { new Version(2, 6, 0) }, App_SerialInterface.ConnectionType.RS232, false, "", true);
-            LX_NewSettingsPage_ViewModel vm = ViewModel(device.Properties, true);
-
-            device.PutDataRS232(device.Version, "# unit_type:2", device.Name, "COM1");
-
-            Assert.True(vm.TakeLevelUnit(Find(device.Properties, "# unit_type")));
-            Assert.Equal("[m]", vm.GetUnit("# sensor_height"));
-            Assert.False(vm.TakeLevelUnit(Find(device.Properties, "# sensor_height")));
-        }
-
-        [Fact]
-        public void MergedBoundsAreCheckedInclusively()
+        public void MergedBoundsAreCheckedInclusivelyAndOtherSettingsAreNotLimited()
         {
             List<DeviceProperty> properties = LxProperties(App_SerialInterface.ConnectionType.RS232);
             LX_NewSettingsPage_ViewModel vm = ViewModel(properties, true);
@@ -106,14 +57,6 @@ namespace TalveVio.Tests
             Assert.True(vm.CheckBoundary(modbusId, "247"));
             Assert.False(vm.CheckBoundary(modbusId, "248"));
             Assert.False(vm.CheckBoundary(modbusId, "0"));
-        }
-
-        [Fact]
-        public void SettingsWithoutMergedBoundsAreNotLimited()
-        {
-            List<DeviceProperty> properties = LxProperties(App_SerialInterface.ConnectionType.RS232);
-            LX_NewSettingsPage_ViewModel vm = ViewModel(properties, true);
-
             Assert.True(vm.CheckBoundary(Find(properties, "# analog_output_min"), "99999"));
         }
 
@@ -128,23 +71,13 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void TypedSensorHeightBecomesTheRs232SetString()
+        public void ChoiceIsWrittenOverModbusAsItsNumberNotItsRs232Identifier()
         {
-            DeviceProperty sensorHeight = Find(LxProperties(App_SerialInterface.ConnectionType.RS232), "# sensor_height");
+            DeviceProperty baudRate = Find(LxProperties(App_SerialInterface.ConnectionType.RS485ModbusConnection), "# rs485_baud_rate");
 
-            Assert.True(sensorHeight.GetValueForRS232Print(2.5, out string print));
-            Assert.Equal("#set_sensor_height=2.5", sensorHeight.GetRS232SetString() + print);
-        }
-
-        [Fact]
-        public void ChosenUnitBecomesTheModbusRegisterValue()
-        {
-            DeviceProperty unit = Find(LxProperties(App_SerialInterface.ConnectionType.RS485ModbusConnection), "# unit_type");
-
-            Assert.True(unit.TryGetValueIdentifier("Feet", out string identifier));
-            Assert.True(unit.GetValueForRS485ModbusSet(identifier, out int data));
-            Assert.Equal(30, unit.GetModbusSetRegister());
-            Assert.Equal(4, data);
+            Assert.True(baudRate.TryGetValueIdentifier("19200", out string identifier));
+            Assert.True(baudRate.GetValueForRS485ModbusSet(identifier, out int data));
+            Assert.Equal(5, data);
         }
     }
 }

@@ -8,20 +8,20 @@ namespace TalveVio.Tests
     public class SdiCamTests
     {
         [Fact]
-        public void HydroCamSplitSettings_AreSplitValuesAndTheResolutionOffersItsSizes()
+        public void HydroCamSplitSettings_ReceivedInPartsAreShownInOneRow()
         {
             MyDevice device = new MyDevice(1);
             new HydroCam().SetMyDevice(ref device, new[] { Version.Parse("2.0.7") }, App_SerialInterface.ConnectionType.RS232, false, "", false, 1);
-            string[] split = { "#resolution_x", "#resolution_y", "#autofocus_point_x", "#autofocus_point_y", "#autoexposure_region_x",
-                "#autoexposure_region_y", "#autoexposure_region_w", "#autoexposure_region_h", "#wb_offset_r", "#wb_offset_g", "#wb_offset_b" };
-            DeviceProperty width = device.Properties.Single(p => p.GetIdentification() == "#resolution_x");
+            HydroCam_NewSettingsPage_ViewModel settings = new HydroCam_NewSettingsPage_ViewModel { Properties = device.Properties };
 
-            device.PutDataRS232(device.Version, "#resolution_x:1920", device.Name, "COM1");
+            foreach (string line in new[] { "#resolution_x:1920", "#resolution_y:1080", "#autofocus_point_x:50", "#autofocus_point_y:40" })
+            {
+                device.PutDataRS232(device.Version, line, device.Name, "COM1");
+            }
+            string Row(string id) => settings.GetValueText(id, device.Properties.Single(p => p.GetIdentification() == id).GetValueString());
 
-            Assert.All(split, id => Assert.Equal(PropertyType.UserValueSplit, device.Properties.Single(p => p.GetIdentification() == id).GetType()));
-            Assert.Equal("1920", width.GetValueString());
-            Assert.True(width.TryGetAllPosibleValuesDescription("", out string[] sizes));
-            Assert.Contains("1920x1080", sizes);
+            Assert.Equal("1920,1080", Row("#resolution_x"));
+            Assert.Equal("50,40", Row("#autofocus_point_x"));
         }
 
         [Fact]

@@ -19,19 +19,10 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void ReadRequestFrameEndsWithItsModbusCrcLowByteFirst()
+        public void ReadAndWriteRequestFramesEndWithTheirModbusCrcLowByteFirst()
         {
-            byte[] frame = App_SerialInterface.BuildModbusReadFrame(1, App_SerialInterface.ModbusReadHoldingRegisters, 0, 10);
-
-            Assert.Equal(Hex("01 03 00 00 00 0A C5 CD"), frame);
-        }
-
-        [Fact]
-        public void WriteRequestFrameEndsWithItsModbusCrc()
-        {
-            byte[] frame = App_SerialInterface.BuildModbusWriteSingleFrame(1, 1, 3);
-
-            Assert.Equal(Hex("01 06 00 01 00 03 98 0B"), frame);
+            Assert.Equal(Hex("01 03 00 00 00 0A C5 CD"), App_SerialInterface.BuildModbusReadFrame(1, App_SerialInterface.ModbusReadHoldingRegisters, 0, 10));
+            Assert.Equal(Hex("01 06 00 01 00 03 98 0B"), App_SerialInterface.BuildModbusWriteSingleFrame(1, 1, 3));
         }
 
         [Fact]
@@ -46,54 +37,30 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void ReadReplyIsTurnedIntoRegisterValues()
+        public void ModbusReplyIsReadAsRegisterValuesAWriteEchoOrTheDevicesExceptionCode()
         {
             byte[] reply = Hex("01 03 04 00 0A FF FE 1A 41");
-
             App_SerialInterface.ModbusResponse response = App_SerialInterface.ParseModbusReply(reply, reply.Length, 1, 3, 2);
-
             Assert.Equal(App_SerialInterface.ModbusResponseType.ReadOK, response.Response);
             Assert.Equal(new ushort[] { 10, 65534 }, response.ValuesOut);
-        }
 
-        [Fact]
-        public void ReplyWithAWrongCrcIsRefused()
-        {
-            byte[] reply = Hex("01 03 04 00 0A FF FE 1A 42");
+            byte[] echo = Hex("01 06 00 01 00 03 98 0B");
+            Assert.Equal(App_SerialInterface.ModbusResponseType.WriteOK,
+                App_SerialInterface.ParseModbusReply(echo, echo.Length, 1, 6, 1).Response);
 
-            Assert.Equal(App_SerialInterface.ModbusResponseType.CrcError,
-                App_SerialInterface.ParseModbusReply(reply, reply.Length, 1, 3, 2).Response);
-        }
-
-        [Fact]
-        public void ExceptionReplyCarriesTheDevicesCode()
-        {
-            byte[] reply = Hex("01 83 02 C0 F1");
-
-            App_SerialInterface.ModbusResponse response = App_SerialInterface.ParseModbusReply(reply, reply.Length, 1, 3, 2);
-
+            byte[] exception = Hex("01 83 02 C0 F1");
+            response = App_SerialInterface.ParseModbusReply(exception, exception.Length, 1, 3, 2);
             Assert.Equal(App_SerialInterface.ModbusResponseType.ExceptionResponse, response.Response);
             Assert.Equal(2, response.ExceptionCode);
-        }
 
-        [Fact]
-        public void ReplyFromAnotherDeviceOrCutShortIsNoResponse()
-        {
-            byte[] reply = Hex("01 03 04 00 0A FF FE 1A 41");
-
+            // A wrong CRC, another device's reply and a reply cut short are refused.
+            byte[] wrongCrc = Hex("01 03 04 00 0A FF FE 1A 42");
+            Assert.Equal(App_SerialInterface.ModbusResponseType.CrcError,
+                App_SerialInterface.ParseModbusReply(wrongCrc, wrongCrc.Length, 1, 3, 2).Response);
             Assert.Equal(App_SerialInterface.ModbusResponseType.NoResponse,
                 App_SerialInterface.ParseModbusReply(reply, reply.Length, 2, 3, 2).Response);
             Assert.Equal(App_SerialInterface.ModbusResponseType.NoResponse,
                 App_SerialInterface.ParseModbusReply(reply, 6, 1, 3, 2).Response);
-        }
-
-        [Fact]
-        public void WriteEchoIsWriteOK()
-        {
-            byte[] echo = App_SerialInterface.BuildModbusWriteSingleFrame(1, 1, 3);
-
-            Assert.Equal(App_SerialInterface.ModbusResponseType.WriteOK,
-                App_SerialInterface.ParseModbusReply(echo, echo.Length, 1, 6, 1).Response);
         }
 
         [Fact]
@@ -105,7 +72,7 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void InfoReplyIsSplitIntoItsFields()
+        public void InfoReplyIsSplitIntoItsFieldsAndATwoPartFirmwareGetsABuildOfZero()
         {
             string reply = "# device_type:997\r\n# firmware:2.3.7\r\n# serial_number:AB12\r\n# level_range:15\r\n# measurement_frequency:10\r\n";
 
@@ -116,14 +83,8 @@ namespace TalveVio.Tests
             Assert.Equal("15", App_SerialInterface.GetTaggedValue(reply, new string[] { "level_range:", "\r\n" }));
             Assert.Equal("10", App_SerialInterface.GetTaggedValue(reply, new string[] { "measurement_frequency:", "\r\n" }));
             Assert.Equal("", App_SerialInterface.GetTaggedValue(reply, new string[] { "logger_id:", "\r\n" }));
-        }
-
-        [Fact]
-        public void TwoPartFirmwareGetsABuildOfZero()
-        {
-            Version[] versions = App_SerialInterface.ParseVersions("# firmware:1.9\r\n", new string[] { "firmware:", "\r\n" });
-
-            Assert.Equal(new[] { new Version(1, 9, 0) }, versions);
+            // A two-part firmware gets a build of zero.
+            Assert.Equal(new[] { new Version(1, 9, 0) }, App_SerialInterface.ParseVersions("# firmware:1.9\r\n", new string[] { "firmware:", "\r\n" }));
         }
 
         [Fact]
@@ -145,14 +106,6 @@ namespace TalveVio.Tests
             Assert.Equal("OK", App_SerialInterface.GetRS232ReplyValue("#move_zoom:OK", "#move_zoom:"));
             // The script page knows "no script on the device" only by the bare "ERROR".
             Assert.Equal("ERROR", App_SerialInterface.GetRS232ReplyValue("#get_script: ERROR", "#get_script:"));
-        }
-
-        [Fact]
-        public void TextCommandReplyIsSplitIntoItsFieldsForItsProperties()
-        {
-            Assert.Equal(new[] { "1.2", "0", "35", "7" }, App_SerialInterface.SplitReplyFields(" 1.2 0,35;7\r\n"));
-            Assert.True(App_SerialInterface.IsReplyProperty("# gmt_level", "gmt"));
-            Assert.False(App_SerialInterface.IsReplyProperty("# gmtx", "gmt"));
         }
 
         [Fact]

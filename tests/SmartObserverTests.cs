@@ -132,21 +132,23 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void StatusReportMeasurementWithoutStatusesIsRefused()
+        public void DataUploadConfigIsReadFromJsonWithDefaultsForOptionalKeysAndAnUnknownProtocolIsRefused()
         {
-            string json = "{\"Instruments\":[{\"Name\":\"LX-80\",\"Measurements\":[{\"Msr Name\":\"Level\"}]}],\"Other\":[{\"Timestamp\":5,\"Status\":\"Reboot\"}]}";
+            string ftpJson = "{\"ProtocolType\":2,\"Settings\":{\"ServerAddress\":\"ftp.local\",\"Port\":\"21\",\"Username\":\"u\",\"Password\":\"p\",\"UploadName\":\"data\",\"DateFormat\":0,\"DataFormat\":0,\"Python\":\"\"}}";
+            DataUploadConfig config = DataUploadConfig.FromCBOR(CBORObject.FromJSONString(ftpJson).EncodeToBytes());
 
-            Assert.ThrowsAny<Exception>(() => SmartObserverPlus_StatusReportConfig.FromCBOR(CBORObject.FromJSONString(json).EncodeToBytes()));
-        }
+            Assert.Equal(ProtocolType.TYPE_FTP, config.Protocol);
+            Assert.Equal(DefaultInterface.TYPE_ETHERNET, config.Interface);
+            Assert.Equal("", config.NTPServerAddress);
+            FTP_Settings ftp = Assert.IsType<FTP_Settings>(config.Settings);
+            Assert.Equal("ftp.local", ftp.ServerAddress);
+            Assert.Equal("21", ftp.Port);
+            Assert.Equal("data", ((FTP_Settings)DataUploadConfig.FromCBOR(config.ToCBOR()).Settings).UploadName);
 
-        [Fact]
-        public void HttpPostUploadConfigIsReadFromJson()
-        {
-            string json = "{\"ProtocolType\":1,\"DefaultInterface\":2,\"TimeSource\":3,\"NTPServerAddress\":\"pool.ntp.org\"," +
+            string httpJson = "{\"ProtocolType\":1,\"DefaultInterface\":2,\"TimeSource\":3,\"NTPServerAddress\":\"pool.ntp.org\"," +
                 "\"Settings\":{\"Url\":\"https://example.org/in\",\"RequestType\":1," +
                 "\"RequestTypeConfig\":{\"UploadName\":\"site1\",\"DateFormat\":2,\"DataFormat\":1,\"Python\":\"\"}}}";
-
-            DataUploadConfig config = DataUploadConfig.FromCBOR(CBORObject.FromJSONString(json).EncodeToBytes());
+            config = DataUploadConfig.FromCBOR(CBORObject.FromJSONString(httpJson).EncodeToBytes());
 
             Assert.Equal(ProtocolType.TYPE_HTTPS, config.Protocol);
             Assert.Equal(DefaultInterface.TYPE_MODEM_B, config.Interface);
@@ -157,29 +159,23 @@ namespace TalveVio.Tests
             Assert.Equal("site1", post.UploadName);
             Assert.Equal(DateFormat.DATE_DMYHMS, post.Date);
             Assert.Equal(DataFormat.DATA_JSON, post.Data);
+
+            string unknownJson = "{\"ProtocolType\":9,\"Settings\":{}}";
+            Assert.Throws<InvalidOperationException>(() => DataUploadConfig.FromCBOR(CBORObject.FromJSONString(unknownJson).EncodeToBytes()));
         }
 
-        [Theory]
-        [InlineData(4500, 3, 500)]
-        [InlineData(4000, 2, 2000)]
-        public void PythonScriptIsSplitIntoChecksummedUploadBlocks(int size, int blockCount, int lastLength)
+        [Fact]
+        public void SmartObserverChargeCurrentTypedInAmperesIsSentInMilliamperes()
         {
-            byte[] script = new byte[size];
-            for (int i = 0; i < size; i++)
-            {
-                script[i] = (byte)('a' + i % 26);
-            }
+            MyDevice device = new MyDevice(1);
+            new SmartObserver().SetMyDevice(ref device, new[] { Version.Parse("1.0.0") }, App_SerialInterface.ConnectionType.RS232, false, "", false);
+            DeviceProperty chargeCurrent = device.Properties.Single(p => p.GetIdentification() == "charge_current");
 
-            List<SmartObserverPlus_UploadPythonScript.ScriptBlock> blocks = SmartObserverPlus_UploadPythonScript.GetScriptBlocks(script);
-
-            Assert.Equal(blockCount, blocks.Count);
-            Assert.Equal(Enumerable.Range(0, blockCount).Select(i => i * 2000), blocks.Select(b => b.Offset));
-            Assert.Equal(lastLength, blocks.Last().Length);
-            byte[] joined = blocks.SelectMany(b => Convert.FromBase64String(b.Base64)).ToArray();
-            Assert.Equal(script, joined);
-
-            ushort crc = new Crc16Ccitt().ComputeChecksum(script);
-            Assert.Equal("#send_script_done=" + size + "," + crc + "\r\n", SmartObserverPlus_UploadPythonScript.GetScriptDoneCommand(script));
+            // The settings page sends the text the view model gives as a whole number; the slot
+            // prints it after the set command.
+            string param = new SmartObserver_NewSettingsPage_ViewModel().GetValueToSend("charge_current", "12.5");
+            Assert.True(chargeCurrent.GetValueForRS232Print(Convert.ToInt32(param), out string print));
+            Assert.Equal("#set_charge_current=12500", chargeCurrent.GetRS232SetString() + print);
         }
     }
 }

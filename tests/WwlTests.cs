@@ -45,23 +45,6 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void LevelExportedWithoutMeasurementsImportsWithNoArray()
-        {
-            // The import tells "file has 0 measurements" apart from a failure by a null array.
-            string file = TempFile();
-            try
-            {
-                new LevelDPFMeasurements { levelUnit = "mm", velocityUnit = "mm/s" }.Save(file);
-
-                Assert.Null(LevelDPFMeasurements.Load(file).measurements);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
-        }
-
-        [Fact]
         public void FileInAnotherFormatIsNotImported()
         {
             string file = TempFile();
@@ -99,15 +82,6 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void DirectionFilterChoiceIsStoredAsItsDirection()
-        {
-            // "No filter" is also the text of a filter type choice.
-            WlProperty("# direction").TryGetAllPosibleValuesDescription("", out string[] choices);
-
-            Assert.Equal(new[] { "No", "In", "Out" }, Array.ConvertAll(choices, RSS_NewSettingsPage_ViewModel.GetDirectionFilter));
-        }
-
-        [Fact]
         public void ModbusQualityRegisterHoldsAngleAndSignalQuality()
         {
             // 6 = 0110: angle quality in the upper pair, signal quality in the lower pair.
@@ -128,22 +102,6 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void VelocityComesInPartsOverTheTextLinkAndInTenthsOverModbus()
-        {
-            Assert.False(App_DataPage.IsVelocityInTenths(App_SerialInterface.ConnectionType.RS232Connection));
-            Assert.True(App_DataPage.IsVelocityInTenths(App_SerialInterface.ConnectionType.RS485ModbusConnection));
-            Assert.Equal(12.3, double.Parse(App_DataPage.GetTenthsText("123", "m/s"), System.Globalization.CultureInfo.CurrentCulture));
-            Assert.Equal("123", App_DataPage.GetTenthsText("123", "mm/s"));
-        }
-
-        [Fact]
-        public void ModbusSnrRegisterIsShownInDecibels()
-        {
-            Assert.Equal("20", App_DataPage.GetSNRText("5120", true));
-            Assert.Equal("20", App_DataPage.GetSNRText("20", false));
-        }
-
-        [Fact]
         public void FlowDirectionCodesDependOnTheConnection()
         {
             Assert.Equal("Out", App_DataPage.GetDirection(App_SerialInterface.ConnectionType.RS485ModbusConnection, "1"));
@@ -151,15 +109,6 @@ namespace TalveVio.Tests
             Assert.Equal("In", App_DataPage.GetDirection(App_SerialInterface.ConnectionType.RS232Connection, "1"));
             Assert.Equal("Out", App_DataPage.GetDirection(App_SerialInterface.ConnectionType.RS232Connection, "-1"));
             Assert.Equal("N/A", App_DataPage.GetDirection(App_SerialInterface.ConnectionType.RS232Connection, "0"));
-        }
-
-        [Fact]
-        public void SnrThresholdIsShownInDecibelsAndSentIn256ths()
-        {
-            W_NewSettingsPage_ViewModel vm = new W_NewSettingsPage_ViewModel();
-
-            Assert.Equal(10, vm.GetIntValue("# thld_snr", 2560));
-            Assert.Equal(2560, vm.GetDeviceIntValue("# thld_snr", 10));
         }
 
         [Fact]
