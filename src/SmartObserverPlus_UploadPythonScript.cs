@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Collections.Generic;
 using System.Windows.Media.Effects;
 using System.Windows;
 using System.ComponentModel;
@@ -103,32 +102,68 @@ namespace TalveVio
                     return;
                 }
 
-                List<ScriptBlock> scriptBlocks = GetScriptBlocks(bytesPython);
-                int total_blocks = scriptBlocks.Count;
+                int offset = 0;
+                // Each full block is 2000 bytes, which becomes 2668 base64 characters. For
+                // example, a 4500 byte script gives two full blocks at offsets 0 and 2000, a 500
+                // byte last block at offset 4000, and total_blocks = 3.
+                int length = 2000;
+                int blocks = bytesPython.Length / length;
+                int total_blocks = blocks;
+                int xBytesRemaining = bytesPython.Length % length;
+                if(xBytesRemaining != 0)
+                {
+                    total_blocks += 1;
+                }
+                byte[] block;
 
                 bool sent = false;
                 // Each block gets up to two SendBlock attempts.
                 int retryMax = 2;
-                for(int i = 0; i < total_blocks; i++)
+                string base64Block = "";
+                for(int i = 0; i < blocks; i++)
                 {
                     // The bar shows blocks completed so far out of total_blocks.
                     dis.BeginInvoke(updateProgress, $"{App_LocalizationProvider.GetLocalizedString("t_uploading")}...", i, total_blocks);
 
-                    ScriptBlock block = scriptBlocks[i];
+                    block = new byte[length];
+                    Array.Copy(bytesPython, offset, block, 0, length);
+                    base64Block = Convert.ToBase64String(block);
                     for( ; !sent && retryMax > 0; retryMax--)
                     {
-                        sent = SendBlock(block.Offset, block.Length, block.Base64);
+                        sent = SendBlock(offset, length, base64Block);
                     }
                     if(!sent)
                     {
-                        UpdateFailed = $"send script block failed, block {i}/{total_blocks}\n\n#send_script_block={block.Offset},{block.Length},{block.Base64}";
+                        UpdateFailed = $"send script block failed, block {i}/{total_blocks}\n\n#send_script_block={offset},{length},{base64Block}";
                         args.Result = false;
                         return;
                     }
 
-                    // The flag and attempt count are reset so the next block starts fresh.
+                    // The flag and attempt count are reset so the next block starts fresh, and the
+                    // offset moves to the next 2000 bytes.
                     sent = false;
                     retryMax = 2;
+                    offset += length;
+                }
+                // A script shorter than 2000 bytes is sent only by this branch, with offset 0.
+                if(xBytesRemaining != 0)
+                {
+                    sent = false;
+                    retryMax = 2;
+
+                    block = new byte[xBytesRemaining];
+                    Array.Copy(bytesPython, offset, block, 0, xBytesRemaining);
+                    base64Block = Convert.ToBase64String(block);
+                    for(; !sent && retryMax > 0; retryMax--)
+                    {
+                        sent = SendBlock(offset, xBytesRemaining, base64Block);
+                    }
+                    if(!sent)
+                    {
+                        UpdateFailed = $"send script block failed, last block\n\n#send_script_block={offset},{xBytesRemaining},{base64Block}";
+                        args.Result = false;
+                        return;
+                    }
                 }
 
                 // Sets the bar to full before the length and checksum check.
@@ -138,7 +173,7 @@ namespace TalveVio
                 response = "";
                 // The device compares this length and checksum against the bytes it received. An
                 // ERR reply ends the upload as failed.
-                string command_done = GetScriptDoneCommand(bytesPython);
+                string command_done = $"#send_script_done={bytesPython.Length},{checksum}\r\n";
 
                 serial_port.Write(command_done);
 
@@ -165,55 +200,6 @@ namespace TalveVio
             };
 
             bgw.RunWorkerAsync();
-        }
-
-        /// <summary>
-        /// One upload block: its byte offset and raw length in the script and its bytes in base64.
-        /// </summary>
-        public class ScriptBlock
-        {
-            public int Offset { get; set; }
-            public int Length { get; set; }
-            public string Base64 { get; set; }
-        }
-
-        /// <summary>
-        /// Splits the script into blocks of 2000 bytes (2668 base64 characters) and a shorter last
-        /// block. For example, a 4500 byte script gives blocks at offsets 0 and 2000 and a 500
-        /// byte last block at offset 4000; a script shorter than 2000 bytes is one block.
-        /// </summary>
-        public static List<ScriptBlock> GetScriptBlocks(byte[] bytesPython)
-        {
-            List<ScriptBlock> scriptBlocks = new List<ScriptBlock>();
-            int offset = 0;
-            int length = 2000;
-            int blocks = bytesPython.Length / length;
-            int xBytesRemaining = bytesPython.Length % length;
-            byte[] block;
-            for(int i = 0; i < blocks; i++)
-            {
-                block = new byte[length];
-                Array.Copy(bytesPython, offset, block, 0, length);
-                scriptBlocks.Add(new ScriptBlock { Offset = offset, Length = length, Base64 = Convert.ToBase64String(block) });
-                offset += length;
-            }
-            if(xBytesRemaining != 0)
-            {
-                block = new byte[xBytesRemaining];
-                Array.Copy(bytesPython, offset, block, 0, xBytesRemaining);
-                scriptBlocks.Add(new ScriptBlock { Offset = offset, Length = xBytesRemaining, Base64 = Convert.ToBase64String(block) });
-            }
-            return scriptBlocks;
-        }
-
-        /// <summary>
-        /// The closing command: the device compares this length and CRC16 with the bytes it
-        /// received.
-        /// </summary>
-        public static string GetScriptDoneCommand(byte[] bytesPython)
-        {
-            ushort checksum = App_Crc16_FirmRevD.ComputeChecksum(bytesPython);
-            return $"#send_script_done={bytesPython.Length},{checksum}\r\n";
         }
 
         /// <summary>
