@@ -349,10 +349,6 @@ namespace TalveVio
             Connection = isModbus ? ConnectionType.RS485ModbusConnection : ConnectionType.RS232Connection;
             RS232Buffer = "";
             LastRS232DataTime = DateTime.Now;
-            lock (PollDevices)
-            {
-                ModbusFailures.Clear();
-            }
             ReconnectingStatus = ReconnectStatus.NotReconnecting;
             if (!opened)
             {
@@ -361,7 +357,8 @@ namespace TalveVio
         }
 
         /// <summary>
-        /// The device now answers to a new Modbus ID: its polling and waiting requests move to it.
+        /// The device now answers to a new Modbus ID: its polling, its count of unanswered polls
+        /// and its waiting requests move to it.
         /// </summary>
         public void ChangeModbusId(string comPort, int modbusId, string deviceName = "")
         {
@@ -376,6 +373,7 @@ namespace TalveVio
                 {
                     PollDevices[modbusId] = PollDevices[oldId];
                     PollDevices.Remove(oldId);
+                    ModbusFailures[modbusId] = ModbusFailures[oldId];
                     ModbusFailures.Remove(oldId);
                 }
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 
 namespace TalveVio
 {
@@ -298,13 +299,21 @@ namespace TalveVio
 
             if (Bound is CustomEnumClass enumBound && converted is string identifier)
             {
-                // The register takes the member's number, not its RS232 identifier.
+                // The register takes the member's number, not its RS232 identifier; but where the
+                // identifiers are the device's numbers (other members are identified by their
+                // number), a member numbered otherwise takes its identifier: the WL 4-20 mA output
+                // "None" is 9, not 3. Baud rates and the like keep their member's number.
                 int index = enumBound.IndexOf(identifier);
                 if (index == -1)
                 {
                     return false;
                 }
                 data = enumBound.Values[index];
+                if (int.TryParse(enumBound.Identifiers[index], NumberStyles.Integer, CultureInfo.InvariantCulture, out int code)
+                    && enumBound.Values.Where((number, i) => enumBound.Identifiers[i] == number.ToString(CultureInfo.InvariantCulture)).Any())
+                {
+                    data = code;
+                }
                 return true;
             }
 

@@ -104,8 +104,9 @@ namespace TalveVio
 
         /// <summary>
         /// This sends the changed setting to the device through OnRequestProperties with tag
-        /// SetProperty. It always returns true, even when no request was raised because the type or
-        /// value did not match.
+        /// SetProperty. It returns true, also when no request was raised because the type or enum
+        /// value did not match; text that is not a number in a number setting is refused with a
+        /// message, and false is returned.
         /// </summary>
         public Boolean SendNewParameter(string param, DeviceProperty dP)
         {
@@ -162,8 +163,15 @@ namespace TalveVio
                 if (SerialInterface.Connection == App_SerialInterface.ConnectionType.RS485ModbusConnection || dP.GetValueType() == typeof(int))
                 {
                     int parameter = 0;
-                    // If parsing fails, the value stays 0 and that 0 is still sent to the device.
-                    int.TryParse(param, out parameter);
+                    // Text that is not a number is refused, as on the other settings pages, and
+                    // nothing is sent.
+                    if (!int.TryParse(param, out parameter))
+                    {
+                        mw.Effect = new System.Windows.Media.Effects.BlurEffect();
+                        App_MessageBoxWindow.Show(" ", App_LocalizationProvider.GetLocalizedString("t_value_must_be_number"));
+                        mw.Effect = null;
+                        return false;
+                    }
                     RequestPropertiesViewArgs e = new RequestPropertiesViewArgs();
                     {
                         e.SlotKey = SlotKey;
@@ -177,8 +185,13 @@ namespace TalveVio
                 else if (dP.GetValueType() == typeof(Double))
                 {
                     double parameter = 0;
-                    // The result of the float check is ignored, so invalid text sends 0.
-                    App_RegexFloatMatch.IsFloat(param, out parameter);
+                    if (!App_RegexFloatMatch.IsFloat(param, out parameter))
+                    {
+                        mw.Effect = new System.Windows.Media.Effects.BlurEffect();
+                        App_MessageBoxWindow.Show(" ", App_LocalizationProvider.GetLocalizedString("t_value_must_be_number"));
+                        mw.Effect = null;
+                        return false;
+                    }
                     RequestPropertiesViewArgs e = new RequestPropertiesViewArgs();
                     {
                         e.SlotKey = SlotKey;

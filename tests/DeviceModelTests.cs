@@ -152,5 +152,21 @@ namespace TalveVio.Tests
 
             Assert.Equal(12.5, received);
         }
+
+        [Fact]
+        public void WL_OutputNone_IsWrittenOverModbusAsItsDeviceCode_ABaudRateAsItsNumber()
+        {
+            MyDevice device = Connect(new RSSWL(), App_SerialInterface.ConnectionType.RS485ModbusConnection);
+            DeviceProperty output = Find(device, "# an420_type");
+            DeviceProperty baudRate = Find(device, "# baud_rate");
+
+            Assert.True(output.TryGetValueIdentifier("None", out string none));
+            Assert.True(output.GetValueForRS485ModbusSet(none, out int noneData));
+            Assert.True(baudRate.TryGetValueIdentifier("19200", out string baud));
+            Assert.True(baudRate.GetValueForRS485ModbusSet(baud, out int baudData));
+
+            Assert.Equal(9, noneData);
+            Assert.Equal(4, baudData);
+        }
     }
 }
