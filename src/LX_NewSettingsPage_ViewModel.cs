@@ -285,23 +285,6 @@ namespace TalveVio
         }
 
         /// <summary>
-        /// The local port follows a new baud rate, parity or stop bits once the device has been
-        /// told at the old ones: the RS-232 command goes out 750 ms after the request
-        /// (App_Slot.SetNewProperty), the Modbus write at the next poll. The wait runs off the UI
-        /// thread, which the poll needs to hand over its values.
-        /// </summary>
-        private void FollowPortSettings(int baudrate, System.IO.Ports.Parity parity, System.IO.Ports.StopBits stopBits)
-        {
-            System.Threading.Tasks.Task.Run(() =>
-            {
-                System.Threading.Thread.Sleep(1000);
-                if (IsModbus)
-                    WaitForModbusWrite(SerialInterface, SerialInterface.ModbusID);
-                SerialInterface.ChangeBaudrate(baudrate, SerialInterface.COMPort, IsModbus, parity, stopBits, DeviceName);
-            });
-        }
-
-        /// <summary>
         /// mw.LXunits is read by the data page and the staff gauge window.
         /// </summary>
         protected override int GetDeviceIndex()

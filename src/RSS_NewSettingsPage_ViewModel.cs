@@ -257,16 +257,7 @@ namespace TalveVio
             }
             else if (id == "# baud_rate" && int.TryParse(selectedOption, out int baudrate))
             {
-                // The slot sends the set command 750 ms after the request (over Modbus at the next
-                // poll), at the old rate. The wait runs off the UI thread, which the poll needs to
-                // hand over its values.
-                System.Threading.Tasks.Task.Run(() =>
-                {
-                    System.Threading.Thread.Sleep(1000);
-                    if (IsModbus)
-                        WaitForModbusWrite(SerialInterface, SerialInterface.ModbusID);
-                    SerialInterface.ChangeBaudrate(baudrate, SerialInterface.COMPort, IsModbus, SerialInterface.SerialPort.Parity, SerialInterface.SerialPort.StopBits, DeviceName);
-                });
+                FollowPortSettings(baudrate, SerialInterface.SerialPort.Parity, SerialInterface.SerialPort.StopBits);
             }
             return true;
         }

@@ -68,6 +68,24 @@ namespace TalveVio
         }
 
         /// <summary>
+        /// The local port follows a new baud rate, parity or stop bits once the device has been
+        /// told at the old ones: the RS-232 command goes out 750 ms after the request
+        /// (App_Slot.SetNewProperty), the Modbus write at the next poll. The wait runs off the UI
+        /// thread, which the poll needs to hand over its values.
+        /// </summary>
+        protected void FollowPortSettings(int baudrate, System.IO.Ports.Parity parity, System.IO.Ports.StopBits stopBits)
+        {
+            bool isModbus = SerialInterface.Connection == App_SerialInterface.ConnectionType.RS485ModbusConnection;
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                System.Threading.Thread.Sleep(1000);
+                if (isModbus)
+                    WaitForModbusWrite(SerialInterface, SerialInterface.ModbusID);
+                SerialInterface.ChangeBaudrate(baudrate, SerialInterface.COMPort, isModbus, parity, stopBits, DeviceName);
+            });
+        }
+
+        /// <summary>
         /// Builds the rows of the three groups from Properties and shows them.
         /// </summary>
         protected void InitGroups()
