@@ -161,6 +161,11 @@ namespace TalveVio
         private DateTime LastAliveRequestTime = DateTime.MinValue;
         private DateTime SDI12SentTime = DateTime.MinValue;
         public int SDI12ReplyWindowMs = 2000;
+        /// <summary>
+        /// Set while a settings write reads its own reply off the port (App_Slot.SetNewProperty):
+        /// the data handler stays on the port but leaves received text there meanwhile.
+        /// </summary>
+        public bool ReadingOwnReply;
         private InterfaceStatus RS232LinkStatus = InterfaceStatus.Connected;
         /// <summary>
         /// Seconds without data before the alive request is sent; the same default as
@@ -783,12 +788,12 @@ namespace TalveVio
 
         /// <summary>
         /// Reads what came in, cuts it into lines at the terminator and hands each line on; a
-        /// Modbus bus is read by its transactions instead, and the reply to an SDI-12 command by
-        /// its sender.
+        /// Modbus bus is read by its transactions instead, and the reply to an SDI-12 command or
+        /// to a settings write by its sender.
         /// </summary>
         public void DataReceivedHandler(object sender, SerialDataReceivedEventArgs e)
         {
-            if (Connection == ConnectionType.RS485ModbusConnection ||
+            if (Connection == ConnectionType.RS485ModbusConnection || ReadingOwnReply ||
                 (DateTime.Now - SDI12SentTime).TotalMilliseconds < SDI12ReplyWindowMs)
             {
                 return;

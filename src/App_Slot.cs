@@ -29,6 +29,7 @@ namespace TalveVio
         private static int SlotKeysStatic = 1500;
         private App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
         private bool SemaphoreLock;
+        private readonly object SetLock = new object();
         public string DebugFileName = "debugChangeUnit.txt";
         public Dictionary<string, MyDevice> Devices = new Dictionary<string, MyDevice>();
         public string SlotKey { get; } = "";
@@ -155,38 +156,52 @@ namespace TalveVio
                         {
                             if (prop.CanISetValue() && prop.GetValueForRS232Print(newProperty, out string print))
                             {
-                                // The pauses before and after the write give the device time to
-                                // settle and then to answer. The input buffer is cleared first so
-                                // ReadExisting sees only the reply to this command.
-                                Thread.Sleep(750);
-                                // Built from the set command without its '=', so a command like
-                                // "#x=" is expected to be answered with "#x:OK".
-                                string responseIfOk = prop.GetRS232SetString().Replace("=", "") + ":OK";
-                                string responseIfError = "#Error";
-                                this.Serial.SerialPort.DataReceived -= this.Serial.DataHandler;
-                                this.Serial.SerialPort.DiscardInBuffer();
-                                this.Serial.SendString(prop.GetRS232SetString() + print);
-                                Thread.Sleep(750);
-                                string response = this.Serial.SerialPort.ReadExisting();
-                                this.Serial.SerialPort.DataReceived += this.Serial.DataHandler;
-                                // The settings shown are read again (a new unit changes other
-                                // values too) with the info request the link already sends.
-                                if (response.Contains(responseIfOk))
+                                // Sets on this port go one at a time, each reading its own reply.
+                                lock (SetLock)
                                 {
-                                    this.Serial.SendString(this.Serial.AliveRequest);
-                                }
-                                // Only the named models at the given versions are forced into a
-                                // disconnected state. This happens only when the setting is not a
-                                // baud rate, ID or unit change and the reply had neither the OK
-                                // nor the error text.
-                                bool isForceDisconnect = (Devices[deviceKey].Name.Contains("RSS-2-300 W") || (Devices[deviceKey].Name == "LX-80" && Devices[deviceKey].Version >= 240));
-                                bool isNotBaudrate = (!prop.GetIdentification().Contains("baud_rate") &&
-                                                        !prop.GetIdentification().Contains("_baudrate") &&
-                                                        !prop.GetIdentification().Contains("_id") && !prop.GetIdentification().Contains("_unit") &&
-                                                        !response.Contains(responseIfOk) && !response.Contains(responseIfError));
-                                if (isForceDisconnect && isNotBaudrate)
-                                {
-                                    this.ChangeStatus(SlotStatus.RxDisconnected, this.Serial.COMPort);
+                                    // The pauses before and after the write give the device time to
+                                    // settle and then to answer. The input buffer is cleared first so
+                                    // ReadExisting sees only the reply to this command.
+                                    Thread.Sleep(750);
+                                    // Built from the set command without its '=', so a command like
+                                    // "#x=" is expected to be answered with "#x:OK".
+                                    string responseIfOk = prop.GetRS232SetString().Replace("=", "") + ":OK";
+                                    string responseIfError = "#Error";
+                                    // The data handler stays on the port and leaves the reply to
+                                    // ReadExisting until the flag is cleared, also after a throw; a
+                                    // handler that a page has taken off (a running raw view) stays off.
+                                    string response;
+                                    this.Serial.ReadingOwnReply = true;
+                                    try
+                                    {
+                                        this.Serial.SerialPort.DiscardInBuffer();
+                                        this.Serial.SendString(prop.GetRS232SetString() + print);
+                                        Thread.Sleep(750);
+                                        response = this.Serial.SerialPort.ReadExisting();
+                                    }
+                                    finally
+                                    {
+                                        this.Serial.ReadingOwnReply = false;
+                                    }
+                                    // The settings shown are read again (a new unit changes other
+                                    // values too) with the info request the link already sends.
+                                    if (response.Contains(responseIfOk))
+                                    {
+                                        this.Serial.SendString(this.Serial.AliveRequest);
+                                    }
+                                    // Only the named models at the given versions are forced into a
+                                    // disconnected state. This happens only when the setting is not a
+                                    // baud rate, ID or unit change and the reply had neither the OK
+                                    // nor the error text.
+                                    bool isForceDisconnect = (Devices[deviceKey].Name.Contains("RSS-2-300 W") || (Devices[deviceKey].Name == "LX-80" && Devices[deviceKey].Version >= 240));
+                                    bool isNotBaudrate = (!prop.GetIdentification().Contains("baud_rate") &&
+                                                            !prop.GetIdentification().Contains("_baudrate") &&
+                                                            !prop.GetIdentification().Contains("_id") && !prop.GetIdentification().Contains("_unit") &&
+                                                            !response.Contains(responseIfOk) && !response.Contains(responseIfError));
+                                    if (isForceDisconnect && isNotBaudrate)
+                                    {
+                                        this.ChangeStatus(SlotStatus.RxDisconnected, this.Serial.COMPort);
+                                    }
                                 }
                             }
                         }

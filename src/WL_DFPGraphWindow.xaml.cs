@@ -251,6 +251,10 @@ namespace TalveVio
 
             this.Effect = null;
 
+            // The port goes back to the interface first, so it has it also when drawing throws.
+            SerialInterface.timer.Elapsed += new ElapsedEventHandler(SerialInterface.OnTimedEvent);
+            SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
+
             if ((bool)e.Result)
             {
                 // Min and max come from the ends of the sorted copy, so both views share the same
@@ -270,9 +274,6 @@ namespace TalveVio
                 mw.Effect = null;
                 mw.Activate();
             }
-
-            SerialInterface.timer.Elapsed += new ElapsedEventHandler(SerialInterface.OnTimedEvent);
-            SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
         }
 
         private void button_close_Clicked(object sender, RoutedEventArgs e)

@@ -151,36 +151,43 @@ namespace TalveVio
                     if (msgboxResult == App_MessageBoxWindow.MessageBoxResult.Yes) command = "#dfp_reset_lvl_mm=" + level.ToString() + ",0\r\n";
                     else command = "#dfp_reset_lvl_mm=" + level.ToString() + ",1\r\n";
                     SerialInterface.SerialPort.DataReceived -= SerialInterface.DataReceivedHandler;
-                    // The reply may arrive in pieces, so reads are appended until the
-                    // acknowledgement text appears.
-                    SerialInterface.SerialPort.Write(command);
-                    string data = SerialInterface.SerialPort.ReadExisting();
-                    // There are 100 tries with a 50 ms sleep each, so the wait is about 5 seconds.
-                    // The UI thread is blocked during that time.
-                    int timeout = 100;
-                    while (!data.Contains("#dfp_reset_lvl_mm:OK") && timeout > 0)
+                    // Both are put back even when the exchange or the refresh after it throws.
+                    try
                     {
-                        Thread.Sleep(50);
-                        data += SerialInterface.SerialPort.ReadExisting();
-                        timeout--;
+                        // The reply may arrive in pieces, so reads are appended until the
+                        // acknowledgement text appears.
+                        SerialInterface.SerialPort.Write(command);
+                        string data = SerialInterface.SerialPort.ReadExisting();
+                        // There are 100 tries with a 50 ms sleep each, so the wait is about 5 seconds.
+                        // The UI thread is blocked during that time.
+                        int timeout = 100;
+                        while (!data.Contains("#dfp_reset_lvl_mm:OK") && timeout > 0)
+                        {
+                            Thread.Sleep(50);
+                            data += SerialInterface.SerialPort.ReadExisting();
+                            timeout--;
+                        }
+                        // Only a reply that runs out of tries counts as a failure. Any received text
+                        // containing the OK marker counts as success.
+                        if (timeout == 0)
+                        {
+                            mw.Effect = new System.Windows.Media.Effects.BlurEffect();
+                            App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_reset_msrs_fail"));
+                            mw.Effect = null;
+                            mw.Activate();
+                        }
+                        else
+                        {
+                            // A fresh read after the reset shows the cleared counters and the success
+                            // message.
+                            RefreshTable(true);
+                        }
                     }
-                    // Only a reply that runs out of tries counts as a failure. Any received text
-                    // containing the OK marker counts as success.
-                    if (timeout == 0)
+                    finally
                     {
-                        mw.Effect = new System.Windows.Media.Effects.BlurEffect();
-                        App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_reset_msrs_fail"));
-                        mw.Effect = null;
-                        mw.Activate();
+                        SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent; // Starts it again after
+                        SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
                     }
-                    else
-                    {
-                        // A fresh read after the reset shows the cleared counters and the success
-                        // message.
-                        RefreshTable(true);
-                    }
-                    SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent; // Starts it again after
-                    SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
                     mw.Effect = null;
                     mw.Activate();
                 }

@@ -1162,86 +1162,93 @@ namespace TalveVio
         {
             SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
             SerialInterface.SerialPort.DataReceived -= SerialInterface.DataReceivedHandler;
-            string command = "#set_dfp_custom_lvl_point=";
-            string text = combobox_save.SelectedItem.ToString();
-            double num = 0;
-            App_RegexFloatMatch.IsFloat(text, out num);
-            // Same conversion as in the level request: the displayed level becomes a distance from
-            // the sensor in device units.
-            double levelToSend = SensorHeight - num;
-            levelToSend /= LevelRatio;
-
-            command = command + levelToSend.ToString() + "\r\n";
-
-            SerialInterface.SerialPort.DiscardInBuffer();
-            SerialInterface.SerialPort.Write(command);
-
-            string statsBuffer = "";
-            int i = 10;
-
-            // Polls every 500 ms, up to 10 times, and resends the command whenever "#Error"
-            // appears. The error text stays in the buffer, so the resend repeats on every
-            // remaining pass.
-            while (!statsBuffer.Contains("#set_dfp_custom_lvl_point:OK") && i > 0)
+            // Both are put back even when the exchange throws (no level chosen, a port error).
+            try
             {
-                if (statsBuffer.Contains("#Error"))
+                string command = "#set_dfp_custom_lvl_point=";
+                string text = combobox_save.SelectedItem.ToString();
+                double num = 0;
+                App_RegexFloatMatch.IsFloat(text, out num);
+                // Same conversion as in the level request: the displayed level becomes a distance from
+                // the sensor in device units.
+                double levelToSend = SensorHeight - num;
+                levelToSend /= LevelRatio;
+
+                command = command + levelToSend.ToString() + "\r\n";
+
+                SerialInterface.SerialPort.DiscardInBuffer();
+                SerialInterface.SerialPort.Write(command);
+
+                string statsBuffer = "";
+                int i = 10;
+
+                // Polls every 500 ms, up to 10 times, and resends the command whenever "#Error"
+                // appears. The error text stays in the buffer, so the resend repeats on every
+                // remaining pass.
+                while (!statsBuffer.Contains("#set_dfp_custom_lvl_point:OK") && i > 0)
                 {
-                    SerialInterface.SerialPort.Write(command);
+                    if (statsBuffer.Contains("#Error"))
+                    {
+                        SerialInterface.SerialPort.Write(command);
+                    }
+                    statsBuffer += SerialInterface.SerialPort.ReadExisting();
+                    i--;
+                    Thread.Sleep(500);
                 }
-                statsBuffer += SerialInterface.SerialPort.ReadExisting();
-                i--;
-                Thread.Sleep(500);
-            }
 
-            // Sends 20 comma-separated whole numbers in the range -10 to 10, terminated by CRLF.
-            // The array keeps a copy of the values, but nothing else reads it.
-            double[] validityFactors = new double[20];
-            string command2 = "#dfp_save_msr=";
-            Random random = new Random();
-            for (int j = 0; j < 20; j++)
-            {
-                double validityFactor = Math.Round(-10 + (random.NextDouble() * (10 - (-10))), 0);
-                validityFactors[j] = validityFactor;
-                command2 += validityFactor.ToString();
-                if (j != 19)
+                // Sends 20 comma-separated whole numbers in the range -10 to 10, terminated by CRLF.
+                // The array keeps a copy of the values, but nothing else reads it.
+                double[] validityFactors = new double[20];
+                string command2 = "#dfp_save_msr=";
+                Random random = new Random();
+                for (int j = 0; j < 20; j++)
                 {
-                    command2 += ",";
+                    double validityFactor = Math.Round(-10 + (random.NextDouble() * (10 - (-10))), 0);
+                    validityFactors[j] = validityFactor;
+                    command2 += validityFactor.ToString();
+                    if (j != 19)
+                    {
+                        command2 += ",";
+                    }
+                    else
+                    {
+                        command2 += "\r\n";
+                    }
+                }
+
+                SerialInterface.SerialPort.DiscardInBuffer();
+                SerialInterface.SerialPort.Write(command2);
+
+                statsBuffer = "";
+                i = 50;
+
+                // Waits up to about 25 seconds for confirmation. The full reply is shown to the user
+                // whether the save succeeds or fails.
+                while (!statsBuffer.Contains("#dfp_save_msr:OK") && i > 0)
+                {
+                    if (statsBuffer.Contains("#Error"))
+                    {
+                        SerialInterface.SerialPort.Write(command2);
+                    }
+                    statsBuffer += SerialInterface.SerialPort.ReadExisting();
+                    i--;
+                    Thread.Sleep(500);
+                }
+
+                if (statsBuffer.Contains("#dfp_save_msr:OK"))
+                {
+                    MessageBox.Show(App_LocalizationProvider.GetLocalizedString("t_msrs_saved_success") + ":\n\n" + statsBuffer);
                 }
                 else
                 {
-                    command2 += "\r\n";
+                    MessageBox.Show(App_LocalizationProvider.GetLocalizedString("t_msrs_saved_fail") + ":\n\n" + statsBuffer);
                 }
             }
-
-            SerialInterface.SerialPort.DiscardInBuffer();
-            SerialInterface.SerialPort.Write(command2);
-
-            statsBuffer = "";
-            i = 50;
-
-            // Waits up to about 25 seconds for confirmation. The full reply is shown to the user
-            // whether the save succeeds or fails.
-            while (!statsBuffer.Contains("#dfp_save_msr:OK") && i > 0)
+            finally
             {
-                if (statsBuffer.Contains("#Error"))
-                {
-                    SerialInterface.SerialPort.Write(command2);
-                }
-                statsBuffer += SerialInterface.SerialPort.ReadExisting();
-                i--;
-                Thread.Sleep(500);
+                SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+                SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
             }
-
-            if (statsBuffer.Contains("#dfp_save_msr:OK"))
-            {
-                MessageBox.Show(App_LocalizationProvider.GetLocalizedString("t_msrs_saved_success") + ":\n\n" + statsBuffer);
-            }
-            else
-            {
-                MessageBox.Show(App_LocalizationProvider.GetLocalizedString("t_msrs_saved_fail") + ":\n\n" + statsBuffer);
-            }
-            SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
-            SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
         }
 
         private void button_exportAll_Clicked(object sender, RoutedEventArgs e)
