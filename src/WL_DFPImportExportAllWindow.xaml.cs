@@ -382,7 +382,12 @@ namespace TalveVio
 
                 try
 				{
-					LayerMeasurements.Save(filePath);
+					// The writer is closed only on success; after an exception it is left to
+					// finalization.
+					StreamWriter writer = new StreamWriter(filePath);
+					XmlSerializer xser = new XmlSerializer(LayerMeasurements.GetType());
+					xser.Serialize(writer, LayerMeasurements);
+					writer.Close();
 					AllMeasurements.Add(ms);
 				}
 				catch (Exception)
@@ -489,11 +494,14 @@ namespace TalveVio
                 foreach (string Files in dlg.FileNames)
                 {
                     string fileName = System.IO.Path.GetFileName(Files);
+                    // The reader is closed only after a successful parse; a bad file returns with
+                    // it still open.
+                    StreamReader reader = new StreamReader(System.IO.Path.GetDirectoryName(Files) + "\\" + fileName);
                     try
                     {
                         // Deserialization stops at the first unreadable file, and none of the
                         // selected files are imported.
-                        LayerMeasurements = LevelDPFMeasurements.Load(Files);
+                        LayerMeasurements = (LevelDPFMeasurements)xser.Deserialize(reader);
                     }
                     catch
                     {
@@ -505,6 +513,7 @@ namespace TalveVio
                     }
 					allMeasurements[i] = LayerMeasurements;
 					i++;
+                    reader.Close();
                 }
 
                 // Total value count across files for the progress maximum; files with null
@@ -822,27 +831,5 @@ namespace TalveVio
         public string levelUnit;
         public string velocityUnit;
         public double[] measurements;
-
-        /// <summary>
-        /// Writes the measurements of one level as the XML file that Load reads.
-        /// </summary>
-        public void Save(string filePath)
-        {
-            using (StreamWriter writer = new StreamWriter(filePath))
-            {
-                new XmlSerializer(typeof(LevelDPFMeasurements)).Serialize(writer, this);
-            }
-        }
-
-        /// <summary>
-        /// Reads a file written by Save. A file in another format throws.
-        /// </summary>
-        public static LevelDPFMeasurements Load(string filePath)
-        {
-            using (StreamReader reader = new StreamReader(filePath))
-            {
-                return (LevelDPFMeasurements)new XmlSerializer(typeof(LevelDPFMeasurements)).Deserialize(reader);
-            }
-        }
     }
 }

@@ -335,8 +335,12 @@ namespace TalveVio
 
                 try
                 {
-                    // When saving throws, this window stays open.
-                    exportMeasurements.Save(this.ExportStrFilePath);
+                    // When serialization throws, the stream is not closed on that path, and this
+                    // window stays open.
+                    StreamWriter sw3 = new StreamWriter(this.ExportStrFilePath);
+                    XmlSerializer xs3 = new XmlSerializer(exportMeasurements.GetType());
+                    xs3.Serialize(sw3, exportMeasurements);
+                    sw3.Close();
 
                     mw.Effect = new BlurEffect();
                     this.Close();
@@ -390,7 +394,9 @@ namespace TalveVio
 
                 try
                 {
-                    measurements = LevelDPFMeasurements.Load(strFilePath);
+                    StreamReader sr2 = new StreamReader(strFilePath);
+                    measurements = (LevelDPFMeasurements)xs2.Deserialize(sr2);
+                    sr2.Close();
                 }
                 catch
                 {

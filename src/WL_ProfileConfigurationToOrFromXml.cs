@@ -55,7 +55,9 @@ namespace TalveVio
 
                 #region Load config from xml file
                 string filename = Path.GetFileName(openDlg.FileName);
-                profileConfiguration = ProfileConfiguration.ReadXml(serializer, Path.GetDirectoryName(openDlg.FileName) + "\\" + filename);
+                StreamReader sr = new StreamReader(Path.GetDirectoryName(openDlg.FileName) + "\\" + filename);
+                profileConfiguration = (ProfileConfiguration)serializer.Deserialize(sr);
+                sr.Close();
                 #endregion
 
                 double conversion_ratio = 1.0;
@@ -364,8 +366,12 @@ namespace TalveVio
                 string fullPath = Path.GetDirectoryName(dlg.FileName) + "\\" + fileName;
                 try
                 {
-                    // A failed write is reported to the user.
-                    profileConfiguration.WriteXml(fullPath);
+                    // The writer is not disposed if serialization throws, and the catch then
+                    // reports failure while the file may stay open until collected.
+                    StreamWriter writer = new StreamWriter(fullPath);
+                    XmlSerializer serializer = new XmlSerializer(profileConfiguration.GetType());
+                    serializer.Serialize(writer, profileConfiguration);
+                    writer.Close();
 
                     mw.Effect = new BlurEffect();
                     App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_config_saved_success"));
@@ -398,30 +404,5 @@ namespace TalveVio
         public double[] kFactor;
 
         public double[] shapeParams;
-
-        /// <summary>
-        /// Writes this configuration to an XML file.
-        /// </summary>
-        public void WriteXml(string fullPath)
-        {
-            // The writer is not disposed if serialization throws, and the file may stay open
-            // until collected.
-            StreamWriter writer = new StreamWriter(fullPath);
-            XmlSerializer serializer = new XmlSerializer(GetType());
-            serializer.Serialize(writer, this);
-            writer.Close();
-        }
-
-        /// <summary>
-        /// Reads a configuration written by WriteXml. Files of the older structure have no unit;
-        /// the field then stays null.
-        /// </summary>
-        public static ProfileConfiguration ReadXml(XmlSerializer serializer, string fullPath)
-        {
-            StreamReader sr = new StreamReader(fullPath);
-            ProfileConfiguration profileConfiguration = (ProfileConfiguration)serializer.Deserialize(sr);
-            sr.Close();
-            return profileConfiguration;
-        }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace  TalveVio
 {
 
@@ -79,27 +77,6 @@ namespace  TalveVio
         public static ushort ComputeChecksum(byte[] bytes)
         {
             return new Crc16Ccitt().ComputeChecksum(bytes);
-        }
-
-        /// <summary>
-        /// True when the two CRC bytes sent in front of a chunk match the checksum computed over
-        /// the chunk's data.
-        /// </summary>
-        public static bool CheckChunk(byte[] crc_rcv, byte[] chunkData)
-        {
-            // The CRC is big-endian, with the first byte high. Example: bytes 0x12, 0x34 become
-            // "00010010" + "00110100" = 0x1234.
-            string crcBinary1 = Convert.ToString(crc_rcv[0], 2).PadLeft(8, '0');
-            string crcBinary2 = Convert.ToString(crc_rcv[1], 2).PadLeft(8, '0');
-            UInt16 crc_received = (UInt16)Convert.ToInt64(crcBinary1 + crcBinary2, 2);
-            // The CRC is computed over chunkData only, never over the two CRC bytes.
-            UInt16 crc_calculated = App_Crc16_FirmRevD.ComputeChecksum(chunkData);
-
-            if (crc_received == crc_calculated)
-            {
-                return true;
-            }
-            return false;
         }
     }
 

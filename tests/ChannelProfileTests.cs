@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using TalveVio;
 using Xunit;
 
@@ -17,11 +15,6 @@ namespace TalveVio.Tests
             {
                 Assert.Equal(expected[i], actual[i], 6);
             }
-        }
-
-        private static string TempFile(string extension)
-        {
-            return Path.Combine(Path.GetTempPath(), "profile_" + Guid.NewGuid().ToString("N") + extension);
         }
 
         [Fact]
@@ -131,43 +124,6 @@ namespace TalveVio.Tests
         public void MalformedRS232ProfileTextIsRejected(string text)
         {
             Assert.Null(ChannelProfile.FromRS232String(text, 0.001, "m"));
-        }
-
-        [Fact]
-        public void ProfileConfigurationWrittenToXmlIsReadBackUnchanged()
-        {
-            string file = TempFile(".xml");
-            ProfileConfiguration written = new ProfileConfiguration
-            {
-                shapeNumber = 0,
-                unit = "m",
-                xOffset = 1.25,
-                yOffset = 3.5,
-                x = new[] { 0.0, 1.5, 3.0 },
-                y = new[] { 2.0, 0.0, 2.0 },
-                level = new[] { 0.5, 1.0 },
-                kFactor = new[] { 0.82, 0.88 }
-            };
-
-            try
-            {
-                written.WriteXml(file);
-                ProfileConfiguration read = ProfileConfiguration.ReadXml(new XmlSerializer(typeof(ProfileConfiguration)), file);
-
-                Assert.Equal(0, read.shapeNumber);
-                Assert.Equal("m", read.unit);
-                Assert.Equal(1.25, read.xOffset, 6);
-                Assert.Equal(3.5, read.yOffset, 6);
-                AssertClose(written.x, read.x);
-                AssertClose(written.y, read.y);
-                AssertClose(written.level, read.level);
-                AssertClose(written.kFactor, read.kFactor);
-                Assert.Null(read.shapeParams);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
         }
 
         [Fact]

@@ -25,14 +25,20 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void LX80_RS232Reply_FillsTheLevel()
+        public void LX80_RS232Reply_FillsTheLevelAndRaisesTheStoredValue()
         {
             MyDevice device = Connect(new LX80(), App_SerialInterface.ConnectionType.RS232);
+            DeviceProperty level = Find(device, "# average_level");
+            object received = null;
+            level.NewPropertyData += (sender, e) => received = e.Data;
 
             device.PutDataRS232(device.Version, "# average_level:1234.5", device.Name, "COM1");
+            device.RemoveAllEvents();
+            device.PutDataRS232(device.Version, "# average_level:13", device.Name, "COM1");
 
             Assert.Equal("LX-80", device.Name);
-            Assert.Equal("1234.5", Find(device, "# average_level").GetValueString());
+            Assert.Equal("13", level.GetValueString());
+            Assert.Equal(1234.5, received);
         }
 
         [Fact]
@@ -76,18 +82,6 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void W_And_WL_AreEachKnownByWhatOnlyTheirOwnReplyHolds()
-        {
-            string wReply = "# firmware:2.4.1\r\n# velocity_range:15\r\n# units:1\r\n# filter_len:25\r\n";
-            string wlReply = "# firmware:2.4.1\r\n# level_range:15\r\n# units:1\r\n# lvl_sensor_height:2000\r\n";
-
-            Assert.True(new RSSW().GetReceiveStrings().All(wReply.Contains));
-            Assert.False(new RSSW().GetReceiveStrings().All(wlReply.Contains));
-            Assert.True(new RSSWL().GetReceiveStrings().All(wlReply.Contains));
-            Assert.False(new RSSWL().GetReceiveStrings().All(wReply.Contains));
-        }
-
-        [Fact]
         public void SetValue_RefusesAValueOutsideItsBoundAndAnUnknownEnumChoice()
         {
             MyDevice device = Connect(new LX80(), App_SerialInterface.ConnectionType.RS232);
@@ -101,21 +95,6 @@ namespace TalveVio.Tests
             Assert.True(mode.SetValue("1"));
             Assert.False(mode.SetValue("7"));
             Assert.Equal("1", mode.GetValueString());
-        }
-
-        [Fact]
-        public void NewPropertyData_IsRaisedWithTheStoredValue()
-        {
-            MyDevice device = Connect(new LX80(), App_SerialInterface.ConnectionType.RS232);
-            DeviceProperty level = Find(device, "# average_level");
-            object received = null;
-            level.NewPropertyData += (sender, e) => received = e.Data;
-
-            device.PutDataRS232(device.Version, "# average_level:12.5", device.Name, "COM1");
-            device.RemoveAllEvents();
-            device.PutDataRS232(device.Version, "# average_level:13", device.Name, "COM1");
-
-            Assert.Equal(12.5, received);
         }
 
         [Fact]

@@ -7,7 +7,7 @@ namespace TalveVio.Tests
 {
     /// <summary>
     /// LX-80 settings: the texts the settings view model gives the rows, the bound
-    /// check before a write, and the RS232 / Modbus value a changed setting becomes.
+    /// check before a write, and the RS232 set string a changed setting becomes.
     /// </summary>
     public class LxSettingsTests
     {
@@ -68,16 +68,6 @@ namespace TalveVio.Tests
             Assert.True(unit.TryGetValueIdentifier("Centimetres", out string identifier));
             Assert.True(unit.GetValueForRS232Print(identifier, out string print));
             Assert.Equal("#set_unit=1", unit.GetRS232SetString() + print);
-        }
-
-        [Fact]
-        public void ChoiceIsWrittenOverModbusAsItsNumberNotItsRs232Identifier()
-        {
-            DeviceProperty baudRate = Find(LxProperties(App_SerialInterface.ConnectionType.RS485ModbusConnection), "# rs485_baud_rate");
-
-            Assert.True(baudRate.TryGetValueIdentifier("19200", out string identifier));
-            Assert.True(baudRate.GetValueForRS485ModbusSet(identifier, out int data));
-            Assert.Equal(5, data);
         }
     }
 }

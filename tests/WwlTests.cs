@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using TalveVio;
 using Xunit;
 
@@ -7,59 +6,6 @@ namespace TalveVio.Tests
 {
     public class WwlTests
     {
-        private static string TempFile()
-        {
-            return Path.Combine(Path.GetTempPath(), "wwl_" + Guid.NewGuid().ToString("N") + ".xml");
-        }
-
-        [Fact]
-        public void ExportedLevelMeasurementsAreImportedUnchanged()
-        {
-            string file = TempFile();
-            LevelDPFMeasurements exported = new LevelDPFMeasurements
-            {
-                sensorHeight = 2.5,
-                distance = 1.75,
-                level = 0.75,
-                levelUnit = "m",
-                velocityUnit = "m/s",
-                measurements = new[] { 0.12, -0.05, 1.5 }
-            };
-
-            try
-            {
-                exported.Save(file);
-                LevelDPFMeasurements imported = LevelDPFMeasurements.Load(file);
-
-                Assert.Equal(2.5, imported.sensorHeight);
-                Assert.Equal(1.75, imported.distance);
-                Assert.Equal(0.75, imported.level);
-                Assert.Equal("m", imported.levelUnit);
-                Assert.Equal("m/s", imported.velocityUnit);
-                Assert.Equal(new[] { 0.12, -0.05, 1.5 }, imported.measurements);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
-        }
-
-        [Fact]
-        public void FileInAnotherFormatIsNotImported()
-        {
-            string file = TempFile();
-            try
-            {
-                File.WriteAllText(file, "<ChannelProfile><shapeNumber>1</shapeNumber></ChannelProfile>");
-
-                Assert.ThrowsAny<InvalidOperationException>(() => LevelDPFMeasurements.Load(file));
-            }
-            finally
-            {
-                File.Delete(file);
-            }
-        }
-
         private static DeviceProperty WlProperty(string identification)
         {
             MyDevice device = new MyDevice(1);
