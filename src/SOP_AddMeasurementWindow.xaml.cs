@@ -747,7 +747,7 @@ namespace TalveVio
                     msr.Name = textbox_sdi12MsrName.Text;
                     qtyUnit = this.button_sdi12DefineQtyAndUnit.Content.ToString();
                     // The caption "Air temperature [°C]" splits into "Air temperature" and "[°C]".
-                    // The brackets stay on the unit part, which is what GetUnitId receives.
+                    // The brackets stay on the unit part; GetUnitId compares it with "[°C]".
                     string[] qtyAndUnit = GetQtyAndUnit(qtyUnit);
                     msr.UUQID = GetQtyId(qtyAndUnit[0]);
                     msr.UUUID = GetUnitId(qtyAndUnit[0], qtyAndUnit[1]);
@@ -1359,7 +1359,7 @@ namespace TalveVio
         private string GetQtyId(string name)
         {
             string qtyId = "";
-            name = App_LocalizationProvider.GetLocalizedString(App_LocalizationProvider.GetLocalizationKeyFromCurrentLanguage(name));
+            name = App_LocalizationProvider.GetOriginalString(App_LocalizationProvider.GetLocalizationKeyFromCurrentLanguage(name));
             foreach (Quantity qty in Quantities)
             {
                 if (qty.Name == name)
@@ -1371,23 +1371,23 @@ namespace TalveVio
             return qtyId;
         }
         /// <summary>
-        /// Unlike GetQtyId, the name is compared as given with no translation, and there is no
-        /// break, so the last matching quantity wins.
+        /// As in GetQtyId, the displayed name is turned back into the catalogue's English name.
+        /// There is no break, so the last matching quantity wins.
         /// </summary>
         private string GetUnitId(string name, string unit)
         {
             string unitId = "";
+            name = App_LocalizationProvider.GetOriginalString(App_LocalizationProvider.GetLocalizationKeyFromCurrentLanguage(name));
             foreach (Quantity qty in Quantities)
             {
                 if (qty.Name == name)
                 {
-                    // When no unit string matches, index stays 0 and the first unit's id is
-                    // returned. For example the bracketed "[°C]" never equals "°C", so the result
-                    // is the first entry's id.
+                    // The unit arrives in its brackets, "[°F]". When no unit matches, index
+                    // stays 0 and the first unit's id is returned.
                     int index = 0;
                     for (int i = 0; i < qty.Units.Length; i++)
                     {
-                        if (qty.Units[i] == unit)
+                        if ("[" + qty.Units[i] + "]" == unit)
                         {
                             index = i;
                             break;
