@@ -166,6 +166,16 @@ namespace TalveVio
         /// the data handler stays on the port but leaves received text there meanwhile.
         /// </summary>
         public bool ReadingOwnReply;
+        /// <summary>
+        /// Held by a settings write (App_Slot.SetNewProperty) and by a picture download
+        /// (HydroCam_ImagePage), so the exchanges that read the port themselves go one at a time.
+        /// </summary>
+        public readonly object SetLock = new object();
+        /// <summary>
+        /// Set once an RS232 baud rate command has gone out (App_Slot.SetNewProperty); the local
+        /// port follows the new rate only then.
+        /// </summary>
+        public readonly ManualResetEventSlim BaudrateSent = new ManualResetEventSlim();
         private InterfaceStatus RS232LinkStatus = InterfaceStatus.Connected;
         /// <summary>
         /// Seconds without data before the alive request is sent; the same default as

@@ -304,7 +304,8 @@ namespace TalveVio
                 {
                     SerialPort.DiscardInBuffer();
                     SerialPort.Write(request, 0, request.Length);
-                    DateTime deadline = DateTime.Now.AddMilliseconds(ModbusTimeoutMs);
+                    // The timeout counts from the end of both frames, 11 bits a character.
+                    DateTime deadline = DateTime.Now.AddMilliseconds(ModbusTimeoutMs + (request.Length + expected) * 11000 / SerialPort.BaudRate);
                     while (DateTime.Now < deadline)
                     {
                         int available = SerialPort.BytesToRead;

@@ -29,7 +29,6 @@ namespace TalveVio
         private static int SlotKeysStatic = 1500;
         private App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
         private bool SemaphoreLock;
-        private readonly object SetLock = new object();
         public string DebugFileName = "debugChangeUnit.txt";
         public Dictionary<string, MyDevice> Devices = new Dictionary<string, MyDevice>();
         public string SlotKey { get; } = "";
@@ -156,8 +155,9 @@ namespace TalveVio
                         {
                             if (prop.CanISetValue() && prop.GetValueForRS232Print(newProperty, out string print))
                             {
-                                // Sets on this port go one at a time, each reading its own reply.
-                                lock (SetLock)
+                                // Sets on this port go one at a time, each reading its own reply,
+                                // and none during a HydroCam picture download.
+                                lock (this.Serial.SetLock)
                                 {
                                     // The pauses before and after the write give the device time to
                                     // settle and then to answer. The input buffer is cleared first so
@@ -176,6 +176,8 @@ namespace TalveVio
                                     {
                                         this.Serial.SerialPort.DiscardInBuffer();
                                         this.Serial.SendString(prop.GetRS232SetString() + print);
+                                        if (prop.GetIdentification() == "# baud_rate")
+                                            this.Serial.BaudrateSent.Set();
                                         Thread.Sleep(750);
                                         response = this.Serial.SerialPort.ReadExisting();
                                     }

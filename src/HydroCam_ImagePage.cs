@@ -663,154 +663,159 @@ namespace TalveVio
 
                     bg_Image.DoWork += (s, bgw_e) =>
                     {
-                        GettingImage = GettingImageStatus.InProgress;
-
-                        Dispatcher dispatcher = Application.Current.Dispatcher;
-                        UpdateProgressDelegate progressDelegate_image = this.UpdateImageProgressbar;
-                        DisplayMessageDelegate displayMessageDelegate = this.DisplayMessage;
-
-                        ImageProgress = 0;
-                        dispatcher.BeginInvoke(progressDelegate_image,
-                            App_LocalizationProvider.GetLocalizedString("t_busy"), ImageProgress, ProgressBarImageMax);
-
-                        string command = "#get_status\r\n";
-                        string expectedResponse = "#get_status:";
-
-                        SerialInterface.SendRS232Command(command, expectedResponse, 1);
-                        string response = SerialInterface.GetRS232Response(expectedResponse, 5000);
-                        // Up to 30 polls 100 ms apart, each also waiting up to 5 seconds for its
-                        // reply. A NONE reply means no snapshot has been taken.
-                        int statusAttempts = 30;
-                        while (response.Contains("READY") == false && statusAttempts > 0)
+                        // The download holds the port's set lock, so a setting sent meanwhile
+                        // (App_Slot.SetNewProperty) waits and does not read off its chunks.
+                        lock (SerialInterface.SetLock)
                         {
+                            GettingImage = GettingImageStatus.InProgress;
+
+                            Dispatcher dispatcher = Application.Current.Dispatcher;
+                            UpdateProgressDelegate progressDelegate_image = this.UpdateImageProgressbar;
+                            DisplayMessageDelegate displayMessageDelegate = this.DisplayMessage;
+
+                            ImageProgress = 0;
+                            dispatcher.BeginInvoke(progressDelegate_image,
+                                App_LocalizationProvider.GetLocalizedString("t_busy"), ImageProgress, ProgressBarImageMax);
+
+                            string command = "#get_status\r\n";
+                            string expectedResponse = "#get_status:";
+
                             SerialInterface.SendRS232Command(command, expectedResponse, 1);
-                            response = SerialInterface.GetRS232Response(expectedResponse, 5000);
-
-                            ImageProgress++;
-                            dispatcher.BeginInvoke(progressDelegate_image,
-                                App_LocalizationProvider.GetLocalizedString("t_busy"), ImageProgress,
-                                ProgressBarImageMax);
-                            statusAttempts--;
-                            Thread.Sleep(100);
-                        }
-
-                        if (response.Contains("READY"))
-                        {
-
-                            // The READY reply carries the image size in bytes after its first
-                            // comma. A reply without a comma makes IndexOf return -1, and the
-                            // parse then starts at index 0.
-                            string delimiter = ",";
-                            int start_index = response.IndexOf(delimiter) + delimiter.Length;
-                            string sub = response.Substring(start_index);
-                            ImageSize = Convert.ToInt32(sub);
-
-                            // Detach the interface's timer and text receive handler so the raw
-                            // binary chunk bytes are read only by GetChunk and not consumed as
-                            // text responses. They are re-attached in bgw_image_RunWorkerCompleted
-                            // only when Result is true.
-                            SerialInterface.timer.Elapsed -= new System.Timers.ElapsedEventHandler(SerialInterface.OnTimedEvent);
-                            SerialInterface.SerialPort.DataReceived -= new SerialDataReceivedEventHandler(SerialInterface.DataReceivedHandler);
-
-                            WrongCrcCount = 0;
-
-                            // Applies to blocking reads on the port during the transfer. GetChunk
-                            // reads only what BytesToRead reports.
-                            SerialInterface.SerialPort.ReadTimeout = 1000;
-
-                            // Example: ImageSize 10000 gives 2 full chunks of 4096 and a last
-                            // chunk of 1808 bytes.
-                            int bytesPerChunk = 4096;
-                            int numberOfFullChunks = ImageSize / bytesPerChunk;
-                            int missing = ImageSize % bytesPerChunk;
-
-                            dispatcher.BeginInvoke(progressDelegate_image,
-                                App_LocalizationProvider.GetLocalizedString("t_busy"), ImageProgress,
-                                ProgressBarImageMax);
-
-                            ImageData = new byte[ImageSize];
-
-                            bool chunkCrcCheck = false;
-                            bool imageCrcCheck = true;
-
-                            bool crcError = false;
-                            // Each chunk gets at most 2 requests. A chunk that still fails is
-                            // counted in WrongCrcCount and the download continues, so the image
-                            // can still be shown.
-                            int chunkAttempts = 2;
-                            int remainingDataAttempts = 2;
-
-                            for (int i = 0; i < numberOfFullChunks; i++)
+                            string response = SerialInterface.GetRS232Response(expectedResponse, 5000);
+                            // Up to 30 polls 100 ms apart, each also waiting up to 5 seconds for its
+                            // reply. A NONE reply means no snapshot has been taken.
+                            int statusAttempts = 30;
+                            while (response.Contains("READY") == false && statusAttempts > 0)
                             {
-                                while ((chunkCrcCheck == false) && (chunkAttempts > 0))
-                                {
-                                    chunkCrcCheck = GetChunk(i * bytesPerChunk, bytesPerChunk);
-                                    chunkAttempts--;
-                                }
-                                if (chunkCrcCheck == false)
-                                {
-                                    WrongCrcCount++;
-                                }
+                                SerialInterface.SendRS232Command(command, expectedResponse, 1);
+                                response = SerialInterface.GetRS232Response(expectedResponse, 5000);
 
-                                // Non-short-circuit AND: a single failed chunk keeps imageCrcCheck
-                                // false for the rest of the download.
-                                imageCrcCheck = chunkCrcCheck & imageCrcCheck;
-                                // Reset per chunk so the next chunk starts with fresh attempts.
-                                chunkCrcCheck = false;
-                                chunkAttempts = 2;
+                                ImageProgress++;
+                                dispatcher.BeginInvoke(progressDelegate_image,
+                                    App_LocalizationProvider.GetLocalizedString("t_busy"), ImageProgress,
+                                    ProgressBarImageMax);
+                                statusAttempts--;
+                                Thread.Sleep(100);
+                            }
+
+                            if (response.Contains("READY"))
+                            {
+
+                                // The READY reply carries the image size in bytes after its first
+                                // comma. A reply without a comma makes IndexOf return -1, and the
+                                // parse then starts at index 0.
+                                string delimiter = ",";
+                                int start_index = response.IndexOf(delimiter) + delimiter.Length;
+                                string sub = response.Substring(start_index);
+                                ImageSize = Convert.ToInt32(sub);
+
+                                // Detach the interface's timer and text receive handler so the raw
+                                // binary chunk bytes are read only by GetChunk and not consumed as
+                                // text responses. They are re-attached in bgw_image_RunWorkerCompleted
+                                // only when Result is true.
+                                SerialInterface.timer.Elapsed -= new System.Timers.ElapsedEventHandler(SerialInterface.OnTimedEvent);
+                                SerialInterface.SerialPort.DataReceived -= new SerialDataReceivedEventHandler(SerialInterface.DataReceivedHandler);
+
+                                WrongCrcCount = 0;
+
+                                // Applies to blocking reads on the port during the transfer. GetChunk
+                                // reads only what BytesToRead reports.
+                                SerialInterface.SerialPort.ReadTimeout = 1000;
+
+                                // Example: ImageSize 10000 gives 2 full chunks of 4096 and a last
+                                // chunk of 1808 bytes.
+                                int bytesPerChunk = 4096;
+                                int numberOfFullChunks = ImageSize / bytesPerChunk;
+                                int missing = ImageSize % bytesPerChunk;
+
+                                dispatcher.BeginInvoke(progressDelegate_image,
+                                    App_LocalizationProvider.GetLocalizedString("t_busy"), ImageProgress,
+                                    ProgressBarImageMax);
+
+                                ImageData = new byte[ImageSize];
+
+                                bool chunkCrcCheck = false;
+                                bool imageCrcCheck = true;
+
+                                bool crcError = false;
+                                // Each chunk gets at most 2 requests. A chunk that still fails is
+                                // counted in WrongCrcCount and the download continues, so the image
+                                // can still be shown.
+                                int chunkAttempts = 2;
+                                int remainingDataAttempts = 2;
+
+                                for (int i = 0; i < numberOfFullChunks; i++)
+                                {
+                                    while ((chunkCrcCheck == false) && (chunkAttempts > 0))
+                                    {
+                                        chunkCrcCheck = GetChunk(i * bytesPerChunk, bytesPerChunk);
+                                        chunkAttempts--;
+                                    }
+                                    if (chunkCrcCheck == false)
+                                    {
+                                        WrongCrcCount++;
+                                    }
+
+                                    // Non-short-circuit AND: a single failed chunk keeps imageCrcCheck
+                                    // false for the rest of the download.
+                                    imageCrcCheck = chunkCrcCheck & imageCrcCheck;
+                                    // Reset per chunk so the next chunk starts with fresh attempts.
+                                    chunkCrcCheck = false;
+                                    chunkAttempts = 2;
                                 
 
-                                ImageProgress++;
+                                    ImageProgress++;
+                                    dispatcher.BeginInvoke(progressDelegate_image,
+                                        App_LocalizationProvider.GetLocalizedString("t_busy"), ImageProgress,
+                                        ProgressBarImageMax);
+                                }
+                                if (missing != 0)
+                                {
+
+                                    // Here crcError holds GetChunk's success flag, so the loop repeats
+                                    // while the CRC does not match.
+                                    while (crcError == false && remainingDataAttempts > 0)
+                                    {
+                                        crcError = GetChunk(numberOfFullChunks * bytesPerChunk, missing);
+                                        remainingDataAttempts--;
+                                    }
+                                    if (crcError == false)
+                                    {
+                                        WrongCrcCount++;
+                                    }
+                                    ImageProgress++;
+                                    dispatcher.BeginInvoke(progressDelegate_image,
+                                        App_LocalizationProvider.GetLocalizedString("t_busy"), ImageProgress,
+                                        ProgressBarImageMax);
+                                }
+
                                 dispatcher.BeginInvoke(progressDelegate_image,
-                                    App_LocalizationProvider.GetLocalizedString("t_busy"), ImageProgress,
+                                    App_LocalizationProvider.GetLocalizedString("t_finished"), ProgressBarImageMax,
                                     ProgressBarImageMax);
+
+                                bgw_e.Result = true;
+
                             }
-                            if (missing != 0)
+                            else if (response.Contains("NONE"))
                             {
+                                dispatcher.BeginInvoke(progressDelegate_image, "", 0, ProgressBarImageMax);
 
-                                // Here crcError holds GetChunk's success flag, so the loop repeats
-                                // while the CRC does not match.
-                                while (crcError == false && remainingDataAttempts > 0)
-                                {
-                                    crcError = GetChunk(numberOfFullChunks * bytesPerChunk, missing);
-                                    remainingDataAttempts--;
-                                }
-                                if (crcError == false)
-                                {
-                                    WrongCrcCount++;
-                                }
-                                ImageProgress++;
-                                dispatcher.BeginInvoke(progressDelegate_image,
-                                    App_LocalizationProvider.GetLocalizedString("t_busy"), ImageProgress,
-                                    ProgressBarImageMax);
+                                dispatcher.BeginInvoke(displayMessageDelegate,
+                                    App_LocalizationProvider.GetLocalizedString("t_click_take_snapshot"));
+
+                                bgw_e.Result = false;
+                            }
+                            else
+                            {
+                                dispatcher.BeginInvoke(progressDelegate_image, "", 0, ProgressBarImageMax);
+
+                                dispatcher.BeginInvoke(displayMessageDelegate,
+                                    App_LocalizationProvider.GetLocalizedString("t_no_response_try_again"));
+
+                                bgw_e.Result = false;
                             }
 
-                            dispatcher.BeginInvoke(progressDelegate_image,
-                                App_LocalizationProvider.GetLocalizedString("t_finished"), ProgressBarImageMax,
-                                ProgressBarImageMax);
-
-                            bgw_e.Result = true;
-
                         }
-                        else if (response.Contains("NONE"))
-                        {
-                            dispatcher.BeginInvoke(progressDelegate_image, "", 0, ProgressBarImageMax);
-
-                            dispatcher.BeginInvoke(displayMessageDelegate,
-                                App_LocalizationProvider.GetLocalizedString("t_click_take_snapshot"));
-
-                            bgw_e.Result = false;
-                        }
-                        else
-                        {
-                            dispatcher.BeginInvoke(progressDelegate_image, "", 0, ProgressBarImageMax);
-
-                            dispatcher.BeginInvoke(displayMessageDelegate,
-                                App_LocalizationProvider.GetLocalizedString("t_no_response_try_again"));
-
-                            bgw_e.Result = false;
-                        }
-
 
                     };
                     bg_Image.RunWorkerAsync();

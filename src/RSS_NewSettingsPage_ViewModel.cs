@@ -242,7 +242,9 @@ namespace TalveVio
 
         /// <summary>
         /// Sends a choice. A new unit is stored and shown in the text rows; after a new baud rate
-        /// the local port follows it, keeping parity and stop bits. True when the choice was sent.
+        /// the local port follows it, keeping parity and stop bits, and over Modbus after new
+        /// Modbus settings (W_ModbusSettingsEnum: 0 and 1 no parity with one and two stop bits,
+        /// 2 even and 3 odd parity) it follows those. True when the choice was sent.
         /// </summary>
         protected bool SendComboboxValue(App_SettingWithCombobox_ViewModel vm, DeviceProperty dP, string selectedOption)
         {
@@ -258,6 +260,12 @@ namespace TalveVio
             else if (id == "# baud_rate" && int.TryParse(selectedOption, out int baudrate))
             {
                 FollowPortSettings(baudrate, SerialInterface.SerialPort.Parity, SerialInterface.SerialPort.StopBits);
+            }
+            else if (IsModbus && (id == "# rs485_settings" || id == "# 485_modbus_type") && dP.TryGetValueIdentifier(selectedOption, out string settings))
+            {
+                int value = Convert.ToInt32(settings);
+                FollowPortSettings(SerialInterface.SerialPort.BaudRate, value < 2 ? System.IO.Ports.Parity.None : value == 2 ? System.IO.Ports.Parity.Even : System.IO.Ports.Parity.Odd,
+                    value == 1 ? System.IO.Ports.StopBits.Two : System.IO.Ports.StopBits.One);
             }
             return true;
         }

@@ -69,18 +69,26 @@ namespace TalveVio
 
         /// <summary>
         /// The local port follows a new baud rate, parity or stop bits once the device has been
-        /// told at the old ones: the RS-232 command goes out 750 ms after the request
-        /// (App_Slot.SetNewProperty), the Modbus write at the next poll. The wait runs off the UI
-        /// thread, which the poll needs to hand over its values.
+        /// told at the old ones: 250 ms after the RS-232 command has gone out, which waits for the
+        /// sets before it (App_Slot.SetNewProperty), and after the Modbus write at the next poll.
+        /// The wait runs off the UI thread, which the poll needs to hand over its values.
         /// </summary>
         protected void FollowPortSettings(int baudrate, System.IO.Ports.Parity parity, System.IO.Ports.StopBits stopBits)
         {
             bool isModbus = SerialInterface.Connection == App_SerialInterface.ConnectionType.RS485ModbusConnection;
+            SerialInterface.BaudrateSent.Reset();
             System.Threading.Tasks.Task.Run(() =>
             {
-                System.Threading.Thread.Sleep(1000);
                 if (isModbus)
+                {
+                    System.Threading.Thread.Sleep(1000);
                     WaitForModbusWrite(SerialInterface, SerialInterface.ModbusID);
+                }
+                else
+                {
+                    SerialInterface.BaudrateSent.Wait(15000);
+                    System.Threading.Thread.Sleep(250);
+                }
                 SerialInterface.ChangeBaudrate(baudrate, SerialInterface.COMPort, isModbus, parity, stopBits, DeviceName);
             });
         }
