@@ -597,7 +597,9 @@ namespace TalveVio
                 SrValue = SRDoubleValue;
 
                 // Set background value for filter error mode("-99.0")
-                if (Convert.ToDouble(value) == -99.0)
+                double RawSrValue = 0.0;
+                App_RegexFloatMatch.IsFloat(value, out RawSrValue);
+                if (RawSrValue == -99.0)
                 {
                     page.iconPageBackground.Background = new
                     System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(255,
