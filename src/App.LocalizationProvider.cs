@@ -13,16 +13,16 @@ namespace TalveVio {
     /// </summary>
     public static class App_LocalizationProvider {
 
-        //List to hold objects with a "ContentID" property, i.e. ContentControls
+        //List to hold weak references to objects with a "ContentID" property, i.e. ContentControls
         //We keep track of these objects so that we can update their "Content" values
         //when the language changes.
-        private static List<DependencyObject> _contentObjects = new List<DependencyObject>();
+        private static List<WeakReference> _contentObjects = new List<WeakReference>();
 
         //List to hold objects with a "ToolTipID" property
         private static List<DependencyObject> _toolTipObjects = new List<DependencyObject>();
 
-        //List to hold objects with a "TitleID" property
-        private static List<DependencyObject> _titleObjects = new List<DependencyObject>();
+        //List to hold weak references to objects with a "TitleID" property
+        private static List<WeakReference> _titleObjects = new List<WeakReference>();
 
         //List to hold objects with a "WatermarkID" property
         private static List<DependencyObject> _waterMarkObjects = new List<DependencyObject>();
@@ -314,7 +314,7 @@ namespace TalveVio {
 
             // Each content object gets a fresh ResourceAndCulture, so all of them pick up the
             // current AppLanguage.
-            foreach (DependencyObject obj in _contentObjects) {
+            foreach (DependencyObject obj in _contentObjects.Select(w => w.Target).OfType<DependencyObject>().ToList()) {
                 DependencyObject ctrl = obj as DependencyObject;
                 if (ctrl == null) { throw new InvalidCastException(string.Format("Type '{0}' does not derive from type 'ContentControl'.", obj.GetType().FullName)); }
                 try {
@@ -396,7 +396,7 @@ namespace TalveVio {
                 }
             }
 
-            foreach (DependencyObject obj in _titleObjects) {
+            foreach (DependencyObject obj in _titleObjects.Select(w => w.Target).OfType<DependencyObject>().ToList()) {
                 DependencyObject ctrl = obj as DependencyObject;
                 if (ctrl == null) { throw new InvalidCastException(string.Format("Type '{0}' does not derive from type 'ContentControl'.", obj.GetType().FullName)); }
                 try {
@@ -490,8 +490,9 @@ namespace TalveVio {
                     ctrl.SetValue(ContentControl.ContentProperty, localizedString);
 
                 //Add to List for future updating when language changes.
-                if (!_contentObjects.Contains(obj))
-                    _contentObjects.Add(obj);
+                _contentObjects.RemoveAll(w => !w.IsAlive);
+                if (!_contentObjects.Any(w => w.Target == obj))
+                    _contentObjects.Add(new WeakReference(obj));
 
 
             }
@@ -556,8 +557,9 @@ namespace TalveVio {
 
                 ctrl.SetValue(Window.TitleProperty, localizedString);
                 // This keeps the title list free of duplicates, as with the other lists.
-                if (!_titleObjects.Contains(obj))
-                    _titleObjects.Add(obj);
+                _titleObjects.RemoveAll(w => !w.IsAlive);
+                if (!_titleObjects.Any(w => w.Target == obj))
+                    _titleObjects.Add(new WeakReference(obj));
             }
         }
 		
