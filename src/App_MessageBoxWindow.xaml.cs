@@ -91,19 +91,20 @@ namespace TalveVio
             SetVisibilityOfButtons(button);
             //Images
             SetImageOfMessageBox(image);
-            // The blur is removed again in Button_Click after a button is pressed.
+            // The blur is removed again once the box closes.
             mw.Effect = new BlurEffect();
+            _result = MessageBoxResult.None;
             _messageBox.ShowDialog();
-            // _result keeps the value set by the last button click. It starts as No and is never
-            // reset before a new box opens, so if the box closes without a button click, the
-            // previous result is returned.
+            mw.Effect = null;
+            // _result keeps the value set by the button click. It is reset to None before the box
+            // opens, so if the box closes without a button click, None is returned.
             return _result;
         }
 
         /// <summary>
         /// Every button is visible by default; each case collapses the buttons that don't belong to
-        /// it and focuses a default button, so Enter picks that one. YesNoCancel collapses only the
-        /// extra buttons, which leaves OK visible as well.
+        /// it and focuses a default button, so Enter picks that one. YesNoCancel collapses OK and
+        /// the extra buttons.
         /// </summary>
         private static void SetVisibilityOfButtons(MessageBoxButton button)
         {
@@ -138,6 +139,7 @@ namespace TalveVio
                     _messageBox.btnNo.Focus();
                     break;
                 case MessageBoxButton.YesNoCancel:
+                    _messageBox.btnOk.Visibility = Visibility.Collapsed;
                     _messageBox.btnDiscard.Visibility = Visibility.Collapsed;
                     _messageBox.btnKeep.Visibility = Visibility.Collapsed;
                     _messageBox.btnDiscard.Visibility = Visibility.Collapsed;
