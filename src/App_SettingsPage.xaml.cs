@@ -443,7 +443,7 @@ namespace TalveVio
                             tb1.Text = "[" + Superscript(mainWindow.Wunits[wlIndex]) + "]";
                             tb2.Text = "[" + Superscript(mainWindow.Wunits[wlIndex]) + "]";
                         }
-                        else if (cbItem.Content.ToString() == "Level")
+                        else if (cbItem.Content.ToString() == App_LocalizationProvider.GetLocalizedString("t_ENUM_420level"))
                         {
                             tb1.Text = "[" + Superscript(mainWindow.LXunits[wlIndex]) + "]";
                             tb2.Text = "[" + Superscript(mainWindow.LXunits[wlIndex]) + "]";
