@@ -56,7 +56,9 @@ namespace TalveVio
         {
             textbox_value.FontWeight = FontWeights.Bold;
             
-            if (textbox_value.Text == "")
+            double value;
+            // Text that IsFloat does not accept is reported like an empty box, and nothing is sent.
+            if (textbox_value.Text == "" || !App_RegexFloatMatch.IsFloat(textbox_value.Text, out value))
             {
                 this.Effect = new BlurEffect();
                 this.Dispatcher.Invoke(() => 
@@ -66,10 +68,6 @@ namespace TalveVio
                 this.Effect = null;
                 return;
             }
-            double value;
-            // The result of IsFloat is ignored, so text it does not accept goes on with whatever
-            // value it put out.
-            App_RegexFloatMatch.IsFloat(textbox_value.Text, out value);
             string unitsSelected = (string)((ComboBoxItem)combobox_units.SelectedItem).Content;
             // The target unit is the device's own unit, so the staff gauge reading is scaled into
             // device units before it is sent.
