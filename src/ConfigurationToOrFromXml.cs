@@ -114,10 +114,9 @@ namespace TalveVio
                     profile.xOffset = profileConfiguration.xOffset;
                     profile.yOffset = profileConfiguration.yOffset;
                     profile.shapeNumber = profileConfiguration.shapeNumber;
-                    // For coordinate profiles the file's unit string is kept as is, even when the
-                    // values were just converted to the device unit; for shapes the device unit is
-                    // stored instead.
-                    profile.unit = profileConfiguration.unit;
+                    // For coordinate profiles the device unit is stored, matching the values that
+                    // were just converted to it; shapes store the device unit as well.
+                    profile.unit = main.LXunits[main.SelectedDeviceIndex];
                     profile.xCoordinates = new double[xyCoordinates.xC.Length];
                     profile.yCoordinates = new double[xyCoordinates.xC.Length];
                     // The arrays allocated just above are replaced by the deserialized arrays, so
