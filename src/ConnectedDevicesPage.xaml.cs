@@ -540,7 +540,7 @@ namespace TalveVio
 
         /// <summary>
         /// Raised both by the user and by RemoveFromPanel. Without the disconnect flag it selects
-        /// the last card, whichever button was clicked, which fits the card just added.
+        /// the clicked card, or the last card if the clicked one is not in the panel.
         /// </summary>
         private void button_ConnectedDevice_clicked(object sender, RoutedEventArgs e)
         {
@@ -548,6 +548,13 @@ namespace TalveVio
             if (!mw.buttonDisconnectDeviceClicked)
             {
                 mw.SelectedDeviceIndex = connectedDevices - 1;
+                for (int i = 0; i < connectedDevices; i++)
+                {
+                    if (((Frame)mw.stackpanel_ConnectedDevices.Children[i]).Content == this)
+                    {
+                        mw.SelectedDeviceIndex = i;
+                    }
+                }
             }
             else
             {
