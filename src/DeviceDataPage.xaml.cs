@@ -1083,19 +1083,16 @@ namespace TalveVio
 
                     if (name.Contains("Average level"))
                     {
-                        if (!AverageLevelFirstValue) {
-                            // Counts the parts of a split average level; the value only counts as
-                            // complete when it reaches 2, and the next part then restarts it at 0.
-                            if (LevelMergeCnt < 2)
-                            {
-                                LevelMergeCnt++;
-                            }
-                            else
-                            {
-                                LevelMergeCnt = 0;
-                            }
+                        // Counts the parts of a split average level; the value only counts as
+                        // complete when it reaches 2, and the next part then restarts it at 0.
+                        if (LevelMergeCnt < 2)
+                        {
+                            LevelMergeCnt++;
                         }
-                        
+                        else
+                        {
+                            LevelMergeCnt = 0;
+                        }
                     }
                     if (name.Contains("Average distance"))
                     {
@@ -1293,11 +1290,10 @@ namespace TalveVio
                 page.textblock_dataValueAndUnit.Text = value + "°";
                 if (name == "Tilt angle")
                 {
-                    if(mw.SelectedDeviceIndex != -1 && mw.TiltAngle.Count>0)
+                    if(mw.SelectedDeviceIndex != -1 && mw.TiltAngle.Count>0 && RegexFloatMatch.IsFloat(value, out double tiltValue))
                     {
-                        // The tilt angle must be an integer string here; a decimal value makes
-                        // Convert.ToInt32 throw.
-                        mw.TiltAngle[mw.SelectedDeviceIndex] = Convert.ToInt32(value);
+                        // The tilt angle is rounded to a whole degree.
+                        mw.TiltAngle[mw.SelectedDeviceIndex] = Convert.ToInt32(tiltValue);
                     }
                     double tilt_angle = 0;
                     RegexFloatMatch.IsFloat(value, out tilt_angle);
@@ -2130,7 +2126,7 @@ namespace TalveVio
                 // The decimal digits are padded or cut to 3 for m and 2 for ft. Any other unit
                 // keeps only the first digit. Example: "5" in m gives "500", and "123" in ft gives
                 // "12".
-                decValue = chars[0].ToString();
+                decValue = (unit == "m" || unit == "ft") ? decValue : chars[0].ToString();
                 if (decValue.Length == 1)
                 {
                     if (unit == "ft")
