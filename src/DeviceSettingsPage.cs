@@ -403,15 +403,16 @@ namespace TalveVio
 					comboBox.MaxWidth = 500.0;
 					comboBox.VerticalAlignment = VerticalAlignment.Center;
 					string[] array = nstr;
-					// Finds the index of the current value's description. If it is not in the
-					// list, the first entry is selected.
+					// Finds the index of the current value's description among the entries that
+					// get an item; null entries are skipped. If it is not in the list, the first
+					// entry is selected.
 					foreach (string text in array)
 					{
 						if (text == value)
 						{
 							flag = true;
 						}
-						else if (!flag)
+						else if (!flag && text != null)
 						{
 							num4++;
 						}
@@ -1074,7 +1075,6 @@ namespace TalveVio
 					mw.Effect = new BlurEffect();
 					if (MessageBoxWindow.Show("", "Setting not changed! Click 'Set' button to change setting.\n\nDo you want to discard the last change?", MessageBoxWindow.MessageBoxButton.DiscardKeep) != MessageBoxWindow.MessageBoxResult.Discard)
 					{
-						button.Visibility = Visibility.Hidden;
 						mw.Effect = null;
 						mw.Activate();
 						return false;
@@ -1293,11 +1293,11 @@ namespace TalveVio
 						scrollBar.Value = value3;
 						textBlock3.Text = PreviousSetting;
 						// Double-typed settings keep the scrollbar at ten times the real value, so
-						// a stored value below 1.0 is scaled up here. For example 0.5 becomes a
-						// scrollbar value of 5.0. Values of 1.0 and above are left unscaled.
-						if (scrollBar.Value < 1.0)
+						// the stored value is scaled up here. For example 0.5 becomes a
+						// scrollbar value of 5.0.
+						if (propertie3.GetValueType() == typeof(double))
 						{
-							scrollBar.Value *= 10.0;
+							scrollBar.Value = value3 * 10.0;
 						}
 						// Over RS-485 Modbus the IIR constant is an integer in thousandths, so 750
 						// is shown as 0.75 and the scrollbar holds 7.5.
@@ -1994,23 +1994,24 @@ namespace TalveVio
 					SolidColorBrush solidColorBrush4 = (SolidColorBrush)base.Resources["outArrowColor"];
 					// These comparisons use "No Filter" and "Incoming Filter", while SetValue
 					// checks "No filter" and "Incoming filter".
+					int num = ((mw.SelectedDeviceIndex == -1) ? (mw.DeviceCnt - 1) : mw.SelectedDeviceIndex);
 					if (text == "No Filter")
 					{
 						solidColorBrush3.Color = Color.FromArgb(byte.MaxValue, 39, 150, 61);
 						solidColorBrush4.Color = Color.FromArgb(byte.MaxValue, 39, 150, 61);
-						mw.DirectionFilters[mw.DeviceCnt - 1] = "No";
+						mw.DirectionFilters[num] = "No";
 					}
 					else if (text == "Incoming Filter")
 					{
 						solidColorBrush3.Color = Color.FromArgb(byte.MaxValue, 39, 150, 61);
 						solidColorBrush4.Color = Color.FromArgb(byte.MaxValue, 190, 27, 45);
-						mw.DirectionFilters[mw.DeviceCnt - 1] = "In";
+						mw.DirectionFilters[num] = "In";
 					}
 					else
 					{
 						solidColorBrush3.Color = Color.FromArgb(byte.MaxValue, 190, 27, 45);
 						solidColorBrush4.Color = Color.FromArgb(byte.MaxValue, 39, 150, 61);
-						mw.DirectionFilters[mw.DeviceCnt - 1] = "Out";
+						mw.DirectionFilters[num] = "Out";
 					}
 				}
 				if (DataPage != null && DataPage.Frequency == 10 && DeviceName == "LX-80" && textblock_SelectedPropertyName.Text.Contains("aud rate") && (text == "9600" || text == "38400"))
@@ -2226,18 +2227,19 @@ namespace TalveVio
 			case PropertyType.UserConfigNumber:
 			case PropertyType.UserInputNumber:
 				// Every Modbus double and every int except the IIR constant is sent as Int32.
-				// Convert.ToInt32 throws on text with a fraction, such as "3.5" or "700.0". The
-				// Modbus IIR constant reaches the double branch only when its value type is not
-				// double.
+				// A double's text with a fraction, such as "3.5" or "700.0", is parsed and rounded
+				// first. The Modbus IIR constant reaches the double branch only when its value
+				// type is not double.
 				if ((Connection == SerialInterface.ConnectionType.RS485ModbusConnection && dP.GetValueType() == typeof(double)) || (dP.GetValueType() == typeof(int) && dP.GetName() != "IIR constant"))
 				{
+					RegexFloatMatch.IsFloat(param, out double paramValue);
 					RequestPropertiesViewArgs e5 = new RequestPropertiesViewArgs
 					{
 						SlotKey = SlotKey,
 						DeviceKey = DeviceKey,
 						Tag = EventTag.SetProperty,
 						PropertyID = dP.GetPropertyId(),
-						NewPropertyValue = Convert.ToInt32(param)
+						NewPropertyValue = ((dP.GetValueType() == typeof(double)) ? Convert.ToInt32(paramValue) : Convert.ToInt32(param))
 					};
 					this.OnRequestProperties?.Invoke(this, e5);
 				}
@@ -2751,10 +2753,16 @@ namespace TalveVio
 					{
 						StorageDownloaded = true;
 						string text3 = "";
-						// The save dialog is shown from the worker thread, not the UI thread.
-						SaveFileDialog saveFileDialog = new SaveFileDialog();
-						saveFileDialog.Filter = "CSV Files (*.csv)|*.csv";
-						if (saveFileDialog.ShowDialog().GetValueOrDefault())
+						// The save dialog is shown on the UI thread.
+						SaveFileDialog saveFileDialog = null;
+						bool saveChosen = false;
+						Dispatcher.Invoke(delegate
+						{
+							saveFileDialog = new SaveFileDialog();
+							saveFileDialog.Filter = "CSV Files (*.csv)|*.csv";
+							saveChosen = saveFileDialog.ShowDialog().GetValueOrDefault();
+						});
+						if (saveChosen)
 						{
 							text3 = Path.GetDirectoryName(saveFileDialog.FileName) + "\\" + Path.GetFileName(saveFileDialog.FileName);
 							File.WriteAllText(text3, "Loger ID,Upload flag,Time,Input Voltage,Battery voltage,Charging current,Temperature,Humidity,RSSI,Analog 4-20,Analog input1,Analog input2\r\n");
