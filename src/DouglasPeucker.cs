@@ -72,7 +72,15 @@ namespace TalveVio
             double x2 = p2.X;
             double y2 = p2.Y;
             // Distance is measured to the infinite line through p1 and p2, not the segment; equal
-            // X values make the slope infinite or NaN.
+            // X values are measured directly, since the slope would be infinite or NaN.
+            if (x2 == x1)
+            {
+                if (y2 == y1)
+                {
+                    return System.Math.Sqrt((x - x1) * (x - x1) + (y - y1) * (y - y1));
+                }
+                return System.Math.Abs(x - x1);
+            }
             double slope = (y2 - y1) / (x2 - x1);
             double b = -(slope * x1) + y1;
             double d = (System.Math.Abs((slope * x) + b - y)) / (System.Math.Sqrt(1 + (slope * slope)));
