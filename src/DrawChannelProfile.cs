@@ -809,12 +809,12 @@ namespace TalveVio
                     p3.StrokeThickness = 0.5;
                     ChannelProfilePage.canvas_profileLine.Children.Add(p3);
 
-                    // Same circle/line equation as above, but in canvas pixels with the horizontal
-                    // radius, giving the water line's ends on the arc. The roots are converted
-                    // back to channel x for the area.
+                    // Same circle/line equation as above, but in canvas pixels with both radii of
+                    // the drawn ellipse, giving the water line's ends on the arc. The roots are
+                    // converted back to channel x for the area.
                     a = 1;
                     b = -2 * centr.X;
-                    c = (centr.X * centr.X) - (rCanvasX * rCanvasX) + ((levelCanvas - centr.Y) * (levelCanvas - centr.Y));
+                    c = (centr.X * centr.X) - (rCanvasX * rCanvasX) + ((levelCanvas - centr.Y) * (levelCanvas - centr.Y)) * (rCanvasX * rCanvasX) / ((canvH - rCanvasY) * (canvH - rCanvasY));
 
                     d = b * b - 4 * a * c;
 
@@ -1143,7 +1143,10 @@ namespace TalveVio
             }
             ChannelProfilePage.textblock_area.Foreground = Brushes.White;
 
-            ChannelProfilePage.path_profileLine.Data = profile1;
+            if (ChannelProfilePage.path_profileLine.Data == null)
+            {
+                ChannelProfilePage.path_profileLine.Data = profile1;
+            }
 
             if (CheckIfOffsetFilled() && CheckxMin(ChannelProfilePage.xLow) && CheckSensorXOffset(ChannelProfilePage.xLow, ChannelProfilePage.xHigh, xOffset, pointCollection.Count) && CheckLevel(ChannelProfilePage.yLow, ChannelProfilePage.yHigh, level))
             {
