@@ -127,28 +127,29 @@ namespace TalveVio
                 // metres, 0.25 becomes 250.
                 LL = LL / RatioToConvert;
                 // Request format: distance, then the count to return, ending in "r\n".
-                string getString = "#dfp_print_msrs=" + LL.ToString() + "," + MsrCntToDisplay.ToString() + "r\n";
+                string getString = "#dfp_print_msrs=" + LL.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + MsrCntToDisplay.ToString() + "r\n";
                 string recString = "";
                 SerialInterface.SerialPort.DiscardInBuffer();
                 SerialInterface.SerialPort.Write(getString);
                 int cnt = 500;
-                // The polling loop runs on the UI thread through Invoke, blocking the window for
-                // up to 500 tries of 50 ms, about 25 s.
-                this.Dispatcher.Invoke(() =>
+                // The polling loop runs on the worker thread for up to 500 tries of 50 ms,
+                // about 25 s.
+                new Action(() =>
                 {
                     while (!recString.Contains("#dfp_print_msrs:OK") && cnt > 0)
                     {
-                        // An "#Error" in the accumulated text stays there, so once seen the
-                        // request is resent on every remaining pass.
+                        // On an "#Error" the request is resent once and the accumulated text is
+                        // cleared.
                         if (recString.Contains("#Error"))
                         {
                             SerialInterface.SerialPort.Write(getString);
+                            recString = "";
                         }
                         recString = recString + SerialInterface.SerialPort.ReadExisting();
                         cnt -= 1;
                         System.Threading.Thread.Sleep(50);
                     }
-                });
+                }).Invoke();
                 // A timeout without the OK token reports failure; nothing is parsed.
                 if (!recString.Contains("#dfp_print_msrs:OK"))
                 {
@@ -212,9 +213,9 @@ namespace TalveVio
             OpenCloseProgressBarDelegate openProgressBar = new OpenCloseProgressBarDelegate(CloseProgressBar);
             System.Windows.Application.Current.Dispatcher.BeginInvoke(openProgressBar, "");
             this.Effect = null;
-            // On success MinY and MaxY come from the sorted copy's ends; with zero readings
-            // parsed, index 0 throws here.
-            if ((bool)e.Result)
+            // On success MinY and MaxY come from the sorted copy's ends; zero readings parsed
+            // counts as failure.
+            if (e.Error == null && (bool)e.Result && DynamicFlowProfilerLevel.sortedMeasurements.Length > 0)
             {
                 MinY = DynamicFlowProfilerLevel.sortedMeasurements[0];
                 MaxY = DynamicFlowProfilerLevel.sortedMeasurements[DynamicFlowProfilerLevel.sortedMeasurements.Length - 1];
@@ -227,7 +228,7 @@ namespace TalveVio
                 mw.Effect = null;
                 mw.Activate();
             }
-            SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
+            SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
         }
 
         private void button_close_Clicked(object sender, RoutedEventArgs e)
