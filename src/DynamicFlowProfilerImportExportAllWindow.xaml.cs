@@ -275,6 +275,7 @@ namespace TalveVio
                             // reading continues.
                             if (recString.Contains("#Error"))
                             {
+                                recString = "";
                                 this.SerialInterface.SerialPort.Write(getString);
                             }
 
@@ -304,7 +305,7 @@ namespace TalveVio
                             // The last element after the final comma is skipped, since the list
                             // ends with a separator. For example, "…;1.2,3.4,\r" yields 1.2 and
                             // 3.4.
-                            for (int i = 0; i < measurementsArrayStr.Length - 1; i++)
+                            for (int i = 0; i < measurementsArrayStr.Length - 1 && measCnt < measurements.Length; i++)
                             {
                                 dispatcher.Invoke(progressDelegate, new object[] { "Exporting measurements for level " + Levels[iDist] + " " + LevelUnit + ": " + (measCnt + 1).ToString() + "/" + Cnts[iDist], cntAll + 1, MsrCnt });
                                 double measurement = 0;
@@ -329,9 +330,10 @@ namespace TalveVio
                 ldm.velocityUnit = VelocityUnit;
                 ldm.measurements = measurements;
 
-                // "data.xml" with level 250 mm becomes "data_250mm.xml". Replace acts on every
-                // ".xml" in the path.
-                var sw = new System.IO.StreamWriter(ExportStrFilePath.Replace(".xml", "_" + LevelsInMm[iDist] + "mm.xml"));
+                // "data.xml" with level 250 mm becomes "data_250mm.xml". Only a final ".xml" in
+                // any letter case is replaced.
+                var basePath = ExportStrFilePath.EndsWith(".xml", StringComparison.OrdinalIgnoreCase) ? ExportStrFilePath.Substring(0, ExportStrFilePath.Length - 4) : ExportStrFilePath;
+                var sw = new System.IO.StreamWriter(basePath + "_" + LevelsInMm[iDist] + "mm.xml");
                 XmlSerializer xml = null;
                 try
                 { xml = new XmlSerializer(ldm.GetType()); }
@@ -355,7 +357,7 @@ namespace TalveVio
             // The parameters exist only to match the delegate; the close ignores them.
             var progressBarDelegate = new OpenCloseProgressBarDelegate(CloseProgressBar);
             Application.Current.Dispatcher.BeginInvoke(progressBarDelegate, new object[] { "", 0 });
-            if (!((bool)e.Result))
+            if (e.Error != null || !((bool)e.Result))
             {
                 mw.Effect = new BlurEffect();
                 this.Close();
@@ -491,6 +493,8 @@ namespace TalveVio
             for (int iLevel = 0; iLevel < allMeasurements.Length; iLevel++)
             {
                 LevelDPFMeasurements levelDPFMeasurements = allMeasurements[iLevel];
+                LevelRatio = 1;
+                VelocityRatio = 1;
 
                 if (levelDPFMeasurements.levelUnit != "mm")
                 {
@@ -525,7 +529,7 @@ namespace TalveVio
 
                     // The level point must be set before saving, because the saved measurements
                     // are added to the point set last.
-                    string setString = "#set_dfp_custom_lvl_point=" + height.ToString() + "\r\n";
+                    string setString = "#set_dfp_custom_lvl_point=" + height.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\r\n";
 
                     string recString = "";
                     // The command is resent every 50 ms, up to 100 times, until OK arrives.
@@ -572,12 +576,12 @@ namespace TalveVio
                                 // ends the command with CR LF.
                                 if (iMsr < chunkSize - 1)
                                 {
-                                    saveString += measurements[(int)(curChunk * chunkSize) + iMsr] + ",";
+                                    saveString += measurements[(int)(curChunk * chunkSize) + iMsr].ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
                                     cntAll++;
                                 }
                                 else
                                 {
-                                    saveString += measurements[(int)(curChunk * chunkSize) + iMsr] + "\r\n";
+                                    saveString += measurements[(int)(curChunk * chunkSize) + iMsr].ToString(System.Globalization.CultureInfo.InvariantCulture) + "\r\n";
                                     cntAll++;
                                 }
                                 // The pause paces the progress display; one pass per value makes a
@@ -622,12 +626,12 @@ namespace TalveVio
                                 dispatcher.BeginInvoke(progressDelegate, new object[] { infoString, cntAll + 1, allMsrCnt });
                                 if (iMsr < measurementsCount - 1)
                                 {
-                                    saveString += measurements[iMsr] + ",";
+                                    saveString += measurements[iMsr].ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
                                     cntAll++;
                                 }
                                 else
                                 {
-                                    saveString += measurements[iMsr] + "\r\n";
+                                    saveString += measurements[iMsr].ToString(System.Globalization.CultureInfo.InvariantCulture) + "\r\n";
                                     cntAll++;
                                 }
                                 Thread.Sleep(50);
@@ -690,7 +694,7 @@ namespace TalveVio
         {
             var progressBarDelegate = new OpenCloseProgressBarDelegate(CloseProgressBar);
             Application.Current.Dispatcher.BeginInvoke(progressBarDelegate, new object[] { "", 0 });
-            if (!((bool)e.Result))
+            if (e.Error != null || !((bool)e.Result))
             {
                 this.Effect = new BlurEffect();
                 MessageBoxWindow.Show("", "Failed to import all measurements, please try again.");
