@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using System.Windows;
@@ -160,7 +161,7 @@ namespace TalveVio
                 levelRatio = mw.GetUnitRatio(mw.LXunits[mw.SelectedDeviceIndex], "mm", MainWindow.LXUnitsDictionary, MainWindow.LXUnitsRatioDictionary);
             }
             distance *= levelRatio;
-            string getString = "#dfp_print_msrs=" + distance.ToString() + "," + MsrCnt.ToString() + "\r\n";
+            string getString = "#dfp_print_msrs=" + distance.ToString(CultureInfo.InvariantCulture) + "," + MsrCnt.ToString() + "\r\n";
             string recString = "";
             int cnt = 500;
             // The whole serial exchange runs on the UI thread through Dispatcher.Invoke, so the
@@ -174,11 +175,11 @@ namespace TalveVio
                 recString += this.SerialInterface.SerialPort.ReadExisting();
                 while (!recString.Contains("#dfp_print_msrs:OK") && cnt > 0)
                 {
-                    // On an error reply the command is written again. recString keeps all earlier
-                    // text, so once "#Error" has arrived this check stays true and the command is
-                    // resent on every later pass.
+                    // On an error reply the command is written again once and the text read so
+                    // far is cleared.
                     if (recString.Contains("#Error"))
                     {
+                        recString = "";
                         this.SerialInterface.SerialPort.Write(getString);
                     }
                     recString += this.SerialInterface.SerialPort.ReadExisting();
@@ -236,7 +237,7 @@ namespace TalveVio
             OpenCloseProgressBarDelegate closeProgressBar = new OpenCloseProgressBarDelegate(CloseProgressBar);
             Application.Current.Dispatcher.BeginInvoke(closeProgressBar, "");
             // Result holds the boolean set in DoWork.
-            if (!(bool)e.Result)
+            if (e.Error != null || !(bool)e.Result)
             {
                 mw.Effect = new BlurEffect();
                 Close();
@@ -379,7 +380,7 @@ namespace TalveVio
                     // With a ratio of 1, the file's array is used directly with no conversion.
                     values = measurements.measurements;
                 }
-                setString = "#set_dfp_custom_lvl_point=" + distance.ToString() + "\r\n";
+                setString = "#set_dfp_custom_lvl_point=" + distance.ToString(CultureInfo.InvariantCulture) + "\r\n";
                 recString = "";
                 // Up to 5 tries, each writing the command and then waiting 1 s, so about 5 s pass
                 // before the import gives up.
@@ -416,11 +417,11 @@ namespace TalveVio
                         dispatcher.BeginInvoke(updateProgress, "Importing measurement " + (index + 1).ToString() + "/" + total.ToString(), index + 1, total);
                         if (j < blockSize - 1)
                         {
-                            saveString = saveString + values[index].ToString() + ",";
+                            saveString = saveString + values[index].ToString(CultureInfo.InvariantCulture) + ",";
                         }
                         else
                         {
-                            saveString = saveString + values[index].ToString() + "\r\n";
+                            saveString = saveString + values[index].ToString(CultureInfo.InvariantCulture) + "\r\n";
                         }
                         Thread.Sleep(50);
                     }
@@ -456,11 +457,11 @@ namespace TalveVio
                         dispatcher.BeginInvoke(updateProgress, "Importing measurement " + (index + 1).ToString() + " / " + total.ToString(), index + 1, total);
                         if (index < total - 1)
                         {
-                            saveString = saveString + values[index].ToString() + ",";
+                            saveString = saveString + values[index].ToString(CultureInfo.InvariantCulture) + ",";
                         }
                         else
                         {
-                            saveString = saveString + values[index].ToString() + "\r\n";
+                            saveString = saveString + values[index].ToString(CultureInfo.InvariantCulture) + "\r\n";
                         }
                         Thread.Sleep(50);
                     }
@@ -496,7 +497,7 @@ namespace TalveVio
         {
             OpenCloseProgressBarDelegate closeProgressBar = new OpenCloseProgressBarDelegate(CloseProgressBar);
             Application.Current.Dispatcher.BeginInvoke(closeProgressBar, "");
-            if (!(bool)e.Result)
+            if (e.Error != null || !(bool)e.Result)
             {
                 this.Effect = new BlurEffect();
                 if (NoMeasurements)
