@@ -375,7 +375,7 @@ namespace TalveVio
             {
                 // The device takes the level in its own distance-from-sensor units, not the
                 // displayed level. Callers pass (SensorHeight - level) / LevelRatio.
-                string outgoingText = "#dfp_get_status_lvl_mm=" + levelToSend.ToString() + "\r\n";
+                string outgoingText = "#dfp_get_status_lvl_mm=" + levelToSend.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\r\n";
                 SerialInterface.SerialPort.DiscardInBuffer();
                 SerialInterface.SerialPort.Write(outgoingText);
                 string recText = "";
@@ -479,6 +479,11 @@ namespace TalveVio
                 return;
             }
 
+            // No level may be selected, for example when no profile level lies inside the limits.
+            if (combobox_level.SelectedItem == null)
+            {
+                return;
+            }
             string levelAsString = combobox_level.SelectedItem.ToString();
             double lvl = 0;
             RegexFloatMatch.IsFloat(levelAsString, out lvl);
@@ -494,11 +499,10 @@ namespace TalveVio
             string[] dfp_status_values;
             string[] dfp_incoming_values;
             string[] dfp_outgoing_values;
-            getValuesForOneLevel(levelToSend, SerialInterface, out dfp_status_values, out dfp_incoming_values, out dfp_outgoing_values);
-
             string level = mw.formatLevelStringForDataAndSettings(lvl);
             try
             {
+                getValuesForOneLevel(levelToSend, SerialInterface, out dfp_status_values, out dfp_incoming_values, out dfp_outgoing_values);
                 DynamicFlowProfilerLevel = GetStatus(level, dfp_status_values, dfp_incoming_values, dfp_outgoing_values);
                 MakeTable(DynamicFlowProfilerLevel);
             }
@@ -788,12 +792,16 @@ namespace TalveVio
 
                 bgw_export.RunWorkerAsync();
             }
+            else
+            {
+                SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+            }
         }
 
         private void bgw_export_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Result is always set before DoWork returns, so the cast is not reached with null.
-            bool success = (bool)e.Result;
+            // When DoWork throws, Error is set and Result is not read.
+            bool success = e.Error == null && (bool)e.Result;
             Dispatcher uiDispatcher = Application.Current.Dispatcher;
             OpenCloseProgressBarDelegate closeProgressBarDel = new OpenCloseProgressBarDelegate(CloseProgressBar);
             uiDispatcher.BeginInvoke(closeProgressBarDel, "");
@@ -947,6 +955,10 @@ namespace TalveVio
         //SAVE SPECIFIC LEVEL MEASUREMENTS
         private void button_saveLevelMeasurements_Clicked(object sender, RoutedEventArgs e)
         {
+            if (combobox_save.SelectedItem == null)
+            {
+                return;
+            }
             SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
 
             string setlevel = "#set_dfp_custom_lvl_point=";
@@ -957,18 +969,19 @@ namespace TalveVio
             double lvlmm = SensorHeight - lvl; //[mm]
             lvlmm /= LevelRatio;
 
-            setlevel += (lvlmm).ToString() + "\r\n";
+            setlevel += (lvlmm).ToString(System.Globalization.CultureInfo.InvariantCulture) + "\r\n";
             SerialInterface.SerialPort.DiscardInBuffer();
             SerialInterface.SerialPort.Write(setlevel);
             string recText = "";
 
             int attempts = 10;
-            // Up to ten polls half a second apart. The command is sent again whenever an error
-            // reply is seen in the text gathered so far.
+            // Up to ten polls half a second apart. On an error reply the command is sent again
+            // once and the text gathered so far is cleared.
             while (!recText.Contains("#set_dfp_custom_lvl_point:OK") && attempts > 0)
             {
                 if (recText.Contains("#Error"))
                 {
+                    recText = "";
                     SerialInterface.SerialPort.Write(setlevel);
                 }
                 recText += SerialInterface.SerialPort.ReadExisting();
@@ -1000,6 +1013,7 @@ namespace TalveVio
             {
                 if(recText.Contains("#Error"))
                 {
+                    recText = "";
                     SerialInterface.SerialPort.Write(str_velocities);
                 }
                 recText += SerialInterface.SerialPort.ReadExisting();
