@@ -137,6 +137,10 @@ namespace TalveVio
 
         private void OnTimedEvent(Object source, ElapsedEventArgs e)
         {
+            if (SerialInterface.GetSpectrum == SerialInterface.SpectrumAqusitionStatus.SpectrumAqusitionActive)
+            {
+                return;
+            }
             TakeSnapshot();
         }
 
@@ -285,13 +289,17 @@ namespace TalveVio
 
         private void worker_snapshot_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if ((bool)e.Result)
+            if (e.Error == null && (bool)e.Result)
             {
                 GetImage();
                 return;
             }
             else
             {
+                if (e.Error != null)
+                {
+                    TakeSnapshotErrCnt++;
+                }
                 // Only consecutive failures are counted, because a success resets the count. The
                 // fourth failure in a row stops the timer and re-enables Start.
                 if (TakeSnapshotErrCnt > 3)
@@ -485,6 +493,13 @@ namespace TalveVio
                         ImageProgress++;
                     }
 
+                    if (!imageSuccess || (remainderCnt != 0 && !remainderSuccess))
+                    {
+                        GetImageErrCnt++;
+                        bgw_e.Result = false;
+                        return;
+                    }
+
                     SerialInterface.GetSpectrum = SerialInterface.SpectrumAqusitionStatus.SpectrumAqusitionInactive;
                     GetImageErrCnt = 0;
                     bgw_e.Result = true;
@@ -566,7 +581,7 @@ namespace TalveVio
                             }
                         }
 
-                        byteCount += chunkSize;
+                        byteCount += chunkSize - 2;
 
                         // byteCount is capped so that excess bytes do not push it past the
                         // expected total.
@@ -585,19 +600,19 @@ namespace TalveVio
 
                         for (int i = byteCount; i < (byteCount + chunkSize); i++)
                         {
-                            if (i >= (length))
+                            if (i >= (length + 2))
                             {
                                 break;
                             }
-                            data[i] = temp[i - byteCount];
-                            ImageData[offset + i] = data[i];
+                            data[i - 2] = temp[i - byteCount];
+                            ImageData[offset + i - 2] = data[i - 2];
                         }
 
                         byteCount += chunkSize;
 
-                        if (byteCount > length)
+                        if (byteCount > (length + 2))
                         {
-                            byteCount = length;
+                            byteCount = length + 2;
                         }
                     }
 
@@ -638,15 +653,19 @@ namespace TalveVio
         {
             // After more than three consecutive failed downloads, the timer stops and Start is
             // re-enabled. Otherwise the download is retried after a 5 s pause in the timer.
-            if (e.Result != null)
+            if (e.Error != null || e.Result != null)
             {
-                if ((bool)e.Result)
+                if (e.Error == null && (bool)e.Result)
                 {
                     SaveImage();
                     return;
                 }
                 else
                 {
+                    if (e.Error != null)
+                    {
+                        GetImageErrCnt++;
+                    }
                     if (GetImageErrCnt > 3)
                     {
                         SerialInterface.GetSpectrum = SerialInterface.SpectrumAqusitionStatus.SpectrumAqusitionInactive;
