@@ -99,7 +99,7 @@ namespace TalveVio
                     DeselectPolygon(SelectedPolygon);
                 }
             }
-            else if (e.Key == System.Windows.Input.Key.Delete)
+            else if (e.Key == System.Windows.Input.Key.Delete && !(e.OriginalSource is TextBox))
             {
                 if (SelectedHandle != null)
                 {
@@ -655,6 +655,9 @@ namespace TalveVio
 
                 if (index >= 0)
                 {
+                    // A region needs at least three vertices
+                    if (poly.Handles.Count <= 3) break;
+
                     // Remove visual handle from canvas
                     canvas_cameraPicture.Children.Remove(SelectedHandle);
 
