@@ -228,9 +228,9 @@ namespace TalveVio
                         InitIcon(dp, background, icon);
                     }
 
-                    // The wave statistics icons exist only in 10 Hz mode. This check does not look
-                    // at IsSnow.
-                    if (DataPage.SerialInterface.Hz10)
+                    // The wave statistics icons exist only in 10 Hz water mode, matching the
+                    // graphs built in InitGraphs.
+                    if (DataPage.SerialInterface.Hz10 && !DataPage.IsSnow)
                     {
                         if (dp.GetIdentification().Contains("wave_height")
                         || dp.GetIdentification().Contains("_period")
