@@ -92,13 +92,24 @@ namespace TalveVio
                 }
                 else if (dP.GetValueType() == typeof(int))
                 {
+                    if (!Int32.TryParse(param, out int intValue))
+                    {
+                        mw.Effect = new BlurEffect();
+
+                        App_MessageBoxWindow.Show(" ", App_LocalizationProvider.GetLocalizedString("t_value_must_be_number"));
+
+                        mw.Effect = null;
+
+                        return false;
+                    }
+
                     var e = new RequestPropertiesViewArgs
                     {
                         SlotKey = this.SlotKey,
                         DeviceKey = this.DeviceKey,
                         Tag = EventTag.SetProperty,
                         PropertyID = dP.GetPropertyId(),
-                        NewPropertyValue = Convert.ToInt32(param)
+                        NewPropertyValue = intValue
                     };
 
                     OnRequestProperties?.Invoke(this, e);
@@ -123,11 +134,12 @@ namespace TalveVio
                     }
                     else
                     {
-                        success = double.TryParse(param, out valueDouble);
+                        success = double.TryParse(param, out valueDouble) &&
+                                  Math.Round(valueDouble) >= Int32.MinValue && Math.Round(valueDouble) <= Int32.MaxValue;
                         // Convert.ToInt32 rounds to the nearest integer, and halves go to the even
                         // neighbour: 2.5 becomes 2 and 3.5 becomes 4. A failed parse leaves
                         // valueDouble at 0, but that value is never sent because success is false.
-                        value = Convert.ToInt32(valueDouble);
+                        if (success) value = Convert.ToInt32(valueDouble);
                     }
 
                     if (success)
