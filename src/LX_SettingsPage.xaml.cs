@@ -465,19 +465,19 @@ namespace TalveVio
                     comboBox.VerticalAlignment = VerticalAlignment.Center;
                     ComboBoxItem currentSelected;
 
-                    // The index is counted over all entries, including null entries that get no
-                    // item, so a null entry before the match moves the selection one item too far.
+                    // The index is counted over the entries that get an item; null entries are
+                    // skipped.
                     foreach (string s in values)
                     {
                         if (s == value)
                         {
                             flag = true;
                         }
-                        else if (!flag)
+                        else if (!flag && s != null)
                         {
                             active_value++;
                         }
-                        // A null entry is counted for the index but gets no item.
+                        // A null entry is neither counted for the index nor given an item.
                         if (s != null)
                         {
                             string locName_combobox = App_LocalizationProvider.GetLocalizationKeyFromEnglish(s);
@@ -1558,12 +1558,12 @@ namespace TalveVio
                             }
                             else
                             {
-                                sB.Value = floatVal;
+                                sB.Value = dP.GetValueType() == typeof(double) ? floatVal * 10 : floatVal;
                                 tB.Text = floatVal.ToString();
                             }
-                            // Positions below 1 are multiplied by 10, so a decimal value below 1
-                            // such as 0.5 moves the slider to 5 tenths.
-                            if (sB.Value < 1)
+                            // Decimal settings are placed in tenths above, so 1.7 moves the slider
+                            // to 17; other positions below 1 are multiplied by 10.
+                            if (sB.Value < 1 && dP.GetValueType() != typeof(double))
                             {
                                 sB.Value = sB.Value * 10;
                             }
@@ -1729,8 +1729,7 @@ namespace TalveVio
         }
         /// <summary>
         /// Updates the value text of a slider row and shows its Set button. The property is found
-        /// by its untranslated name, so the text only changes while the shown name equals the
-        /// English one.
+        /// by its localized name, matching the shown row name.
         /// </summary>
         private void ChangeScrollValue(StackPanel inner, StackPanel uneerr, double NewValue)
         {
@@ -1744,7 +1743,7 @@ namespace TalveVio
          
             foreach (DeviceProperty dP in Properties)
             {
-                if (dP.GetName() == tBB.Text)
+                if (App_LocalizationProvider.GetLocalizedString(App_LocalizationProvider.GetLocalizationKeyFromEnglish(dP.GetName())) == tBB.Text)
                 {
                     if (dP.GetValueType() == typeof(int) && (dP.GetIdentification() != "# IR_constant"))
                     {
