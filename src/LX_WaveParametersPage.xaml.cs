@@ -123,7 +123,7 @@ namespace TalveVio
                     double val = 0;
                     App_RegexFloatMatch.IsFloat(value, out val);
                     double ratio = 1;
-                    // Units "", "s" and "mHz" skip conversion and show a whole number. Everything
+                    // Units "", "s" and "mHz" skip conversion and show the scaled value. Everything
                     // else is treated as a length or area unit, converted, and then formatted as a
                     // level.
                     if (param.unit != "" && param.unit != "s" && param.unit != "mHz")
@@ -154,12 +154,10 @@ namespace TalveVio
                     }
                     else
                     {
-                        // Convert.ToInt32 rounds to the nearest integer, with halves going to the
-                        // even neighbour. Example: raw 125 with multiplier 10 gives 12.5, which
-                        // displays as 12. Raw 2600 with multiplier 1000 gives 2.6, which displays
-                        // as 3. A period in tenths of a second is therefore shown in whole
-                        // seconds.
-                        val = Convert.ToInt32(val / param.multiplier);
+                        // The raw value is divided by the multiplier and shown with its fraction.
+                        // Example: raw 125 with multiplier 10 gives 12.5, and raw 2600 with
+                        // multiplier 1000 gives 2.6.
+                        val = val / param.multiplier;
                         valueTextBlock.Text = val.ToString();
                     }
                     
@@ -331,7 +329,7 @@ namespace TalveVio
 
                         // A length unit is taken only when a device is selected and has an entry
                         // in LXunits. Otherwise the unit stays "", and UpdateProperties shows the
-                        // value as a rounded whole number without conversion.
+                        // value without conversion.
                         if (mw.SelectedDeviceIndex != -1 && mw.LXunits.Count > mw.SelectedDeviceIndex)
                         {
                             retparam.unit = mw.LXunits[mw.SelectedDeviceIndex];
@@ -477,7 +475,7 @@ namespace TalveVio
                         retparam.formatedText[2] = "";
                         retparam.formatedText[3] = "";
                         // Raw periods are divided by 10 for display. Example: raw 87 gives 8.7,
-                        // which is shown as 9 s.
+                        // which is shown as 8.7 s.
                         retparam.unit = "s";
 
                         retparam.multiplier = 10;
@@ -531,8 +529,7 @@ namespace TalveVio
                         retparam.formatedText[2] = "/T";
                         retparam.formatedText[3] = "total";
                         retparam.unit = "";
-                        // Unitless ratio, divided by 1000 and then rounded to a whole number in
-                        // UpdateProperties.
+                        // Unitless ratio, divided by 1000 in UpdateProperties.
                         retparam.multiplier = 1000;
                         break;
                     }
@@ -651,7 +648,7 @@ namespace TalveVio
                         retparam.formatedText[3] = "";
                         // The area unit follows the selected length unit: "ft" or "in" gives ft²,
                         // and any other unit gives cm². With no device selected, the unit stays ""
-                        // and the value is shown unconverted as an integer.
+                        // and the value is shown unconverted.
                         if (mw.SelectedDeviceIndex != -1 && mw.LXunits.Count > mw.SelectedDeviceIndex)
                         {
                             if (mw.LXunits[mw.SelectedDeviceIndex] != "ft" && mw.LXunits[mw.SelectedDeviceIndex] != "in")
@@ -778,8 +775,7 @@ namespace TalveVio
                         retparam.formatedText[1] = "max 30-500";
                         retparam.formatedText[2] = "";
                         retparam.formatedText[3] = "";
-                        // mHz is in the no-conversion list, so this value is shown as a rounded
-                        // integer.
+                        // mHz is in the no-conversion list, so this value is shown unconverted.
                         retparam.unit = "mHz";
 
                         retparam.multiplier = 1;
@@ -803,8 +799,8 @@ namespace TalveVio
                         retparam.formatedText[3] = "";
                         retparam.unit = "s";
 
-                        // Divided by 1000 and rounded to whole seconds. Example: raw 1499 gives
-                        // 1.499, which is shown as 1 s.
+                        // Divided by 1000 to give seconds. Example: raw 1499 gives
+                        // 1.499, which is shown as 1.499 s.
                         retparam.multiplier = 1000;
                         break;
                     }
