@@ -113,6 +113,7 @@ namespace TalveVio
 
             FileInfo f = new FileInfo(myDocPath + "\\RalsatraInstrumentConfiguratorDebug_" + saveFileName + ".txt");
             DebugFs = f.CreateText();
+            DebugFs.AutoFlush = true;
 
             foreach (string file in Directory.GetFiles(myDocPath))
             {
