@@ -55,9 +55,8 @@ namespace TalveVio
             Keep = 9
         }
         /// <summary>
-        /// This is shared by every box and only Button_Click writes it. If the window closes
-        /// another way (the X button is IsCancel), Show returns whatever result was stored last.
-        /// Before any click that is No.
+        /// This is shared by every box. Show sets it to No before opening a box and Button_Click
+        /// writes the clicked button. If the window closes another way, Show returns No.
         /// </summary>
         static MessageBoxResult _result = MessageBoxResult.No;
         static int _selectedIndex = 0;
@@ -149,7 +148,8 @@ namespace TalveVio
             SetVisibilityOfButtons(button);
             SetImageOfMessageBox(image);
             // ShowDialog blocks until the window closes, so _result is read only after a button
-            // has set it.
+            // has set it, or it stays No if the window closed without a click.
+            _result = MessageBoxResult.No;
             _messageBox.ShowDialog();
             return _result;
         }
