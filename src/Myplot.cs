@@ -251,10 +251,10 @@ namespace TalveVio
 
         public void InitYAxis(double value, int seriesIndex, bool sameAxis)
         {
-            // The range is the first value plus or minus ten percent, e.g. 50 gives 45 to 55; a
-            // negative value gives yMin above yMax, which flips the plot upside down.
-            yMin = value - (value / 10);
-            yMax = value + (value / 10);
+            // The range is the first value plus or minus ten percent, e.g. 50 gives 45 to 55 and
+            // -50 gives -55 to -45.
+            yMin = value - Math.Abs(value / 10);
+            yMax = value + Math.Abs(value / 10);
 
             // With zero the ten-percent band would have no height and the Y mapping would divide
             // by zero, so a fixed -5 to 5 band is used.
@@ -285,8 +285,8 @@ namespace TalveVio
             if (!firstValueAdded)
             {
                 firstVal = value;
-                yMin = value - (value / 10);
-                yMax = value + (value / 10);
+                yMin = value - Math.Abs(value / 10);
+                yMax = value + Math.Abs(value / 10);
 
                 if (value == 0)
                 {
@@ -387,8 +387,8 @@ namespace TalveVio
             double maxValue = -20000;
             for (int i = 0; i < pointCollection.Count; i++)
             {
-                // The output is in reverse order; start and end lists are both reversed, so their
-                // pairs still line up.
+                // The output is in reverse order, newest first; the caller aligns start and end
+                // lists from their oldest entries.
                 int temp = pointCollection.Count - 1 - i;
                 p.X = pointCollection[temp].X;
                 p.Y = pointCollection[temp].Y;
@@ -448,9 +448,9 @@ namespace TalveVio
                     count = Counters[h];
                 }
 
-                // Once a series fills the width, its points are shifted each time so the list
-                // stops growing.
-                if (Counters[h] + 2 > CurrentNumOfSamples)
+                // Once a series fills the width, its points are shifted each time it gains a point
+                // so the list stops growing.
+                if (Counters[h] + 2 > CurrentNumOfSamples && EndPoints[h].Count == StartPoints[h].Count)
                 {
                     StartPoints[h] = ShiftPoints(StartPoints[h]);
                     EndPoints[h] = ShiftPoints(EndPoints[h]);
@@ -474,7 +474,7 @@ namespace TalveVio
                     {
                         Point p0 = EndPoints[h][i];
                         Point p1 = StartPoints[h][i];
-                        drawingContext.DrawLine(redPen, endFlipPoints[i], startFlipPoints[i]);
+                        drawingContext.DrawLine(redPen, endFlipPoints[i], startFlipPoints[i + startFlipPoints.Count - endFlipPoints.Count]);
                     }
                 }
             }
