@@ -360,11 +360,11 @@ namespace TalveVio
                 Status = SpectrumStatus.GettingSpectrum;
                 if (UseCompressedProtocol)
                 {
-                    Task.Factory.StartNew(() => { GetCompressedSpectrum(); });
+                    Task.Factory.StartNew(() => { try { GetCompressedSpectrum(); } catch { ErrorLoading(); } });
                 }
                 else
                 {
-                    Task.Factory.StartNew(() => { GetSpectrum(); });
+                    Task.Factory.StartNew(() => { try { GetSpectrum(); } catch { ErrorLoading(); } });
                 }
             }
         }
@@ -750,11 +750,11 @@ namespace TalveVio
                 data = "";
                 SerialPort.Write(blockRequest + blocksRecieved.ToString() + "\r\n");
                 int error_timeout = MAX_REPETITIONS;
-                // The reply must hold both the block marker and a line end; each poll replaces
-                // data, so only the latest read chunk is checked.
-                while (!(data.Contains(c2) && data.Contains("\r\n")) && error_timeout > 0)
+                // The reply must hold the block marker and a line end after it; each poll appends
+                // to data, so the chunks of a split reply are checked together.
+                while (!(data.Contains(c2) && data.IndexOf("\r\n", data.IndexOf(c2)) != -1) && error_timeout > 0)
                 {
-                    data = SerialPort.ReadExisting();
+                    data += SerialPort.ReadExisting();
                     System.Threading.Thread.Sleep(250);
                     error_timeout--;
                 }
@@ -1069,13 +1069,12 @@ namespace TalveVio
                 for (int i = 0; i < Spectrum2.Length; i++)
                 {
                     // The incoming half is stored in reverse order so both directions share one
-                    // velocity axis. This index assumes no dead zone, since Spectrum2 is shorter
-                    // by the dead-zone points.
-                    Spectrum2[spectrum.Length / 2 - i - 1] = spectrum[i + spectrum.Length / 2];
+                    // velocity axis. The dead-zone points at the start of the half are skipped.
+                    Spectrum2[Spectrum2.Length - i - 1] = spectrum[i + spectrum.Length / 2 + deadzonePoints];
                     mockspec[i] = 0;
-                    if (Spectrum2[spectrum.Length / 2 - i - 1] > maxSpectrum2)
+                    if (Spectrum2[Spectrum2.Length - i - 1] > maxSpectrum2)
                     {
-                        maxSpectrum2 = Spectrum2[spectrum.Length / 2 - i - 1];
+                        maxSpectrum2 = Spectrum2[Spectrum2.Length - i - 1];
                     }
                 }
 
