@@ -83,10 +83,24 @@ namespace TalveVio
             else
             {
                 // Convert.ToInt32 rounds to the nearest even integer, so 2.5 becomes 2 and 3.5
-                // becomes 4. Convert.ToUInt16 throws OverflowException for negatives or values
-                // above 65535, and Convert.ToByte throws the same way for IDs outside 0–255.
-                int iDistance = Convert.ToInt32(dOut);
-                Interface.SendModbusWriteRequest(Convert.ToByte(ModbusID), 0x0038 /*56*/, Convert.ToUInt16(iDistance)); //writes new background distance
+                // becomes 4. A distance that is negative or above 65535 is refused as a wrong
+                // input; Convert.ToByte throws OverflowException for IDs outside 0–255.
+                int iDistance;
+                ushort usDistance;
+                try
+                {
+                    iDistance = Convert.ToInt32(dOut);
+                    usDistance = Convert.ToUInt16(iDistance);
+                }
+                catch (OverflowException)
+                {
+                    this.Effect = new BlurEffect();
+                    App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_wrong_input_format"), App_MessageBoxWindow.MessageBoxButton.OK);
+                    this.Effect = null;
+                    mw.Activate(); //window focus
+                    return;
+                }
+                Interface.SendModbusWriteRequest(Convert.ToByte(ModbusID), 0x0038 /*56*/, usDistance); //writes new background distance
             }
 
             this.Close();
