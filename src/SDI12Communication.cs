@@ -79,10 +79,19 @@ namespace TalveVio
                 maxConnectionAttemps--;
             }
 
+            int maxLineEndAttempts = 10;
+
+            while (!LastEntryComplete(allDevices) && maxLineEndAttempts > 0)
+            {
+                allDevices += serialInterface.SerialPort.ReadExisting();
+                System.Threading.Thread.Sleep(100);
+                maxLineEndAttempts--;
+            }
+
             // Only the last expected entry is checked; with NumDevices 3 the reply must contain "#
             // dev2". When NumDevices is 0 this looks for "# dev-1", so only the no-device reply
             // passes.
-            if (!allDevices.Contains("# dev" + (page.NumDevices - 1)) && !allDevices.Contains("#get_devices_no_dev"))
+            if ((!allDevices.Contains("# dev" + (page.NumDevices - 1)) && !allDevices.Contains("#get_devices_no_dev")) || !LastEntryComplete(allDevices))
             {
                 App_MessageBoxWindow.Show("", "Warning: Please check if the device is connected properly.", App_MessageBoxWindow.MessageBoxButton.OK);
 
@@ -146,6 +155,12 @@ namespace TalveVio
         {
             serialInterface.timer.Elapsed -= serialInterface.OnTimedEvent;
             serialInterface.timer.Elapsed += serialInterface.OnTimedEvent;
+        }
+
+        private static bool LastEntryComplete(string allDevices)
+        {
+            int last = allDevices.LastIndexOf("# dev");
+            return last < 0 || allDevices.IndexOf("\r\n", last) >= 0;
         }
 
         public static void ClearDevices()
@@ -226,10 +241,26 @@ namespace TalveVio
 
             int indexOfNumDevices = serialString.IndexOf(numDevicesIndicator);
 
-            // The count is read as a single character after the marker, so "# num_devices:12"
-            // yields 1; if the marker is absent IndexOf returns -1 and the substring starts at
-            // index 13 of the reply.
-            return Convert.ToInt32(serialString.Substring(indexOfNumDevices + numDevicesIndicator.Length, 1));
+            // The count is read as all digits after the marker; if the marker or the count is
+            // absent, -1 is returned.
+            if (indexOfNumDevices < 0)
+            {
+                return -1;
+            }
+
+            int start = indexOfNumDevices + numDevicesIndicator.Length;
+            int end = start;
+            while (end < serialString.Length && char.IsDigit(serialString[end]))
+            {
+                end++;
+            }
+
+            if (end == start)
+            {
+                return -1;
+            }
+
+            return Convert.ToInt32(serialString.Substring(start, end - start));
         }
 
         public static bool RemoveDevice(int i, SDI12SettingsPage page, App_SerialInterface serialInterface)
