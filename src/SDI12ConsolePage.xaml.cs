@@ -88,7 +88,7 @@ namespace TalveVio
                     }
                     else
                     {
-                        while (!response.StartsWith(indicator) && !response.Contains("\r\n") && maxAttempts > 0)
+                        while ((!response.StartsWith(indicator) || !response.Contains("\r\n")) && maxAttempts > 0)
                         {
                             this.SerialInterface.SDI12SendData(command);
                             response += this.SerialInterface.SerialPort.ReadExisting();
