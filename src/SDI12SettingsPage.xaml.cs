@@ -284,11 +284,13 @@ namespace TalveVio
             // Get the table for a given Modbus Id
             string s = "";
             bool contain1 = false, contain2 = false;
+            int attempts = 0;
             // Polls until the reply both contains the current device name and contains "SDI-12
-            // order". There is no retry limit or timeout, so a device that never answers with both
-            // keeps this loop running on the UI thread.
-            while (!(contain1 && contain2))
+            // order". Polling stops after a limited number of attempts, so a device that never
+            // answers with both leaves the table incomplete.
+            while (!(contain1 && contain2) && attempts < 10)
             {
+                attempts++;
                 s = SDI12Communication.GetDevice(modbusId, SerialInterface);
                 // An empty name textbox always matches, because every string contains the empty
                 // string.
@@ -719,15 +721,28 @@ namespace TalveVio
 
                 // Checking if the device is deleted by the end of process
                 int numDev = SDI12Communication.GetNewDeviceNum(SerialInterface);
+                int attempts = 0;
                 // Waits until the firmware reports one device fewer than the combobox holds,
-                // confirming the removal. There is no timeout, and the loop blocks the UI thread
-                // if the count never drops.
-                while (numDev != (combobox_devices.Items.Count - 1))
+                // confirming the removal. Polling gives up after a limited number of attempts if
+                // the count never drops.
+                while (numDev != (combobox_devices.Items.Count - 1) && attempts < 20)
                 {
+                    attempts++;
                     numDev = SDI12Communication.GetNewDeviceNum(SerialInterface);
 
                     // Wait 500 milliseconds
                     Thread.Sleep(500);
+                }
+                if (numDev != (combobox_devices.Items.Count - 1))
+                {
+                    SDI12Communication.GetDevices(this, SerialInterface);
+                    FillCombobox(false);
+                    SDI12Communication.ResumePolling(SerialInterface);
+                    mw.Effect = new System.Windows.Media.Effects.BlurEffect();
+                    App_MessageBoxWindow.Show("", "Failed to update device!\r\nPlease try again.", App_MessageBoxWindow.MessageBoxButton.OK);
+                    mw.Effect = null;
+                    mw.Activate();
+                    return;
                 }
 
                 // Add new device
