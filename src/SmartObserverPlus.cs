@@ -167,9 +167,8 @@ namespace TalveVio
             // Only the first version is used, so the array must hold at least one entry.
             Version ver = versions[0];
             // The version parts are joined as digits, not weighted: 1.1.2 becomes "112", i.e. 112,
-            // and 1.12.0 becomes 1120. A two-part version has Build -1, giving text such as
-            // "11-1", which Convert.ToInt32 rejects with a FormatException.
-            int ver_int = Convert.ToInt32(ver.Major.ToString() + ver.Minor.ToString() + ver.Build.ToString());
+            // and 1.12.0 becomes 1120. A two-part version has Build -1, which is joined as 0.
+            int ver_int = Convert.ToInt32(ver.Major.ToString() + ver.Minor.ToString() + Math.Max(ver.Build, 0).ToString());
             device.Version = ver_int;
             // Only RS-232 sets up a connection. For any other type the interface name stays empty,
             // and false is passed to every property below.
@@ -215,9 +214,9 @@ namespace TalveVio
             device.AddProperty<int, List<int>>("Accumulation period", "#accumulation_period_min:", "The Accumulation Period parameter defines how long the datalogger will internally accumulate measurements before sending them to the remote system. This parameter is specified in minutes and should be set as a multiple of the Scan Interval. For example:\n\nIf the Scan Interval is 30 minutes and the Accumulation Period is 120 minutes, the datalogger will take 4 measurements (at 30, 60, 90, and 120 minutes) and send all 4 measurements together at the 120-minute mark.\n\nIf the Accumulation Period is less or equal to the Scan Interval, the data is sent immediately after each measurement.\n\nA longer Accumulation Period reduces the frequency of data transmissions, which can significantly conserve battery life, especially in remote deployments. However, longer periods also mean there is a delay in receiving the data on the remote system.", new List<int>() { 0, 1440 }, BoundriesList.MergedBoundry,
                 PropertyType.UserInputNumber, SettingOrDataType.DeviceOperationSetting, UnitDisplayed.MinutesDisplayed, req, rs232_flag, "#set_accumulation_period_min=", rs232_flag);
 
-            // These readings are only listed for firmware whose joined version number is at least
-            // 112: 1.1.2 qualifies, 1.1.1 (111) does not, and 2.0.0 (200) does.
-            if (ver_int >= 112)
+            // These readings are only listed for firmware whose version is at least 1.1.2: 1.1.2
+            // qualifies, 1.1.1 does not, and 2.0.0 does.
+            if (ver >= new Version(1, 1, 2))
             {
                 device.AddProperty<int, List<int>>("Input voltage", "#bq_in_vlt(mV):", "Input voltage", new List<int>() { 0, 65535 }, BoundriesList.NoBoundry,
                    PropertyType.UserInputNumber, SettingOrDataType.DeviceOperationSetting, UnitDisplayed.VoltageUnitDisplayed, req, rs232_flag, "");

@@ -177,5 +177,17 @@ namespace TalveVio.Tests
             Assert.True(chargeCurrent.GetValueForRS232Print(Convert.ToInt32(param), out string print));
             Assert.Equal("#set_charge_current=12500", chargeCurrent.GetRS232SetString() + print);
         }
+
+        [Fact]
+        public void SmartObserverPlusListsPowerReadingsFromFirmware112Only()
+        {
+            MyDevice older = new MyDevice(1);
+            new SmartObserverPlus().SetMyDevice(ref older, new[] { Version.Parse("1.0.12") }, App_SerialInterface.ConnectionType.RS232, false, "", false);
+            MyDevice newer = new MyDevice(2);
+            new SmartObserverPlus().SetMyDevice(ref newer, new[] { Version.Parse("1.1.2") }, App_SerialInterface.ConnectionType.RS232, false, "", false);
+
+            Assert.DoesNotContain(older.Properties, p => p.GetIdentification() == "#bq_in_vlt(mV):");
+            Assert.Contains(newer.Properties, p => p.GetIdentification() == "#bq_in_vlt(mV):");
+        }
     }
 }
