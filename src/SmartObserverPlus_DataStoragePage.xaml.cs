@@ -21,9 +21,11 @@ namespace TalveVio
 
         /// <summary>
         /// Each checkbox toggle replaces this reference with a new thread; earlier threads are not
-        /// joined and may still be running.
+        /// joined and may still be running, but SendNewParameter lets them send one at a time.
         /// </summary>
         Thread SendParam;
+
+        private readonly object SendParamLock = new object();
 
         public int FirstTimestamp;
         public int LastTimestamp;
@@ -313,10 +315,12 @@ namespace TalveVio
             {
                 Dispatcher.BeginInvoke(text, this.textblock_internalFirstTimestamp, DateFromUnixTimestamp(values[0]));
                 Dispatcher.BeginInvoke(text, this.textblock_internalLastTimestamp, DateFromUnixTimestamp(values[1]));
-                // Convert.ToInt32 throws on an empty or non-numeric field and on values beyond
-                // Int32 range, while DateFromUnixTimestamp tolerates an empty string.
-                FirstTimestamp = Convert.ToInt32(values[0]);
-                LastTimestamp = Convert.ToInt32(values[1]);
+                // An empty field, as before any log is stored, leaves the timestamp unchanged.
+                int first, last;
+                if (int.TryParse(values[0], out first))
+                    FirstTimestamp = first;
+                if (int.TryParse(values[1], out last))
+                    LastTimestamp = last;
             }
         }
 
@@ -587,15 +591,18 @@ namespace TalveVio
         /// </summary>
         private void SendNewParameter(string param, DeviceProperty dP)
         {
-            SerialInterface.timer.Elapsed -= new System.Timers.ElapsedEventHandler(SerialInterface.OnTimedEvent);
-            this.Timer.Elapsed -= new System.Timers.ElapsedEventHandler(OnTimedEvent);
-            Thread.Sleep(100);
-            SettingsPage.SendNewParameter(param, dP);
-            Thread.Sleep(1500);
-            // Handlers are re-added unconditionally; if the page unloaded meanwhile, this page's
-            // refresh handler is attached again.
-            SerialInterface.timer.Elapsed += new System.Timers.ElapsedEventHandler(SerialInterface.OnTimedEvent);
-            this.Timer.Elapsed += new System.Timers.ElapsedEventHandler(OnTimedEvent);
+            lock (SendParamLock)
+            {
+                SerialInterface.timer.Elapsed -= new System.Timers.ElapsedEventHandler(SerialInterface.OnTimedEvent);
+                this.Timer.Elapsed -= new System.Timers.ElapsedEventHandler(OnTimedEvent);
+                Thread.Sleep(100);
+                SettingsPage.SendNewParameter(param, dP);
+                Thread.Sleep(1500);
+                // Handlers are re-added unconditionally; if the page unloaded meanwhile, this page's
+                // refresh handler is attached again.
+                SerialInterface.timer.Elapsed += new System.Timers.ElapsedEventHandler(SerialInterface.OnTimedEvent);
+                this.Timer.Elapsed += new System.Timers.ElapsedEventHandler(OnTimedEvent);
+            }
         }
     }
 }
