@@ -158,12 +158,12 @@ namespace TalveVio
                 }
 
                 // The reply has the form "size,checksum". A size of 0 means the device holds no
-                // stored settings. The result is then true while Config keeps whatever it held
-                // before.
+                // stored settings. This is then handled the same way as an ERROR reply.
                 int resp_size = Convert.ToInt32(resp_items[0]);
                 if (resp_size == 0)
                 {
-                    args.Result = true;
+                    UpdateFailed = "#get_data_upload_settings: ERROR";
+                    args.Result = false;
                     return;
                 }
 
@@ -312,7 +312,7 @@ namespace TalveVio
         /// <param name="e"></param>
         private void bgw_GetRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            bool val = (bool)e.Result;
+            bool val = e.Error == null && (bool)e.Result;
 
             OpenCloseProgressBarDelegate CloseProgressBarDel = CloseProgressBar;
             ButtonVisibilityDelegate ButtonVisibilityDel = ButtonVisibility;
@@ -327,9 +327,9 @@ namespace TalveVio
 
             if (val == false)
             {
-                // This exact string is set only when the device answers ERROR, which is treated as
-                // "no configuration stored". The form is then shown with default selections
-                // instead of hiding it.
+                // This exact string is set when the device answers ERROR or reports size 0, which
+                // is treated as "no configuration stored". The form is then shown with default
+                // selections instead of hiding it.
                 if (UpdateFailed == "#get_data_upload_settings: ERROR")
                 {
                     msg = App_LocalizationProvider.GetLocalizedString("t_no_config_on_device2");
@@ -446,8 +446,8 @@ namespace TalveVio
                 textbox_serverPort.Text = settings.Port;
                 textbox_username.Text = settings.Username;
                 passwordbox_password.Password = settings.Password;
-                // Pass keeps the loaded password so OnLoad can put it back into the PasswordBox
-                // when the page is shown again.
+                // Pass keeps the loaded password, and after a save the saved one, so OnLoad can
+                // put it back into the PasswordBox when the page is shown again.
                 Pass = settings.Password;
 
                 textbox_ftpUploadName.Text = settings.UploadName;
@@ -1172,7 +1172,8 @@ namespace TalveVio
                 cmd = "#set_data_upload_settings_done=" + configCbor.Length + "," + checksum + "\r\n";
                 resp = "#set_data_upload_settings_done: ";
                 SerialInterface.SendRS232Command(cmd, resp, 1);
-                if (SerialInterface.GetRS232Response(resp, 5_000) == "#no_response")
+                string doneVal = SerialInterface.GetRS232Response(resp, 5_000);
+                if (doneVal == "#no_response" || doneVal == "ERROR")
                 {
                     UpdateFailed = "#set_data_upload_settings_done=" + configCbor.Length + "," + checksum + "failed";
                     args.Result = false;
@@ -1213,6 +1214,7 @@ namespace TalveVio
                 // The save button is hidden only on success, so after a failure the form still
                 // counts as unsaved.
                 _ = UIDispatcher.BeginInvoke(ButtonVisibilityDel, new object[] { button_saveUploadConfiguration, Visibility.Collapsed });
+                Pass = passwordbox_password.Password;
 
                 msg = App_LocalizationProvider.GetLocalizedString("t_save_config_success");
             }
