@@ -83,8 +83,8 @@ namespace TalveVio
 
         /// <summary>
         /// Sets the owner before the window is shown so that WindowStartupLocation="CenterOwner"
-        /// has a window to center on. The blur stays on the main window until button_close_Clicked
-        /// clears it. Instruments are stacked top to bottom in list order, so an empty list draws
+        /// has a window to center on. The blur stays on the main window until this window closes.
+        /// Instruments are stacked top to bottom in list order, so an empty list draws
         /// only the bus lines.
         /// </summary>
         public SmartObserverPlus_DevicesDiagramWindow(List<SOPInstrument> instruments)
@@ -93,6 +93,7 @@ namespace TalveVio
 
             this.Owner = mw;
             mw.Effect = new BlurEffect();
+            this.Closed += (s, e) => { mw.Effect = null; mw.Activate(); };
 
             Instruments = instruments;
 
@@ -186,6 +187,8 @@ namespace TalveVio
                 line_modbusA.Y2 = y_pos + new_canvas.Height + 30;
                 line_modbusB.Y2 = y_pos + new_canvas.Height + 30;
                 line_modbusC.Y2 = y_pos + new_canvas.Height + 30;
+                line_modbus1.Y2 = y_pos + new_canvas.Height + 30;
+                line_modbus2.Y2 = y_pos + new_canvas.Height + 30;
                 line_sdi121.Y2 = y_pos + new_canvas.Height + 30;
                 line_sdi122.Y2 = y_pos + new_canvas.Height + 30;
                 line_digitalIn1.Y2 = y_pos + new_canvas.Height + 30;
@@ -529,8 +532,8 @@ namespace TalveVio
 
 
         /// <summary>
-        /// The blur is cleared and the main window reactivated only on this path. Closing the
-        /// window any other way leaves the main window blurred.
+        /// The blur is cleared and the main window reactivated here and also whenever the
+        /// window closes by any other way.
         /// </summary>
         private void button_close_Clicked(object sender, RoutedEventArgs e)
         {
