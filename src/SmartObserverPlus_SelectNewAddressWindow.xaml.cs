@@ -47,15 +47,15 @@ namespace TalveVio
         }
 
         /// <summary>
-        /// Height is summed from the modbus panel even when the SDI-12 panel is the visible one;
-        /// both panels share the same margin and slider layout, so the result is the same. Must run
-        /// on Loaded so ActualHeight values are measured.
+        /// Height is summed from whichever address panel is visible, since a collapsed panel
+        /// measures zero height. Must run on Loaded so ActualHeight values are measured.
         /// </summary>
         void OnLoad(object sender, RoutedEventArgs e)
         {
             double height1 = textblock_warning!.ActualHeight;
-            double height2 = stackpanel_modbusAddressScrollbar.ActualHeight;
-            double height3 = stackpanel_modbusAddressScrollbar.Margin.Top;
+            FrameworkElement addressPanel = IsModbus ? (FrameworkElement)stackpanel_modbusAddressScrollbar : stackpanel_SDI12AddressScrollbar;
+            double height2 = addressPanel.ActualHeight;
+            double height3 = addressPanel.Margin.Top;
             double height4 = button_ok!.ActualHeight;
 
             Height = height1 + height2 + height3 + height4 + 20;
