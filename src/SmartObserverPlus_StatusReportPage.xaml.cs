@@ -104,8 +104,7 @@ namespace TalveVio
         {
             InitializeComponent();
 
-            // This page polls every 5 seconds and starts fetching straight away from the
-            // constructor.
+            // Without a serial interface nothing is fetched, here or on the 5-second ticks.
             timer = new System.Timers.Timer(5000);
             timer.AutoReset = true;
             timer.Enabled = true;
@@ -116,7 +115,7 @@ namespace TalveVio
             AppendText = TextBoxAppendText;
             Record = RecordStatus;
 
-            Config = GetConfig();
+            Config = SerialInterface != null ? GetConfig() : null;
             FillTextBox(Config);
         }
 
@@ -297,7 +296,15 @@ namespace TalveVio
                 }
 
                 byte[] blockdata;
-                blockdata = Convert.FromBase64String(block);
+
+                try
+                {
+                    blockdata = Convert.FromBase64String(block);
+                }
+                catch
+                {
+                    return null;
+                }
 
                 list.Add(blockdata);
             }
@@ -427,11 +434,16 @@ namespace TalveVio
         }
 
         /// <summary>
-        /// Each tick starts a new thread so the blocking serial reads and sleeps stay off the UI
-        /// thread.
+        /// Each tick starts a new thread, unless a fetch is still running, so the blocking serial
+        /// reads and sleeps stay off the UI thread.
         /// </summary>
         private void OnTimedEvent(object sender, ElapsedEventArgs e)
         {
+            if (SerialInterface == null || (StatusThread != null && StatusThread.IsAlive))
+            {
+                return;
+            }
+
             StatusThread = new System.Threading.Thread(() =>
             {
                 GetStatusReport();
@@ -598,10 +610,10 @@ namespace TalveVio
         {
             bool fullreport = true;
 
-            // A string property holding an empty string makes the report count as not full.
+            // A string property that is empty or missing makes the report count as not full.
             foreach (System.Reflection.PropertyInfo p in typeof(ModemFullReport).GetProperties())
             {
-                if ((p.PropertyType == typeof(string)) && (((ModemFullReport)report).GetType().GetProperty(p.Name)).GetValue(report).ToString() == "")
+                if ((p.PropertyType == typeof(string)) && Convert.ToString((((ModemFullReport)report).GetType().GetProperty(p.Name)).GetValue(report)) == "")
                 {
                     fullreport = false;
                     break;
@@ -685,6 +697,7 @@ namespace TalveVio
                     }
 
                     SaveFile = SaveFileInfo.CreateText();
+                    SaveFile.AutoFlush = true;
 
                     ButtonRecord = ButtonRecordStatus.Recording;
 
