@@ -83,10 +83,13 @@ namespace TalveVio
                 {
                     if (cnt % 10 == 0 && ImageStatus== GettingImageStatus.GettingImageInactive)
                     {                                                                                               //Check connection state every 10
-                        CheckModemStatus();
-                        // Put the connecting status back after each check, because
-                        // CheckModemStatus sets it active and never clears it itself.
-                        SerialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;
+                        this.Dispatcher.Invoke(() =>
+                        {
+                            CheckModemStatus();
+                            // Put the connecting status back after each check, because
+                            // CheckModemStatus sets it active and never clears it itself.
+                            SerialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;
+                        });
                     }
                     // One tick is one second, so the modulo 10 above gives the ten-second period.
                     Thread.Sleep(1000);
@@ -98,8 +101,8 @@ namespace TalveVio
         }
 
         /// <summary>
-        /// Runs on the background worker from ReloadProgressBars and on the UI thread from the
-        /// Reload button. All UI updates go through MyDispatcher, so it works from either thread.
+        /// Runs on the UI thread, through Dispatcher.Invoke from ReloadProgressBars and directly from
+        /// the Reload button. All UI updates go through MyDispatcher, so it works from either thread.
         /// </summary>
         private void CheckModemStatus()                                                                             //Checking modem status
         {
@@ -158,7 +161,7 @@ namespace TalveVio
                         }
                         // rssi is expected as the pair right after program_state. Its value runs
                         // up to the line end, so the text is cut at "\r\n" before parsing.
-                        if (result[i + 2] == "rssi")                                                                //Updates signal strenght level
+                        if (i + 3 < result.Length && result[i + 2] == "rssi" && result[i + 3].Contains("\r\n"))    //Updates signal strenght level
                         {
                             ChangeModemSignalBar(Convert.ToInt32(result[i + 3].Substring(0, result[i + 3].IndexOf("\r\n"))));
                         }
@@ -296,6 +299,7 @@ namespace TalveVio
                 InitProgressBar(Progressbar_modem);
                 CheckModemStatus();
 
+                SerialInterface.SerialPort.DataReceived -= SerialInterface.DataHandler;                             //Remove the subscription added inside CheckModemStatus
                 SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;                             //Subscribe DataHandler again
                 SerialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;    //Set connecting status
             }
@@ -353,6 +357,8 @@ namespace TalveVio
 
                 if (deviceResult.Length==0)
                 {
+                    SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;                         //Subscribe DataHandler again
+                    SerialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;//Set connecting status
                     return;
                 }
 
@@ -369,11 +375,11 @@ namespace TalveVio
                 // The header is expected to split into exactly two values: info[0] is the logger
                 // id and info[1] is the device count.
                 string[] info = deviceResult[headerIndex].Split(infoSeparators, StringSplitOptions.RemoveEmptyEntries);    //Divide header informations to its classification
-                textbox_check.Text += "Logger ID: " + info[0] + "\r\n";                                                     //Display logger id, which is used for mobile apps
+                textbox_check.Text += "Logger ID: " + (info.Length > 0 ? info[0] : "") + "\r\n";                            //Display logger id, which is used for mobile apps
                 // The textbox height grows 15 for each line added, 30 for two, so the scroll
                 // viewer can show all the text.
                 textbox_check.Height += 15;
-                textbox_check.Text += "Number of devices: " + info[1] + "\r\n";                                             //Display number of devices
+                textbox_check.Text += "Number of devices: " + (info.Length > 1 ? info[1] : "") + "\r\n";                    //Display number of devices
                 textbox_check.Height += 15;
 
                 // Starts at 1 on the assumption that entry 0 is the header. Device entries are
@@ -449,8 +455,10 @@ namespace TalveVio
                     string[] stringSeparators = new string[] { "#check_status_power=", "&input_voltage:", "&battery_voltage:", "&charging_current:", "\r\n" };
 
                     string[] result = recstring.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
-                    if (result.Length==0)
+                    if (result.Length < 3)
                     {
+                        SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;                     //Subscribe DataHandler again
+                        SerialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;//Set connecting status
                         return;
                     }
 
@@ -509,6 +517,8 @@ namespace TalveVio
                     {
                         textbox_check.Text += "No readings\r\n\r\n";
                         textbox_check.Height += 30;
+                        SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;                     //Subscribe DataHandler again
+                        SerialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;//Set connecting status
                         return;
                     }
 
@@ -570,6 +580,8 @@ namespace TalveVio
                     string[] result = recstring.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
                     if (result.Length == 0)
                     {
+                        SerialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;//Set connecting status
+                        SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;                     //Subscribe DataHandler again
                         return;
                     }
                     // This diagnostic value is replaced with readable text. Any other value is
@@ -788,6 +800,22 @@ namespace TalveVio
                         SerialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;
 
                         SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;                         //Subscribe DataHandler again
+                    }
+                };
+                worker.RunWorkerCompleted += delegate (object s, RunWorkerCompletedEventArgs args)
+                {
+                    if (args.Error != null)                                                                                 //Restore state when the transfer ended with an exception
+                    {
+                        UpdateImageProgressBar("Failed to get image. Please try again.", 100, 100);
+                        EnableButtons();
+                        ImageStatus = GettingImageStatus.GettingImageInactive;
+
+                        if (PreviousButtonState == RawViewPage.buttonClicked.Start)
+                            EnableRawDataView();
+
+                        SerialInterface.ConnectingStatus = SerialInterface.ConnectingNewDeviceStatus.ConnectingInactive;
+
+                        SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;                             //Subscribe DataHandler again
                     }
                 };
                 worker.RunWorkerAsync();
