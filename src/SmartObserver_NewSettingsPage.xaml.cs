@@ -109,13 +109,20 @@ namespace TalveVio
                 }
                 else if (dP.GetValueType() == typeof(int))
                 {
+                    if (!Int32.TryParse(param, out int intValue))
+                    {
+                        mw.Effect = new System.Windows.Media.Effects.BlurEffect();
+                        App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_value_must_be_number"));
+                        mw.Effect = null;
+                        return false;
+                    }
                     var args = new RequestPropertiesViewArgs
                     {
                         SlotKey = SlotKey,
                         DeviceKey = DeviceKey,
                         Tag = EventTag.SetProperty,
                         PropertyID = dP.GetPropertyId(),
-                        NewPropertyValue = Convert.ToInt32(param)
+                        NewPropertyValue = intValue
                     };
                     OnRequestProperties?.Invoke(this, args);
                 }
