@@ -45,7 +45,7 @@ namespace TalveVio
         bool DHCPEnabled;
 
         StackPanel ActiveStackPanel;
-        static System.Timers.Timer Timer;
+        System.Timers.Timer Timer;
         bool FirstLoad = true;
 
         public event RequestPropertiesViewHandler? OnRequestProperties;
@@ -328,6 +328,7 @@ namespace TalveVio
                 }
                 else
                 {
+                    button.Visibility = Visibility.Visible;
                     for (int i = 1; i < stackpanel.Children.Count; i++)
                     {
                         StackPanel ch = (StackPanel)stackpanel.Children[i];
@@ -937,8 +938,11 @@ namespace TalveVio
             FrameworkElement element;
             Button button;
 
-            // Throws KeyNotFoundException for a property that got no row, such as a read-only
-            // administrator value.
+            // A property that got no row, such as a read-only administrator value, is skipped.
+            if (!PropNamesElements!.ContainsKey(identification) || !PropValsElements!.ContainsKey(identification) || !PropSetElements!.ContainsKey(identification))
+            {
+                return;
+            }
             textblock = PropNamesElements![identification];
             element = PropValsElements![identification];
             button = PropSetElements![identification];
@@ -1738,7 +1742,7 @@ namespace TalveVio
             TextBlock t1 = (TextBlock)inner.Children[0];
             foreach (DeviceProperty dP in Properties)
             {
-                if (dP.GetName() == t1.Text)
+                if (App_LocalizationProvider.GetLocalizedString(App_LocalizationProvider.GetLocalizationKeyFromEnglish(dP.GetName())) == t1.Text)
                 {
                     if (dP.GetValueType() == typeof(int))
                     {
