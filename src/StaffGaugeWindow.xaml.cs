@@ -59,9 +59,18 @@ namespace TalveVio
             {
                 double readingValue = 0;
 
-                // The result of the parse is ignored, so text that is not a float sends 0 (the
-                // initial readingValue).
-                RegexFloatMatch.IsFloat(textbox_value.Text, out readingValue);
+                // Text that is not a float is rejected and nothing is sent to the device.
+                if (!RegexFloatMatch.IsFloat(textbox_value.Text, out readingValue))
+                {
+                    this.Effect = new BlurEffect();
+                    this.Dispatcher.Invoke(() =>
+                    {
+                        MessageBoxWindow.Show("", "Staff gauge reading is not a number!", MessageBoxWindow.MessageBoxButton.OK);
+                    });
+                    this.Effect = null;
+
+                    return;
+                }
 
                 string selectedUnits = (string)((System.Windows.Controls.ComboBoxItem)combobox_units.SelectedItem).Content;
 
