@@ -2,6 +2,7 @@ using LiveCharts.Wpf.Charts;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.IO.Ports;
 using System.Threading;
@@ -306,7 +307,7 @@ namespace TalveVio
             var delegateOpenCloseProgressBar = new OpenCloseProgressBarDelegate(CloseProgressBar);
             Application.Current.Dispatcher.BeginInvoke(delegateOpenCloseProgressBar, "");
 
-            if (!(bool)e.Result)
+            if (e.Error != null || !(bool)e.Result)
             {
                 mw.Effect = new BlurEffect();
                 this.Close();
@@ -529,11 +530,11 @@ namespace TalveVio
                         disp.BeginInvoke(delegateUpdateProgress, App_LocalizationProvider.GetLocalizedString("t_importing_msr") + " " + (((i * nrOfGroupsOfMsrs) + j + 1).ToString() + "/" + msrsNrOfInputs.ToString()), (i * nrOfGroupsOfMsrs) + j + 1, msrsNrOfInputs);
                         if (j < nrOfGroupsOfMsrs - 1)
                         {
-                            cmd_str += dANew[i * nrOfGroupsOfMsrs + j].ToString() + ",";
+                            cmd_str += dANew[i * nrOfGroupsOfMsrs + j].ToString(CultureInfo.InvariantCulture) + ",";
                         }
                         else
                         {
-                            cmd_str += dANew[i * nrOfGroupsOfMsrs + j].ToString() + "\r\n";
+                            cmd_str += dANew[i * nrOfGroupsOfMsrs + j].ToString(CultureInfo.InvariantCulture) + "\r\n";
                         }
                         // The 50 ms per value applies while the command is being built, before
                         // anything is sent. A batch of 20 therefore waits 1 s before its write.
@@ -583,11 +584,11 @@ namespace TalveVio
                         disp.BeginInvoke(delegateUpdateProgress, App_LocalizationProvider.GetLocalizedString("t_importing_msr") + " " + (i + 1).ToString() + " / " + msrsNrOfInputs.ToString(), i + 1, msrsNrOfInputs);
                         if (i < msrsNrOfInputs - 1)
                         {
-                            cmd_str += dANew[i].ToString() + ",";
+                            cmd_str += dANew[i].ToString(CultureInfo.InvariantCulture) + ",";
                         }
                         else
                         {
-                            cmd_str += dANew[i].ToString() + "\r\n";
+                            cmd_str += dANew[i].ToString(CultureInfo.InvariantCulture) + "\r\n";
                         }
                         Thread.Sleep(50);
                     }
@@ -642,7 +643,7 @@ namespace TalveVio
             var delegateOpenCloseProgressBar = new OpenCloseProgressBarDelegate(CloseProgressBar);
             Application.Current.Dispatcher.BeginInvoke(delegateOpenCloseProgressBar, "");
 
-            if (!(bool)e.Result)
+            if (e.Error != null || !(bool)e.Result)
             {
                 this.Effect = new BlurEffect();
                 if (this.NoMeasurements)
