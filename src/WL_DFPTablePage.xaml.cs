@@ -3,6 +3,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Threading;
+using System.Globalization;
 
 namespace TalveVio
 {
@@ -148,8 +149,8 @@ namespace TalveVio
                     App_MessageBoxWindow.MessageBoxResult msgboxResult = App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_keep_last_block_confirm"), App_MessageBoxWindow.MessageBoxButton.YesNo);
                     string command = "";
                     // Answering Yes ("keep last block") sends flag 0, and No sends flag 1.
-                    if (msgboxResult == App_MessageBoxWindow.MessageBoxResult.Yes) command = "#dfp_reset_lvl_mm=" + level.ToString() + ",0\r\n";
-                    else command = "#dfp_reset_lvl_mm=" + level.ToString() + ",1\r\n";
+                    if (msgboxResult == App_MessageBoxWindow.MessageBoxResult.Yes) command = "#dfp_reset_lvl_mm=" + level.ToString(CultureInfo.InvariantCulture) + ",0\r\n";
+                    else command = "#dfp_reset_lvl_mm=" + level.ToString(CultureInfo.InvariantCulture) + ",1\r\n";
                     SerialInterface.SerialPort.DataReceived -= SerialInterface.DataReceivedHandler;
                     // Both are put back even when the exchange or the refresh after it throws.
                     try
