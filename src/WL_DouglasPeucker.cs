@@ -83,6 +83,11 @@ namespace TalveVio
             // A vertical chord has no finite slope, so the distance is just the horizontal offset.
             if (x2 == x1)
             {
+                // A zero-length chord has no direction, so measure straight to its point.
+                if (y2 == y1)
+                {
+                    return Math.Sqrt((x0 - x1) * (x0 - x1) + (y0 - y1) * (y0 - y1));
+                }
                 return Math.Abs(x0 - x1);
             }
         
