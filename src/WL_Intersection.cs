@@ -29,8 +29,7 @@ namespace TalveVio
             double x2 = endPoint.X;
             double y2 = endPoint.Y;
 
-            // When x1 equals x2 the slope is infinite and the formula below returns NaN rather
-            // than the vertical line's x.
+            // When x1 equals x2 the slope is infinite, so the vertical line's x is used as is.
             double m = (y2 - y1) / (x2 - x1);
 
             // A horizontal segment never crosses the level at one point, so X is marked NaN;
@@ -38,6 +37,10 @@ namespace TalveVio
             if (m == 0)
             {
                 intersectionPoint.X = double.NaN;
+            }
+            else if (double.IsInfinity(m))
+            {
+                intersectionPoint.X = x1;
             }
             else
             {
@@ -126,6 +129,12 @@ namespace TalveVio
         }
 
 
+
+        private static PathGeometry PolygonGeometry(PointCollection points)
+        {
+            PathFigure figure = new PathFigure(points[0], new PathSegment[] { new PolyLineSegment(points.Skip(1), true) }, true);
+            return new PathGeometry(new PathFigure[] { figure });
+        }
 
         // Draw intersection
         private enum ShapeEnum { triagnle, rectangle, none }
@@ -244,9 +253,11 @@ namespace TalveVio
 
                         // Create a Pen and set its width.
                         Pen myPen = new Pen(Brushes.SkyBlue, 2);
-                        // Widening the polygon outline lets the excluded geometry cover the
-                        // profile stroke beside the fill, so no line shows through the water.
-                        PathGeometry widen = polygonex.RenderedGeometry.GetWidenedPathGeometry(myPen);
+                        // The polygon together with its outline widened by the pen is excluded,
+                        // so it covers the profile stroke beside the fill and no line shows
+                        // through the water.
+                        PathGeometry exGeometry = PolygonGeometry(ecColl);
+                        PathGeometry widen = Geometry.Combine(exGeometry, exGeometry.GetWidenedPathGeometry(myPen), GeometryCombineMode.Union, null);
 
                         CombinedGeometry combinedGrey2 = new CombinedGeometry(GeometryCombineMode.Exclude, geometry, widen);
 
@@ -549,10 +560,8 @@ namespace TalveVio
 
                     //clippen doorlopende lijn
 
-                    // Create a Pen and set its width.
-                    Pen myPen2 = new Pen(Brushes.SkyBlue, 0);
-                    // A zero-width pen keeps only the polygon's own area as the region to exclude.
-                    PathGeometry widen2 = polygon5pointsLineL.RenderedGeometry.GetWidenedPathGeometry(myPen2);
+                    // The polygon's own area is the region to exclude.
+                    PathGeometry widen2 = PolygonGeometry(pointCollection5L);
 
                     CombinedGeometry combinedGrey = new CombinedGeometry(GeometryCombineMode.Exclude, geometry, widen2);
 
