@@ -430,14 +430,14 @@ namespace TalveVio
 
                     // index_tmp counts the entries before the one that matches the current
                     // description. If none matches, the first entry is selected. Null entries are
-                    // not added, but they still count toward index_tmp before a match.
+                    // not added and not counted.
                     foreach (string str in possibleValues)
                     {
                         if (str == localized_value)
                         {
                             found_index = true;
                         }
-                        else if (!found_index)
+                        else if (!found_index && str != null)
                         {
                             index_tmp++;
                         }
@@ -890,23 +890,24 @@ namespace TalveVio
                     {
                         SolidColorBrush green = (SolidColorBrush)this.Resources["inArrowColor"];
                         SolidColorBrush red = (SolidColorBrush)this.Resources["outArrowColor"];
+                        int deviceIndex = (mw.SelectedDeviceIndex == -1) ? (mw.DeviceCnt - 1) : mw.SelectedDeviceIndex;
                         if (item == App_LocalizationProvider.GetLocalizedString("t_ENUM_bothdir"))
                         {
                             green.Color = Color.FromArgb(0xFF, 0x27, 0x96, 0x3D);
                             red.Color = Color.FromArgb(0xFF, 0x27, 0x96, 0x3D);
-                            mw.DirectionFilters[mw.DeviceCnt - 1] = "No";
+                            mw.DirectionFilters[deviceIndex] = "No";
                         }
                         else if (item == App_LocalizationProvider.GetLocalizedString("t_ENUM_indir"))
                         {
                             green.Color = Color.FromArgb(0xFF, 0x27, 0x96, 0x3D);
                             red.Color = Color.FromArgb(0xFF, 0xBE, 0x1B, 0x2D);
-                            mw.DirectionFilters[mw.DeviceCnt - 1] = "In";
+                            mw.DirectionFilters[deviceIndex] = "In";
                         }
                         else
                         {
                             green.Color = Color.FromArgb(0xFF, 0xBE, 0x1B, 0x2D);
                             red.Color = Color.FromArgb(0xFF, 0x27, 0x96, 0x3D);
-                            mw.DirectionFilters[mw.DeviceCnt - 1] = "Out";
+                            mw.DirectionFilters[deviceIndex] = "Out";
                         }
                     }
                     else if (textblock_SelectedPropertyName.Text == App_LocalizationProvider.GetLocalizedString("t_wl_totalizer_calc_name"))
@@ -1838,16 +1839,21 @@ namespace TalveVio
                                 scroll.Value = tmpVal;
                                 valVal.Text = this.PreviousSetting;
                             }
+                            else if (obj.GetValueType() == typeof(double))
+                            {
+                                scroll.Value = tmpVal * 10;
+                                valVal.Text = tmpVal.ToString("0.0");
+                            }
                             else
                             {
                                 scroll.Value = tmpVal;
                                 valVal.Text = tmpVal.ToString();
                             }
 
-                            // Values under 1 are multiplied by 10 to reach the ten-times scale
-                            // that double rows use on the scroll bar. For example, a stored 0.5
-                            // lands on scroll position 5 and shows as 0.5.
-                            if (scroll.Value < 1)
+                            // Double rows are placed at ten times the value above, so a stored 0.5
+                            // lands on scroll position 5 and shows as 0.5; other positions below 1
+                            // are multiplied by 10.
+                            if (scroll.Value < 1 && obj.GetValueType() != typeof(double))
                             {
                                 scroll.Value = scroll.Value * 10;
                             }
@@ -1943,8 +1949,8 @@ namespace TalveVio
         }
 
         /// <summary>
-        /// Redraws the value label for a new slider position. Properties are matched on the raw
-        /// English name here.
+        /// Redraws the value label for a new slider position. Properties are matched on the
+        /// localized name here.
         /// </summary>
         private void ChangeScrollValue(StackPanel inner, StackPanel panel, double NewValue)
         {
@@ -1958,7 +1964,7 @@ namespace TalveVio
 
             foreach (DeviceProperty prop in Properties)
             {
-                if (prop.GetName() == tb.Text)
+                if (App_LocalizationProvider.GetLocalizedString(App_LocalizationProvider.GetLocalizationKeyFromEnglish(prop.GetName())) == tb.Text)
                 {
                     if (prop.GetValueType() == typeof(int) && !prop.GetIdentification().Contains("IR_constant"))
                     {
