@@ -248,13 +248,15 @@ namespace TalveVio
                     double yDistance2 = level2 - pointCol[n - i - 1].Y;
                     if ((!firstIntersection) && (yDistance >= 0))
                     {
-                        checkPointA = GetIntersectionPointWithHorizontalLine(pointCol[i].X, pointCol[i + 1].X, pointCol[i].Y, pointCol[i + 1].Y, level2);
+                        int a = i > 0 ? i - 1 : i;
+                        checkPointA = GetIntersectionPointWithHorizontalLine(pointCol[a].X, pointCol[a + 1].X, pointCol[a].Y, pointCol[a + 1].Y, level2);
                         if (!double.IsInfinity(checkPointA.X) && !double.IsNaN(checkPointA.X))
                             firstIntersection = true;
                     }
                     if ((!secondIntersection) && (yDistance2 >= 0))
                     {
-                        checkPointB = GetIntersectionPointWithHorizontalLine(pointCol[n - i - 1].X, pointCol[n - i - 2].X, pointCol[n - i - 1].Y, pointCol[n - i - 2].Y, level2);
+                        int b = i > 0 ? n - i : n - i - 1;
+                        checkPointB = GetIntersectionPointWithHorizontalLine(pointCol[b].X, pointCol[b - 1].X, pointCol[b].Y, pointCol[b - 1].Y, level2);
                         if (!double.IsInfinity(checkPointB.X) && !double.IsNaN(checkPointB.X))
                             secondIntersection = true;
                     }
