@@ -34,7 +34,15 @@ namespace TalveVio
         }
         private void button_expand_Clicked(object sender, RoutedEventArgs e)
         {
-            GetExtrapolatedFactors();
+            try
+            {
+                GetExtrapolatedFactors();
+            }
+            catch (System.Exception ex) when (ex is System.FormatException || ex is System.OverflowException)
+            {
+                App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_wrong_input_format_warning"));
+                return;
+            }
 
             this.WL_ChannelProfilePage.button_SaveChanges.Visibility = Visibility.Visible;
             this.WL_ChannelProfilePage.button_DiscardChanges.Visibility = Visibility.Visible;
