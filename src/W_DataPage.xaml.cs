@@ -490,9 +490,12 @@ namespace TalveVio
                     {
                         if (mw.TiltAngle.Count > mw.SelectedDeviceIndex)
                         {
-                            // Convert.ToInt32 throws on a tilt value that is not a whole number,
-                            // before the graph is updated.
-                            mw.TiltAngle[mw.SelectedDeviceIndex] = Convert.ToInt32(value);
+                            // The tilt value is parsed as a number and rounded to a whole degree.
+                            double tiltValue = 0.0;
+                            if (App_RegexFloatMatch.IsFloat(value, out tiltValue))
+                            {
+                                mw.TiltAngle[mw.SelectedDeviceIndex] = Convert.ToInt32(tiltValue);
+                            }
                         }
                     }
                     double angleValue = 0.0;
