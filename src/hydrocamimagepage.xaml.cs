@@ -541,7 +541,7 @@ namespace TalveVio
 
                         // cntBytes is capped at length+2 so the outer loop condition can still be
                         // met when the device sends more than asked.
-                        cntBytes += cntBytesToRead;
+                        cntBytes += cntBytesToRead - 2;
                         if (cntBytes > (length + 2))
                         {
                             cntBytes = (length + 2);
@@ -549,8 +549,8 @@ namespace TalveVio
                     }
                     else
                     {
-                        // Later reads hold only data bytes. Here cntBytes is used directly as the
-                        // data index, so the two CRC bytes are no longer counted in it.
+                        // Later reads hold only data bytes. cntBytes still counts the two CRC
+                        // bytes, so data[i - 2] is the data position.
                         cntBytesToRead = SerialInterface.SerialPort.BytesToRead;
 
                         Byte[] rawImageData = new byte[cntBytesToRead];
@@ -558,22 +558,21 @@ namespace TalveVio
 
                         for (int i = cntBytes; i < (cntBytes + cntBytesToRead); i++)
                         {
-                            if (i >= (length))
+                            if (i >= (length + 2))
                             {
                                 break;
                             }
 
-                            data[i] = rawImageData[i - cntBytes];
-                            ImageData[offset + i] = data[i];
+                            data[i - 2] = rawImageData[i - cntBytes];
+                            ImageData[offset + i - 2] = data[i - 2];
                         }
 
                         cntBytes += cntBytesToRead;
-                        // In this branch the cap is `length`, not length+2. The outer loop waits
-                        // for length+2, so it only ends through the 15-second timeout once
-                        // cntBytes is capped here.
-                        if (cntBytes > (length))
+                        // In this branch the cap is also length+2, matching the outer loop
+                        // condition.
+                        if (cntBytes > (length + 2))
                         {
-                            cntBytes = (length);
+                            cntBytes = (length + 2);
                         }
                     }
 
