@@ -475,7 +475,7 @@ namespace TalveVio
             if (SerialInterface.Connection == App_SerialInterface.ConnectionType.RS232Connection)
             {
                 //Ask status of a level
-                string command = "#dfp_get_status_lvl_mm=" + levelToSend.ToString() + "\r\n";
+                string command = "#dfp_get_status_lvl_mm=" + levelToSend.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\r\n";
 
                 SerialInterface.SerialPort.DiscardInBuffer();
                 SerialInterface.SerialPort.Write(command);
@@ -591,8 +591,17 @@ namespace TalveVio
                 button_importAll.IsEnabled = false;
                 button_resetAll.IsEnabled = false;
 
-                // Throws if no level is selected, for example when no profile level lies inside
+                // No level may be selected, for example when no profile level lies inside
                 // the limits.
+                if (combobox_level.SelectedItem == null)
+                {
+                    button_level.IsEnabled = true;
+                    button_allLevels.IsEnabled = true;
+                    button_exportAll.IsEnabled = true;
+                    button_importAll.IsEnabled = true;
+                    button_resetAll.IsEnabled = true;
+                    return;
+                }
                 string text = combobox_level.SelectedItem.ToString();
                 double num = 0;
                 App_RegexFloatMatch.IsFloat(text, out num);
@@ -823,7 +832,7 @@ namespace TalveVio
         {
             // The timer handler is detached here and reattached in the completion handler. Over
             // Modbus no worker runs, so on that path the timer handler and the disabled buttons
-            // are never restored.
+            // are restored directly.
             SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
             Thread.Sleep(1000); //wait 1 period to make sure there is no readExisting while getting all level status
             SerialInterface.SerialPort.DiscardInBuffer();
@@ -975,12 +984,21 @@ namespace TalveVio
 
                 bgw.RunWorkerAsync();
             }
+            else
+            {
+                button_level.IsEnabled = true;
+                button_allLevels.IsEnabled = true;
+                button_exportAll.IsEnabled = true;
+                button_importAll.IsEnabled = true;
+                button_resetAll.IsEnabled = true;
+                SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+            }
         }
         private void bgw_export_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // The Result is set on every path through the worker, so the cast to bool does not see
-            // null unless DoWork itself threw.
-            var df = (bool)e.Result;
+            // The Result is set on every path through the worker. If DoWork itself threw, the
+            // load is treated as failed.
+            var df = e.Error == null && (bool)e.Result;
             Dispatcher dispatcher = Application.Current.Dispatcher;
             var openCloseProgressBar = new OpenCloseProgressBarDelegate(CloseProgressBar);
 
@@ -1015,6 +1033,7 @@ namespace TalveVio
                 mw.Activate();
             }
             SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+            SerialInterface.SerialPort.DataReceived -= SerialInterface.DataReceivedHandler;
             SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
         }
         public DynamicFlowProfilerLevel GetStatus(string level, string[] dfp_status_values, string[] dfp_incoming_values, string[] dfp_outgoing_values)
