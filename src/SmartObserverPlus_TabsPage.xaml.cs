@@ -130,19 +130,18 @@ namespace TalveVio
 
             this.ShowLog(Visibility.Visible, new GridLength(0));
 
-            // The firmware version is compared with the dots removed. Example: "1.1.2" becomes
-            // 112. A version that cannot be parsed leaves 0, which skips both version checks and
-            // falls into the newer-firmware layout.
-            int FWVersionValue = 0;
-            Int32.TryParse(SerialInterface.FWVersion.Replace(".", ""), out FWVersionValue);
+            // The firmware version is compared as a version, so 1.0.12 is older than 1.1.2. A version
+            // that cannot be parsed leaves null, which skips both version checks and falls into the
+            // newer-firmware layout.
+            Version.TryParse(SerialInterface.FWVersion, out Version FWVersionValue);
 
-            // For firmware at or below 110, the show-log button is collapsed as well.
-            if (FWVersionValue <= 110 && FWVersionValue != 0)
+            // For firmware at or below 1.1.0, the show-log button is collapsed as well.
+            if (FWVersionValue != null && FWVersionValue <= new Version(1, 1, 0))
             {
                 this.ShowLog(Visibility.Collapsed, new GridLength(0));
             }
             // change button to upload python script/change to custom script based on firmware version
-            if (FWVersionValue < 112 && FWVersionValue != 0)
+            if (FWVersionValue != null && FWVersionValue < new Version(1, 1, 2))
             {
                 DevicesPage.button_uploadPythonScript.Visibility = Visibility.Visible;
                 button_customScript.Visibility = Visibility.Collapsed;
