@@ -143,15 +143,20 @@ namespace TalveVio
                 }
                 else if (dP.GetValueType() == typeof(int))
                 {
+                    if (!Int32.TryParse(param, out int intValue))
+                    {
+                        mw.Effect = new System.Windows.Media.Effects.BlurEffect();
+                        App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_value_must_be_number"));
+                        mw.Effect = null;
+                        return false;
+                    }
                     RequestPropertiesViewArgs e = new RequestPropertiesViewArgs();
                     {
                         e.SlotKey = SlotKey;
                         e.DeviceKey = DeviceKey;
                         e.Tag = EventTag.SetProperty;
                         e.PropertyID = dP.GetPropertyId();
-                        // Convert.ToInt32 throws on text that is not a number or is out of range,
-                        // unlike the TryParse path further down.
-                        e.NewPropertyValue = Convert.ToInt32(param);
+                        e.NewPropertyValue = intValue;
                     }
                     this.OnRequestProperties?.Invoke(this, e);
                 }

@@ -50,7 +50,11 @@ namespace TalveVio
                 }
                 else if (dP.GetValueType() == typeof(int))
                 {
-                    raiseSetProperty(dP, Convert.ToInt32(param));
+                    if (!Int32.TryParse(param, out int intValue))
+                    {
+                        return ShowNotANumber();
+                    }
+                    raiseSetProperty(dP, intValue);
                 }
             }
             else if (dP.GetType() == PropertyType.UserConfigNumber || dP.GetType() == PropertyType.UserInputNumber || dP.GetType() == PropertyType.DynamicFlowProfilerParameter)
