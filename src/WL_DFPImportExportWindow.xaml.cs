@@ -221,7 +221,7 @@ namespace TalveVio
             // This runs synchronously on the UI thread, so the worker waits here. Pending input is
             // discarded first so that a stale "OK" from earlier traffic cannot satisfy the check.
             // Polling stops at the OK or after 500 passes of 50 ms, about 25 s. The command is
-            // written again when the received text contains "#Error".
+            // written again, and the text received so far cleared, when it contains "#Error".
             this.Dispatcher.Invoke(() =>
             {
                 SerialInterface.SerialPort.DiscardInBuffer();
@@ -234,6 +234,7 @@ namespace TalveVio
                 {
                     if (strReceived.Contains("#Error"))
                     {
+                        strReceived = "";
                         SerialInterface.SerialPort.Write(strCmd);
                     }
                     strReceived += SerialInterface.SerialPort.ReadExisting();

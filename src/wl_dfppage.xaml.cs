@@ -1201,13 +1201,13 @@ namespace TalveVio
                 string statsBuffer = "";
                 int i = 10;
 
-                // Polls every 500 ms, up to 10 times, and resends the command whenever "#Error"
-                // appears. The error text stays in the buffer, so the resend repeats on every
-                // remaining pass.
+                // Polls every 500 ms, up to 10 times, and resends the command once for each "#Error"
+                // that appears, clearing the text read so far.
                 while (!statsBuffer.Contains("#set_dfp_custom_lvl_point:OK") && i > 0)
                 {
                     if (statsBuffer.Contains("#Error"))
                     {
+                        statsBuffer = "";
                         SerialInterface.SerialPort.Write(command);
                     }
                     statsBuffer += SerialInterface.SerialPort.ReadExisting();
@@ -1247,6 +1247,7 @@ namespace TalveVio
                 {
                     if (statsBuffer.Contains("#Error"))
                     {
+                        statsBuffer = "";
                         SerialInterface.SerialPort.Write(command2);
                     }
                     statsBuffer += SerialInterface.SerialPort.ReadExisting();
