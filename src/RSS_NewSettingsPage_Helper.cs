@@ -73,8 +73,9 @@ namespace TalveVio
                     }
                     else
                     {
-                        success = double.TryParse(param, out double valueDouble);
-                        value = Convert.ToInt32(valueDouble);
+                        success = double.TryParse(param, out double valueDouble) &&
+                                  Math.Round(valueDouble) >= Int32.MinValue && Math.Round(valueDouble) <= Int32.MaxValue;
+                        if (success) value = Convert.ToInt32(valueDouble);
                     }
 
                     if (!success)

@@ -164,11 +164,12 @@ namespace TalveVio
                     }
                     else
                     {
-                        isParsed = double.TryParse(param, out data2);
+                        isParsed = double.TryParse(param, out data2) &&
+                                  Math.Round(data2) >= Int32.MinValue && Math.Round(data2) <= Int32.MaxValue;
                         // On Modbus a double is sent as a rounded int: Convert.ToInt32 rounds half
                         // to even, so "2.5" sends 2 and "3.5" sends 4. A value outside the Int32
-                        // range throws here, before isParsed is checked.
-                        output = Convert.ToInt32(data2);
+                        // range is not sent.
+                        if (isParsed) output = Convert.ToInt32(data2);
                     }
 
                     if (isParsed)

@@ -143,10 +143,11 @@ namespace TalveVio
                     }
                     else
                     {
-                        success = double.TryParse(param, out doubleVal);
-                        // Rounds to the nearest even on .5, e.g. 2.5 becomes 2; runs even after a
-                        // failed parse, where doubleVal is 0 and success stops the send.
-                        value = Convert.ToInt32(doubleVal);
+                        success = double.TryParse(param, out doubleVal) &&
+                                  Math.Round(doubleVal) >= Int32.MinValue && Math.Round(doubleVal) <= Int32.MaxValue;
+                        // Rounds to the nearest even on .5, e.g. 2.5 becomes 2; a value that fails
+                        // to parse or lies outside the Int32 range is not sent.
+                        if (success) value = Convert.ToInt32(doubleVal);
                     }
 
                     if (success)
