@@ -146,7 +146,7 @@ namespace TalveVio
 
                 // Request format: "#dfp_print_msrs=<cl>,<count>r" plus a newline, where cl is the
                 // sensor height minus the level in the selected length unit.
-                string getMeasurementsStr = "#dfp_print_msrs=" + cl.ToString() + "," + MsrCntToDisplay.ToString() + "r" + "\n";
+                string getMeasurementsStr = "#dfp_print_msrs=" + cl.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + MsrCntToDisplay.ToString() + "r" + "\n";
 
                 string recString = "";
 
@@ -154,24 +154,25 @@ namespace TalveVio
                 SerialInterface.SerialPort.Write(getMeasurementsStr);
                 // Polls up to 500 times at 50 ms each, which waits roughly 25 s for the OK reply.
                 int cnt = 500;
-                // The receive loop runs through this window's Dispatcher; recString and cnt are
-                // captured locals that are read again after it returns.
-                this.Dispatcher.Invoke(() =>
+                // The receive loop runs on the worker thread; recString and cnt are captured
+                // locals that are read again after it returns.
+                new Action(() =>
                 {
                     while (!recString.Contains("#dfp_print_msrs:OK") && cnt > 0)
                     {
-                        // A reply containing "#Error" makes the request be sent again on the next
-                        // poll.
+                        // A reply containing "#Error" makes the request be sent again once, and the
+                        // text gathered so far is dropped.
                         if (recString.Contains("#Error"))
                         {
                             SerialInterface.SerialPort.Write(getMeasurementsStr);
+                            recString = "";
                         }
                         recString += SerialInterface.SerialPort.ReadExisting();
                         cnt--;
                         System.Threading.Thread.Sleep(50);
                     }
 
-                });
+                }).Invoke();
 
                 if (!recString.Contains("#dfp_print_msrs:OK"))
                 {
@@ -255,7 +256,8 @@ namespace TalveVio
             SerialInterface.timer.Elapsed += new ElapsedEventHandler(SerialInterface.OnTimedEvent);
             SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
 
-            if ((bool)e.Result)
+            // A worker exception or a reply without readings counts as failure.
+            if (e.Error == null && (bool)e.Result && DynamicFlowProfilerLevel.sortedMeasurements.Length > 0)
             {
                 // Min and max come from the ends of the sorted copy, so both views share the same
                 // vertical scale.
