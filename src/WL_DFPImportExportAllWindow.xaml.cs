@@ -311,12 +311,12 @@ namespace TalveVio
 						recString += SerialInterface.SerialPort.ReadExisting();
 
 						// Polls up to 500 times at 50 ms, about 25 s, until the OK marker appears.
-						// The request is resent whenever "#Error" is present, and that text stays
-						// in recString.
+						// On "#Error" the text gathered so far is dropped and the request is resent.
 						while (!recString.Contains("#dfp_print_msrs:OK") && cnt > 0)
 						{
 							if (recString.Contains("#Error"))
 							{
+								recString = "";
                                 SerialInterface.SerialPort.Write(getString);
 							}
 							recString += SerialInterface.SerialPort.ReadExisting();
@@ -333,8 +333,7 @@ namespace TalveVio
 						string[] getSplit = recString.Split(new string[] { "#dfp_print_msrs:" }, StringSplitOptions.None);
 						int msrCntFor = 0;
 
-						// Sized to the requested count. A reply with more values than requested
-						// overflows this array.
+						// Sized to the requested count; values beyond it are dropped.
 						ms = new double[Convert.ToInt32(Cnts[i])];
 						for (int j = 0; j < getSplit.Length; j++)
 						{
@@ -342,7 +341,7 @@ namespace TalveVio
 							{
 								string[] split0 = getSplit[j].Split(new string[] { ";" }, StringSplitOptions.None);
 								string[] split1 = split0[1].Split(new string[] { "," }, StringSplitOptions.None);
-								for (int k = 0; k < split1.Length - 1; k++)
+								for (int k = 0; k < split1.Length - 1 && msrCntFor < ms.Length; k++)
 								{
 									dispatcher.Invoke(UpdateProgress, App_LocalizationProvider.GetLocalizedString("t_exporting_msrs_for_level") + " " + Levels[i] + " " + LevelUnit + ": " + (msrCntFor + 1).ToString() + "/" + Cnts[i], msrCntCounter + 1, MsrCnt);
 
@@ -376,9 +375,9 @@ namespace TalveVio
 				LayerMeasurements.velocityUnit = VelocityUnit;
 				LayerMeasurements.measurements = ms;
 
-				// Replaces every ".xml" in the path, e.g. "run.xml" at 125 mm becomes
+				// Replaces a final ".xml" in any letter case, e.g. "run.xml" at 125 mm becomes
 				// "run_125mm.xml".
-				filePath = ExportStrFilePath.Replace(".xml", "_" + LevelsInMm[i] + "mm.xml");
+				filePath = (ExportStrFilePath.EndsWith(".xml", StringComparison.OrdinalIgnoreCase) ? ExportStrFilePath.Substring(0, ExportStrFilePath.Length - 4) : ExportStrFilePath) + "_" + LevelsInMm[i] + "mm.xml";
 
                 try
 				{
@@ -410,9 +409,8 @@ namespace TalveVio
         {
 			OpenCloseProgressBarDelegate CloseProgress = new OpenCloseProgressBarDelegate(CloseProgressBar);
 			Application.Current.Dispatcher.BeginInvoke(CloseProgress, "", 0);
-            // Result is set on every DoWork path, but an exception thrown in Export leaves it
-            // unset, and reading it then throws.
-            if (!(bool)e.Result)
+            // An exception thrown in Export counts as failure.
+            if (e.Error != null || !(bool)e.Result)
             {
                 mw.Effect = new BlurEffect();
                 // The dialog closes before the message box, and the main window stays blurred
@@ -591,7 +589,7 @@ namespace TalveVio
 					VelocityRatio = mw.GetUnitRatio(ms.velocityUnit, "mm/s", App_MainWindow.WUnitsDictionary, App_MainWindow.WUnitsRatioDictionary);
 				}
 				double DistanceInMm = ms.distance;
-				// Distance in mm sent as is, with its fraction and in current-culture format, e.g.
+				// Distance in mm sent as is, with its fraction and in invariant format, e.g.
 				// 7.05 m at 1000 becomes "7050".
 				DistanceInMm *= LevelRatio;
 				if (ms.measurements != null)
@@ -614,7 +612,7 @@ namespace TalveVio
 					SerialInterface.SerialPort.DataReceived -= SerialInterface.DataReceivedHandler;
 
 					//write channel profile and go to level
-					string setString = "#set_dfp_custom_lvl_point=" + DistanceInMm.ToString() + "\r\n";
+					string setString = "#set_dfp_custom_lvl_point=" + DistanceInMm.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\r\n";
 					string recString = "";
 					int cnt2 = 100;
 					this.Dispatcher.Invoke(() =>
@@ -660,14 +658,14 @@ namespace TalveVio
 									dispatcher.BeginInvoke(updateProgress, TMP, cnt + 1, allMsrCnt);
 									if (i2 < stackN - 1)
 									{
-										saveString = saveString + velocity_ms_in_mm_per_s[r * stackN + i2].ToString() + ",";
+										saveString = saveString + velocity_ms_in_mm_per_s[r * stackN + i2].ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
 										cnt++;
 									}
 									else
 									{
 										// The last value of a batch ends the command with CRLF
 										// instead of a comma.
-										saveString = saveString + velocity_ms_in_mm_per_s[r * stackN + i2].ToString() + "\r\n";
+										saveString = saveString + velocity_ms_in_mm_per_s[r * stackN + i2].ToString(System.Globalization.CultureInfo.InvariantCulture) + "\r\n";
 										cnt++;
 									}
 									// 100 ms per value, so each batch of 20 takes at least 2 s
@@ -709,12 +707,12 @@ namespace TalveVio
 									dispatcher.BeginInvoke(updateProgress, TMP, cnt + 1, allMsrCnt);
 									if (i2 < get_count - 1)
 									{
-										saveString = saveString + velocity_ms_in_mm_per_s[i2].ToString() + ",";
+										saveString = saveString + velocity_ms_in_mm_per_s[i2].ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
 										cnt++;
 									}
 									else
 									{
-										saveString = saveString + velocity_ms_in_mm_per_s[i2].ToString() + "\r\n";
+										saveString = saveString + velocity_ms_in_mm_per_s[i2].ToString(System.Globalization.CultureInfo.InvariantCulture) + "\r\n";
 										cnt++;
 									}
 									Thread.Sleep(100);
@@ -777,7 +775,7 @@ namespace TalveVio
 
 			// Success and failure differ only in the message. Both then clear the page and restore
 			// the serial handlers.
-			if (!(bool)e.Result)
+			if (e.Error != null || !(bool)e.Result)
             {
 				this.Effect = new BlurEffect();
 				App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_import_all_msrs_fail"));
