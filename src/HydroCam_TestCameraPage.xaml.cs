@@ -312,12 +312,16 @@ namespace TalveVio
 
         private void worker_snapshot_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if ((bool)e.Result)
+            if (e.Error == null && (bool)e.Result)
             {
                 GetImage();
             }
             else
             {
+                if (e.Error != null)
+                {
+                    TakeSnapshotErrCnt++;
+                }
                 // Stops after more than 3 failures in a row, which means the fourth retry failing.
                 if (TakeSnapshotErrCnt > 3)
                 {
@@ -497,8 +501,14 @@ namespace TalveVio
                         ImageProgress++;
                     }
 
-                    // The download counts as a success even when chunks failed their checksum;
-                    // such chunks are only counted in WrongCrcCount.
+                    // A chunk that failed on both tries fails the download.
+                    if (!AggColor || (b != 0 && !GetChunkBool2))
+                    {
+                        GetImageErrCnt++;
+                        bgw_e.Result = false;
+                        return;
+                    }
+
                     GetImageErrCnt = 0;
                     bgw_e.Result = true;
                 }
@@ -642,8 +652,8 @@ namespace TalveVio
             Dispatcher dispatcher = Application.Current.Dispatcher;
             DisplayTextDelegate DisplayDelegate = new DisplayTextDelegate(DisplayText);
 
-            // Result can be null if the worker threw; then only the serial handlers are put back.
-            if (e.Result != null)
+            // If the worker threw, only the serial handlers are put back.
+            if (e.Error == null && e.Result != null)
             {
                 if ((bool)e.Result)
                 {
