@@ -90,8 +90,8 @@ namespace TalveVio
                     // If the command is not a help command
                     if (firstChar != "?") {
 
-                        // Until the response does not start with the first character of the command or until it has more characters or it is less attempts than number of attempts
-                        while (!receivedData.StartsWith(firstChar) && !receivedData.Contains("\r\n") && numOfAtt > 0) {
+                        // Until the response starts with the first character of the command and holds a full line, or the attempts run out
+                        while ((!receivedData.StartsWith(firstChar) || !receivedData.Contains("\r\n")) && numOfAtt > 0) {
                             SerialInterface.SDI12SendData(forSend);
                             receivedData += SerialInterface.SerialPort.ReadExisting();
                             Thread.Sleep(1000);
