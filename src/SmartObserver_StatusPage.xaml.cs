@@ -149,7 +149,7 @@ namespace TalveVio
             string[] stingSeparatorWithValue;
             string[] stingSeparator = new string[] { "&", ":" };
             stingSeparatorWithValue = response.Split(stingSeparator, StringSplitOptions.None);
-            if (stingSeparatorWithValue[0] == "program_state")
+            if (stingSeparatorWithValue.Length > 1 && stingSeparatorWithValue[0] == "program_state")
             {
                 // The state number indexes LoggerProgramState directly, so a value outside 0 to 15
                 // throws.
@@ -168,7 +168,7 @@ namespace TalveVio
                    
                 }
 
-                if (stingSeparatorWithValue[2] == "rssi")
+                if (stingSeparatorWithValue.Length > 3 && stingSeparatorWithValue[2] == "rssi")
                 {
                     ChangeModemSignalBar(Convert.ToInt32(stingSeparatorWithValue[3]));
                 }
@@ -338,7 +338,10 @@ namespace TalveVio
 
                 int index = 0;
                 if (devicesInfo.Length == 0)
+                {
+                    SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
                     return;
+                }
 
                 for (int i = 0; i < devicesInfo.Length; i++)
                 {
@@ -349,9 +352,9 @@ namespace TalveVio
                 }
                 // Gives the logger id in element 0 and the device count in element 1.
                 string[] deviceParams = devicesInfo[index].Split(stringSeparatorMainLoggerProgramDataSingle, StringSplitOptions.RemoveEmptyEntries);
-                textbox_check.Text += App_LocalizationProvider.GetLocalizedString("t_logger_id") + ": " + deviceParams[0] + "\r\n";
+                textbox_check.Text += App_LocalizationProvider.GetLocalizedString("t_logger_id") + ": " + (deviceParams.Length > 0 ? deviceParams[0] : "") + "\r\n";
                 textbox_check.Height += 15;
-                textbox_check.Text += App_LocalizationProvider.GetLocalizedString("t_number_of_devices") + ": " + deviceParams[1] + "\r\n";
+                textbox_check.Text += App_LocalizationProvider.GetLocalizedString("t_number_of_devices") + ": " + (deviceParams.Length > 1 ? deviceParams[1] : "") + "\r\n";
                 textbox_check.Height += 15;
 
                 for (int i = 1; i < devicesInfo.Length; i++)
@@ -414,13 +417,15 @@ namespace TalveVio
                         response = response.Replace("#err", "");
                     }
                     // The separators leave input voltage, battery voltage and charging current in
-                    // that order; a reply with fewer than three values would make the lookups
-                    // below throw.
+                    // that order; a reply with fewer than three values is not shown.
                     string[] stringSeparatorFinalLoggerProgramData = new string[] { "#check_status_power=", "input_voltage:", "&battery_voltage:", "&charging_current:", "\r\n" };
                     string[] deviceParams = response.Split(stringSeparatorFinalLoggerProgramData, StringSplitOptions.RemoveEmptyEntries);
 
-                    if (deviceParams.Length == 0)
+                    if (deviceParams.Length < 3)
+                    {
+                        SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
                         return;
+                    }
 
 
                     double input_voltage= 0;
@@ -483,6 +488,7 @@ namespace TalveVio
                     {
                         textbox_check.Text += App_LocalizationProvider.GetLocalizedString("t_no_readings") + "\r\n\r\n";
                         textbox_check.Height += 30;
+                        SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
                         return;
                     }
 
@@ -540,7 +546,10 @@ namespace TalveVio
                     string[] deviceParams = response.Split(stringSeparatorFinalLoggerProgramData, StringSplitOptions.RemoveEmptyEntries);
 
                     if (deviceParams.Length == 0)
+                    {
+                        SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
                         return;
+                    }
 
                     if (deviceParams[0] == "skipping_communication")
                     {
@@ -678,9 +687,8 @@ namespace TalveVio
                                 response = response.Split(stringSeparatorImageCode, StringSplitOptions.RemoveEmptyEntries)[0];
                         
                                 dispatcher.BeginInvoke(updateImageProgressDelegate, new object[] { "", max, max });
-                                // FromBase64String throws on malformed input, and nothing here
-                                // catches it, so a damaged transfer ends the worker before the
-                                // buttons, timer and data handler are restored.
+                                // FromBase64String throws on malformed input; the completion
+                                // handler below then restores the buttons, timer and data handler.
                                 byte[] imageBytes = Convert.FromBase64String(response);                            
 
                                 DisplayImage(imageBytes);
@@ -745,6 +753,23 @@ namespace TalveVio
                             dispatcher.BeginInvoke(enableRawDataViewDelegate);
                         }
                         return;
+                    }
+                };
+                worker.RunWorkerCompleted += (s, args) =>
+                {
+                    // An exception ended the worker before its own restore, so it is done here.
+                    if (args.Error != null)
+                    {
+                        UpdateImageProgressBar(App_LocalizationProvider.GetLocalizedString("t_failed_to_get_image_try_again"), 100, 100);
+                        EnableButtons();
+                        ImageStatus = GettingImageStatus.GettingImageInactive;
+
+                        SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+                        SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;
+                        if (PreviousButtonState == RawViewPage.buttonClicked.startClicked)
+                        {
+                            EnableRawDataView();
+                        }
                     }
                 };
                 worker.RunWorkerAsync();
