@@ -128,14 +128,12 @@ namespace TalveVio
         /// </summary>
         public string GetCanvasName(string identifier, bool snow)
         {
-            string suffix = GetFileName(identifier, snow) + "_canvas";
-            return suffix;
+            return GetFileName(identifier, snow) + "_canvas";
         }
 
         public string GetHelpName(string identifier, bool snow)
         {
-            string suffix = GetFileName(identifier, snow) + "_help";
-            return suffix;
+            return GetFileName(identifier, snow) + "_help";
         }
 
         /// <summary>

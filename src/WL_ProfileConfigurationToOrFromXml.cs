@@ -136,19 +136,19 @@ namespace TalveVio
                             }
                         }
                         #region Douglas-Peucker algorithm
-                        double useless_unit_conversion = 1000;
+                        double toleranceSteps = 1000;
                         int numLoadedPoints = pointCollection.Count;
                         // The tolerance starts at one thousandth of that largest distance. For
                         // example, a 500 distance gives 0.5. The loop reapplies the simplification,
                         // raising the tolerance by that step each pass, until 128 or fewer points
                         // remain.
-                        double param = maximumLineDistance / (1.0 * useless_unit_conversion);
+                        double param = maximumLineDistance / toleranceSteps;
                         PointCollection newPointCollection = pointCollection;
                         while (numLoadedPoints > 128)
                         {
                             newPointCollection = WL_DouglasPeucker.douglasPeucker(newPointCollection, param);
                             numLoadedPoints = newPointCollection.Count;
-                            param += maximumLineDistance / (1.0 * useless_unit_conversion);
+                            param += maximumLineDistance / toleranceSteps;
                         }
                         //transform the final PointCollection back to coordinates (x,y) values which will be filled into a table on the UI
                         double[] newxValues = new double[newPointCollection.Count];
