@@ -146,9 +146,9 @@ namespace TalveVio
 
         public ReconnectStatus ReconnectingStatus = ReconnectStatus.NotReconnecting;
         public UpgradeStatus UpgraderStatus = UpgradeStatus.UpgraderInactive;
-        // Baud rate chosen in FWUpgradeBaudrateWindow for a firmware upgrade; 0 when it was closed.
         public FWBaudRateSelectionOpen BaudRateSelectionOpen = FWBaudRateSelectionOpen.Closed;
         public FWBaudRateStatus BaudRateStatus = FWBaudRateStatus.BaudRateNotAcquired;
+        // Baud rate chosen in FWUpgradeBaudrateWindow for a firmware upgrade; 0 when it was closed.
         public int FWBaudRate = 0;
         public CameraContinuousModeStatus CameraStatus = CameraContinuousModeStatus.ContinuousModeInactive;
 
