@@ -142,8 +142,6 @@ namespace TalveVio
                     _messageBox.btnOk.Visibility = Visibility.Collapsed;
                     _messageBox.btnDiscard.Visibility = Visibility.Collapsed;
                     _messageBox.btnKeep.Visibility = Visibility.Collapsed;
-                    _messageBox.btnDiscard.Visibility = Visibility.Collapsed;
-                    _messageBox.btnKeep.Visibility = Visibility.Collapsed;
                     _messageBox.btnContactRalsatra.Visibility = Visibility.Collapsed;
                     _messageBox.btnContinue.Visibility = Visibility.Collapsed;
                     _messageBox.btnCancel.Focus();
@@ -160,8 +158,6 @@ namespace TalveVio
                     _messageBox.btnKeep.Focus();
                     break;
                 case MessageBoxButton.ContactRalsatraContinue:
-                    _messageBox.btnDiscard.Visibility = Visibility.Collapsed;
-                    _messageBox.btnKeep.Visibility = Visibility.Collapsed;
                     _messageBox.btnDiscard.Visibility = Visibility.Collapsed;
                     _messageBox.btnKeep.Visibility = Visibility.Collapsed;
                     _messageBox.btnContactRalsatra.Visibility = Visibility.Visible;
