@@ -583,7 +583,8 @@ namespace TalveVio
                 mw.Effect = null;
                 mw.Activate();
             }
-            else
+            // No level may be selected, for example when no profile level lies inside the limits.
+            else if (combobox_level.SelectedItem != null)
             {
                 button_level.IsEnabled = false;
                 button_allLevels.IsEnabled = false;
@@ -591,17 +592,6 @@ namespace TalveVio
                 button_importAll.IsEnabled = false;
                 button_resetAll.IsEnabled = false;
 
-                // No level may be selected, for example when no profile level lies inside
-                // the limits.
-                if (combobox_level.SelectedItem == null)
-                {
-                    button_level.IsEnabled = true;
-                    button_allLevels.IsEnabled = true;
-                    button_exportAll.IsEnabled = true;
-                    button_importAll.IsEnabled = true;
-                    button_resetAll.IsEnabled = true;
-                    return;
-                }
                 string text = combobox_level.SelectedItem.ToString();
                 double num = 0;
                 App_RegexFloatMatch.IsFloat(text, out num);
