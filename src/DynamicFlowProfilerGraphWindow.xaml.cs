@@ -134,22 +134,19 @@ namespace TalveVio
                 int cnt = 500;
                 // The polling loop runs on the worker thread for up to 500 tries of 50 ms,
                 // about 25 s.
-                new Action(() =>
+                while (!recString.Contains("#dfp_print_msrs:OK") && cnt > 0)
                 {
-                    while (!recString.Contains("#dfp_print_msrs:OK") && cnt > 0)
+                    // On an "#Error" the request is resent once and the accumulated text is
+                    // cleared.
+                    if (recString.Contains("#Error"))
                     {
-                        // On an "#Error" the request is resent once and the accumulated text is
-                        // cleared.
-                        if (recString.Contains("#Error"))
-                        {
-                            SerialInterface.SerialPort.Write(getString);
-                            recString = "";
-                        }
-                        recString = recString + SerialInterface.SerialPort.ReadExisting();
-                        cnt -= 1;
-                        System.Threading.Thread.Sleep(50);
+                        SerialInterface.SerialPort.Write(getString);
+                        recString = "";
                     }
-                }).Invoke();
+                    recString = recString + SerialInterface.SerialPort.ReadExisting();
+                    cnt -= 1;
+                    System.Threading.Thread.Sleep(50);
+                }
                 // A timeout without the OK token reports failure; nothing is parsed.
                 if (!recString.Contains("#dfp_print_msrs:OK"))
                 {

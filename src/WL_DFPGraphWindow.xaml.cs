@@ -154,25 +154,20 @@ namespace TalveVio
                 SerialInterface.SerialPort.Write(getMeasurementsStr);
                 // Polls up to 500 times at 50 ms each, which waits roughly 25 s for the OK reply.
                 int cnt = 500;
-                // The receive loop runs on the worker thread; recString and cnt are captured
-                // locals that are read again after it returns.
-                new Action(() =>
+                // The receive loop runs on the worker thread.
+                while (!recString.Contains("#dfp_print_msrs:OK") && cnt > 0)
                 {
-                    while (!recString.Contains("#dfp_print_msrs:OK") && cnt > 0)
+                    // A reply containing "#Error" makes the request be sent again once, and the
+                    // text gathered so far is dropped.
+                    if (recString.Contains("#Error"))
                     {
-                        // A reply containing "#Error" makes the request be sent again once, and the
-                        // text gathered so far is dropped.
-                        if (recString.Contains("#Error"))
-                        {
-                            SerialInterface.SerialPort.Write(getMeasurementsStr);
-                            recString = "";
-                        }
-                        recString += SerialInterface.SerialPort.ReadExisting();
-                        cnt--;
-                        System.Threading.Thread.Sleep(50);
+                        SerialInterface.SerialPort.Write(getMeasurementsStr);
+                        recString = "";
                     }
-
-                }).Invoke();
+                    recString += SerialInterface.SerialPort.ReadExisting();
+                    cnt--;
+                    System.Threading.Thread.Sleep(50);
+                }
 
                 if (!recString.Contains("#dfp_print_msrs:OK"))
                 {
