@@ -4,10 +4,10 @@ namespace  TalveVio
     public class Crc16Ccitt
     {
         /// <summary>
-        /// This polynomial is used in reflected form, one bit at a time, lowest bit first; the
-        /// table is never filled or read.
+        /// The CCITT polynomial 0x1021 in reflected form (0x8408), used one bit at a time, lowest
+        /// bit first; the table is never filled or read.
         /// </summary>
-        const ushort poly = 32773;
+        const ushort poly = 0x8408;
         ushort[] table = new ushort[256];
         ushort crc = 0xffff;
         uint data;
@@ -56,14 +56,10 @@ namespace  TalveVio
                 --n;
             } while (n > 0);
 
-            // The register keeps the inverted result, so with perpetual set the next call starts
-            // from this value, byte order swapped.
-            crc = (ushort)~crc;
-
-            data = crc;
-            // This swaps the two bytes of the result, e.g. 0x1234 becomes 0x3412.
-            crc = (ushort)((crc << 8) | ((data >> 8) & 0xff));
-            return crc;
+            // The register keeps its raw value, so with perpetual set the next call goes on from it.
+            data = (ushort)~crc;
+            // This swaps the two bytes of the inverted result, e.g. 0x1234 becomes 0x3412.
+            return (ushort)((data << 8) | ((data >> 8) & 0xff));
         }
 
     }

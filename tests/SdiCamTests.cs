@@ -25,13 +25,21 @@ namespace TalveVio.Tests
         }
 
         [Fact]
-        public void Crc16Ccitt_CoversBuffersLongerThan32767Bytes()
+        public void Crc16Ccitt_GivesTheCcittChecksumOfLongAndChainedBuffers()
         {
             byte[] a = new byte[40000];
             byte[] b = new byte[40000];
             b[39999] = 1;
 
             Assert.NotEqual(new Crc16Ccitt().ComputeChecksum(a), new Crc16Ccitt().ComputeChecksum(b));
+
+            byte[] all = System.Text.Encoding.ASCII.GetBytes("123456789");
+            Crc16Ccitt chained = new Crc16Ccitt { perpetual = true };
+            chained.ComputeChecksum(all.Take(4).ToArray());
+
+            // CRC-16/X-25 of "123456789" is 0x906E; the result comes byte-swapped.
+            Assert.Equal(0x6E90, App_Crc16_FirmRevD.ComputeChecksum(all));
+            Assert.Equal(0x6E90, chained.ComputeChecksum(all.Skip(4).ToArray()));
         }
 
         [Fact]
