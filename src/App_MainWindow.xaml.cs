@@ -360,7 +360,7 @@ namespace TalveVio
             {
                 //COMPARE LATEST APP VERSION IN TEXT FILE FROM SERVER WITH OWN VERSION
                 WebClient wc = new WebClient();
-                var url = "http://app.configurator-updates.example/configapp.txt";
+                var url = "https://app.configurator-updates.example/configapp.txt";
                 var appVersions = wc.DownloadString(url).Split(new string[] { "\n" }, StringSplitOptions.None);
                 var latestAppVersionNumber = appVersions.Length - 1;
                 var latestAppVersion = "";

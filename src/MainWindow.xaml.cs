@@ -230,7 +230,7 @@ namespace TalveVio
             try
             {
                 WebClient wc = new WebClient();
-                string date = "http://app.updates.example/configapp.txt";
+                string date = "https://app.updates.example/configapp.txt";
 
                 string[] wcLines = wc.DownloadString(date).Split(new string[] { "\n" }, StringSplitOptions.None);
 
