@@ -75,7 +75,8 @@ namespace TalveVio
                 int prevDevices = Page.NumDevices;
                 string name = this.textbox_name.Text;
                 int modbusId = Convert.ToInt32(this.textbox_modbusId.Text);
-                int sdi12Id = Convert.ToInt32(this.textbox_sdi12Id.Text);
+                // A letter address is sent as its character code, a digit as its number.
+                int sdi12Id = char.IsLetter(this.textbox_sdi12Id.Text[0]) ? this.textbox_sdi12Id.Text[0] : Convert.ToInt32(this.textbox_sdi12Id.Text);
                 int baudRate = Convert.ToInt32(this.textbox_modbusBaudRate.Text);
                 // The priority comes from the combobox item text, which is 1 (high) or 0 (low).
                 int priority = Convert.ToInt32(((ComboBoxItem)combobox_priority.SelectedItem).Content.ToString());
@@ -217,10 +218,10 @@ namespace TalveVio
             bool isOk = true;
             string input = this.textbox_sdi12Id.Text;
 
-            // Letters are entered as their character codes: 65-90 for A-Z and 97-122 for a-z
-            // (Enumerable.Range takes a start and a count).
-            string[] captialLetters = Enumerable.Range(65, 26).Select(x => x.ToString()).ToArray();
-            string[] letters = Enumerable.Range(97, 26).Select(x => x.ToString()).ToArray();
+            // The letters A-Z and a-z from their character codes (Enumerable.Range takes a start
+            // and a count).
+            string[] captialLetters = Enumerable.Range(65, 26).Select(x => ((char)x).ToString()).ToArray();
+            string[] letters = Enumerable.Range(97, 26).Select(x => ((char)x).ToString()).ToArray();
             string[] numbers = Enumerable.Range(0, 10).Select(x => x.ToString()).ToArray();
 
             if ((!captialLetters.Contains(input)) && (!letters.Contains(input)) && (!numbers.Contains(input)))

@@ -251,7 +251,7 @@ namespace TalveVio
             textbox_deviceName.Text = SelectedDevice.Name;
             // Filling the boxes raises TextChanged, which shows Set. The Hidden assignment below
             // must stay after these lines, or Set would remain visible.
-            textbox_sdi12Address.Text = SelectedDevice.SDI12Id.ToString();
+            textbox_sdi12Address.Text = SelectedDevice.SDI12Id > 9 ? ((char)SelectedDevice.SDI12Id).ToString() : SelectedDevice.SDI12Id.ToString();
             textbox_modbusAddress.Text = SelectedDevice.ModbusId.ToString();
             textbox_modbusBaudRate.Text = SelectedDevice.ModbusBaudRate.ToString();
             textbox_priority.Text = SelectedDevice.Priority.ToString();
@@ -707,10 +707,8 @@ namespace TalveVio
 
                 // Modify the selected device with new parameters, push them to new firmware and then re-download the library table
                 SelectedDevice.Name = textbox_deviceName.Text;
-                // SDI12Id is parsed as an integer. CheckSDI12Id accepts letter codes such as "A"
-                // only as numeric strings, so a letter address fails validation before reaching
-                // this line.
-                SelectedDevice.SDI12Id = Convert.ToInt32(textbox_sdi12Address.Text);
+                // A letter address is kept as its character code, a digit as its number.
+                SelectedDevice.SDI12Id = char.IsLetter(textbox_sdi12Address.Text[0]) ? textbox_sdi12Address.Text[0] : Convert.ToInt32(textbox_sdi12Address.Text);
                 SelectedDevice.ModbusId = Convert.ToInt32(textbox_modbusAddress.Text);
                 SelectedDevice.ModbusBaudRate = Convert.ToInt32(textbox_modbusBaudRate.Text);
                 SelectedDevice.Priority = Convert.ToInt32(textbox_priority.Text);
@@ -892,10 +890,10 @@ namespace TalveVio
         {
             bool properNum = true;
             string num = textbox_sdi12Address.Text;
-            // Letters are entered as their character codes: 65-90 for A-Z and 97-122 for a-z
-            // (Enumerable.Range takes a start and a count).
-            string[] capital = Enumerable.Range(65, 26).Select(x => x.ToString()).ToArray();
-            string[] small = Enumerable.Range(97, 26).Select(x => x.ToString()).ToArray();
+            // The letters A-Z and a-z from their character codes (Enumerable.Range takes a start
+            // and a count).
+            string[] capital = Enumerable.Range(65, 26).Select(x => ((char)x).ToString()).ToArray();
+            string[] small = Enumerable.Range(97, 26).Select(x => ((char)x).ToString()).ToArray();
             string[] integer = Enumerable.Range(0, 10).Select(x => x.ToString()).ToArray();
             if (!capital.Contains(num) && !small.Contains(num) && !integer.Contains(num))
             {
