@@ -269,11 +269,8 @@ namespace TalveVio
                             else
                                 this.button_analogInDefineQtyAndUnit.Content = valuedescAnalogin.Name + " [" + Unit + "]";
                         }
-                        // The "0.0" format keeps one decimal, for example 0.456 shows as "0.5".
-                        // Saving reparses this text, so any further digits are lost once the user
-                        // updates.
-                        this.textbox_analogInMultiplier.Text = valuedescAnalogin.Multiplier.ToString("0.0");
-                        this.textbox_analogInOffset.Text = valuedescAnalogin.Offset.ToString("0.0");
+                        this.textbox_analogInMultiplier.Text = valuedescAnalogin.Multiplier.ToString();
+                        this.textbox_analogInOffset.Text = valuedescAnalogin.Offset.ToString();
                         break;
                     case InterfaceType.DIGITAL_IN:  // digitalin msr props
                         ValueDescDigitalIn valuedescDigitalin = (ValueDescDigitalIn)valuedesc;
