@@ -219,7 +219,15 @@ namespace TalveVio
                         Base64Message = Base64Message.Replace(" ", "");
                     }
 
-                    ByteArray = Convert.FromBase64String(Base64Message);
+                    try
+                    {
+                        ByteArray = Convert.FromBase64String(Base64Message);
+                    }
+                    catch
+                    {
+                        args.Result = false;
+                        return;
+                    }
 
                     ByteArrayList.Add(ByteArray);
                 }
@@ -439,7 +447,7 @@ namespace TalveVio
         /// </summary>
         private void bgw_SetRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            bool result = (bool)e.Result;
+            bool result = e.Error == null && (bool)e.Result;
 
             OpenCloseProgressBarDelegate CloseProgressBarDelegate = this.CloseProgressBar;
             ShowMessageDelegate ShowMessageBox = this.ShowMessage;
@@ -486,7 +494,7 @@ namespace TalveVio
         /// </summary>
         private void bgw_GetRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            bool result = (bool)e.Result;
+            bool result = e.Error == null && (bool)e.Result;
 
             OpenCloseProgressBarDelegate CloseProgressBarDelegate = this.CloseProgressBar;
             ShowMessageDelegate ShowMessageBox = this.ShowMessage;

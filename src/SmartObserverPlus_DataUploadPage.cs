@@ -1194,7 +1194,7 @@ namespace TalveVio
         /// <param name="e"></param>
         private void bgw_SetRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            bool val = (bool)e.Result;
+            bool val = e.Error == null && (bool)e.Result;
 
             OpenCloseProgressBarDelegate CloseProgressBarDel = CloseProgressBar;
             ShowMessageDelegate ShowMessageDel = ShowMessage;

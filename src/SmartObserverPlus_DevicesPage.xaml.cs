@@ -217,7 +217,7 @@ namespace TalveVio
 
         private void bgw_GetRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            bool result = (bool)e.Result;
+            bool result = e.Error == null && (bool)e.Result;
 
             OpenCloseProgressBarDelegate closeProgressBar = CloseProgressBar;
             ShowMessageDelegate showMessage = ShowMessage;
@@ -359,7 +359,7 @@ namespace TalveVio
 
         private void bgw_SetRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            bool result = (bool)e.Result;
+            bool result = e.Error == null && (bool)e.Result;
 
             OpenCloseProgressBarDelegate closeProgressBar = CloseProgressBar;
             ShowMessageDelegate showMessage = ShowMessage;

@@ -241,8 +241,8 @@ namespace TalveVio
         private string UpdateFailed = "";
         private void bgw_SetRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Result is always set to a bool on every return path of DoWork.
-            bool uploadResult = (bool)e.Result;
+            // A worker that threw, for example on a serial write, counts as a failure.
+            bool uploadResult = e.Error == null && (bool)e.Result;
             OpenCloseProgressBarDelegate closeProgressBar = CloseProgressBar;
             ShowMessageDelegate showMessageDelegate = ShowMessage;
 
