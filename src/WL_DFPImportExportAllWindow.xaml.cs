@@ -391,12 +391,15 @@ namespace TalveVio
 				}
 				catch (Exception)
 				{
-					// Shows the error from the worker thread on the main window. The completion
+					// Shows the error on the main window through the UI thread. The completion
 					// handler then shows a second failure message.
-					App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
-					mw.Effect = new BlurEffect();
-					App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_export_msrs_fail"), App_MessageBoxWindow.MessageBoxButton.OK);
-					mw.Effect = null;
+					dispatcher.Invoke(() =>
+					{
+						App_MainWindow mw = (App_MainWindow)Application.Current.MainWindow;
+						mw.Effect = new BlurEffect();
+						App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_export_msrs_fail"), App_MessageBoxWindow.MessageBoxButton.OK);
+						mw.Effect = null;
+					});
 					return false;
 				}
 
