@@ -2414,13 +2414,10 @@ namespace TalveVio
 			}
 			if (DeviceName == "LX-80")
 			{
-				// 0x0FAC is 4012, which is more than a byte, so Convert.ToByte throws an
-				// OverflowException. The empty catch then swallows it, and the success message
-				// below is shown anyway.
 				int data = Convert.ToInt32("0FAC", 16);
 				try
 				{
-					Interface.SendModbusWriteRequest(Convert.ToByte(ModbusID), 43, Convert.ToByte(data));
+					Interface.SendModbusWriteRequest(Convert.ToByte(ModbusID), 43, Convert.ToUInt32(data));
 				}
 				catch
 				{
