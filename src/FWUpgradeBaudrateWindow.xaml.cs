@@ -22,7 +22,7 @@ namespace TalveVio
         {
             InitializeComponent();
             Owner = mw;
-            // The blur stays until one of the two button handlers clears it.
+            // The blur stays until the window closes.
             mw.Effect = new BlurEffect();
 
             SerialInterface = serialInterface;
@@ -56,6 +56,19 @@ namespace TalveVio
             mw.Activate();
             mw.Effect = null;
             mw.Activate();
+        }
+
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            // Closed without a button, for example by Alt+F4: it counts as Close.
+            if (SerialInterface.BaudRateSelectionOpen == TalveVio.App_SerialInterface.FWBaudRateSelectionOpen.Open)
+            {
+                SerialInterface.FWBaudRate = 0;
+                SerialInterface.BaudRateStatus = TalveVio.App_SerialInterface.FWBaudRateStatus.BaudRateAcquired;
+                SerialInterface.BaudRateSelectionOpen = TalveVio.App_SerialInterface.FWBaudRateSelectionOpen.Closed;
+                mw.Effect = null;
+                mw.Activate();
+            }
         }
 
         private void EnterPressed(object sender, System.Windows.Input.KeyEventArgs e)
