@@ -211,8 +211,7 @@ namespace TalveVio
             if (Device.Name == "SmartObserver")
             {
                 // While running, the normal data handler and scan timer are detached so that
-                // CheckFlags reads the port itself. Stop attaches them again, so Start and Stop
-                // are expected to alternate.
+                // CheckFlags reads the port itself. Stop attaches them again.
                 SerialInterface.SerialPort.DataReceived -= SerialInterface.DataHandler;
                 SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
             }
@@ -224,6 +223,9 @@ namespace TalveVio
 
             if (Device.Name == "SmartObserver")
             {
+                // Removed first, so a Stop without a Start before it does not attach them twice.
+                SerialInterface.SerialPort.DataReceived -= SerialInterface.DataHandler;
+                SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
                 SerialInterface.SerialPort.DataReceived += SerialInterface.DataHandler;
                 SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
             }
