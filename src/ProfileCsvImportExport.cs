@@ -19,8 +19,9 @@ namespace TalveVio
         private MainWindow mw = (MainWindow)Application.Current.MainWindow;
 
         /// <summary>
-        /// Returns null if the dialog is cancelled or the file cannot be read. Otherwise it returns
-        /// a preview holding only the parsed rows. tableIndex and fw are not read here.
+        /// Returns null if the dialog is cancelled, the file cannot be read or holds fewer than two
+        /// points. Otherwise it returns a preview holding only the parsed rows. tableIndex and fw
+        /// are not read here.
         /// </summary>
         public CsvImportPreviewWindow ReadCsv(int tableIndex, string unit, string fw, ChannelProfilePage profilePage)
         {
@@ -94,6 +95,15 @@ namespace TalveVio
                         mw.Activate();
                         break;
                     }
+                }
+
+                // The preview shows the first, second and last pair, so a profile needs two points.
+                if (rowCounter < 2)
+                {
+                    mw.Effect = new BlurEffect();
+                    MessageBoxWindow.Show("", "The file is not in the correct format for import.");
+                    mw.Effect = null;
+                    return null;
                 }
 
                 if (rowCounter <= MaxPoints)
