@@ -447,8 +447,7 @@ namespace TalveVio
                         expectedResponse = "#get_status:";
 
                         // The snapshot is ready when #get_status reports READY. Polling stops
-                        // after 25 tries even if READY never comes, and the snapshot is still
-                        // reported as taken.
+                        // after 25 tries, and without READY the snapshot has failed.
                         int statusAttempts = 25;
 
                         while (response.Contains("READY") == false && statusAttempts > 0)
@@ -465,12 +464,13 @@ namespace TalveVio
                         }
 
 
+                        bool ready = response.Contains("READY");
                         dispatcher.BeginInvoke(progressDelegate_snapshot,
-                            App_LocalizationProvider.GetLocalizedString("t_snapshot_taken"),
-                            ProgressBarSnapshotMax, ProgressBarSnapshotMax);
+                            App_LocalizationProvider.GetLocalizedString(ready ? "t_snapshot_taken" : "t_failed_to_get_snapshot"),
+                            ready ? ProgressBarSnapshotMax : 0, ProgressBarSnapshotMax);
                         this.TakingSnapshot = TakingSnapshotStatus.Finished;
 
-                        bgw_e.Result = true;
+                        bgw_e.Result = ready;
                     }
                     else if (response.Contains("BUSY"))
                     {
@@ -596,9 +596,8 @@ namespace TalveVio
         /// </summary>
         private void bgw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // The cast assumes DoWork always sets Result. An exception in DoWork would leave it
-            // unset.
-            if((bool)e.Result == false && AutofocusInProgress == true)
+            // A DoWork that threw, for example on a closed port, ends the snapshot too.
+            if(e.Error == null && (bool)e.Result == false && AutofocusInProgress == true)
             {
                 Thread t = new Thread(() => WaitForAutofocusToFinish());
                 t.Start();
@@ -831,7 +830,7 @@ namespace TalveVio
         /// </summary>
         private void bgw_image_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            bool imageReceived = (bool)e.Result;
+            bool imageReceived = e.Error == null && (bool)e.Result;
             if (imageReceived)
                 DisplayImage();
             GettingImage = GettingImageStatus.Finished;

@@ -219,6 +219,8 @@ namespace TalveVio
 
                 task1.Start();
                 task2.Start();
+                // A snapshot that throws, for example on a closed port, ends the progress task too.
+                task2.ContinueWith(t => TakingSnapshot = TakingSnapshotStatus.Init, TaskContinuationOptions.OnlyOnFaulted);
             }
         }
        
@@ -261,12 +263,21 @@ namespace TalveVio
             {
                 writeString = "#get_status\r\n";
 
-                // This loop has no attempt limit. It polls until a reply contains
-                // "#get_status:READY".
-                while (respons.Contains("#get_status:READY") == false)
+                // Polls up to 25 times, as the newer image page does, until a reply contains
+                // "#get_status:READY"; without it the snapshot has failed.
+                int statusAttempts = 25;
+                while (respons.Contains("#get_status:READY") == false && statusAttempts > 0)
                 {
                     SerialInterface.SerialPort.Write(writeString);
                     respons = GetResponse();
+                    statusAttempts--;
+                }
+                if (respons.Contains("#get_status:READY") == false)
+                {
+                    TakingSnapshot = TakingSnapshotStatus.Init;
+                    this.Dispatcher.Invoke((Action)(() => Progressbar_snapshot.textblock_percent.Text = "Failed to get snapshot"));
+                    SnapshotProgress = 0;
+                    return;
                 }
 
                 // The READY reply is expected to hold the image size between the first comma and
