@@ -215,7 +215,7 @@ namespace TalveVio
                 // DOWNLOAD FROM:   https://dotnet.microsoft.com/en-us/download/dotnet-framework/net48
                 try
                 {
-                    Process.Start("https://dotnet.microsoft.com/en-us/download/dotnet-framework/net48");
+                    Process.Start(new ProcessStartInfo("https://dotnet.microsoft.com/en-us/download/dotnet-framework/net48") { UseShellExecute = true });
                 }
                 catch { }
             }
@@ -390,7 +390,7 @@ namespace TalveVio
                             if (Uri.TryCreate(appArray[1].Trim(), UriKind.Absolute, out downloadUri)
                                 && (downloadUri.Scheme == Uri.UriSchemeHttp || downloadUri.Scheme == Uri.UriSchemeHttps))
                             {
-                                Process.Start(downloadUri.AbsoluteUri);
+                                Process.Start(new ProcessStartInfo(downloadUri.AbsoluteUri) { UseShellExecute = true });
                             }
                             this.Dispatcher.Invoke(() => { Effect = null; });
                         }

@@ -142,7 +142,7 @@ namespace TalveVio
 
                 try
                 {
-                    System.Diagnostics.Process.Start("https://dotnet.microsoft.com/en-us/download/dotnet-framework/net48");
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://dotnet.microsoft.com/en-us/download/dotnet-framework/net48") { UseShellExecute = true });
                 }
                 catch { }
             }
@@ -267,7 +267,7 @@ namespace TalveVio
                             if (Uri.TryCreate(lastLineArray[1].Trim(), UriKind.Absolute, out downloadUri) &&
                                 (downloadUri.Scheme == Uri.UriSchemeHttps || downloadUri.Scheme == Uri.UriSchemeHttp))
                             {
-                                System.Diagnostics.Process.Start(downloadUri.AbsoluteUri);
+                                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(downloadUri.AbsoluteUri) { UseShellExecute = true });
                             }
 
                             this.Dispatcher.Invoke((Action)delegate { this.Effect = null; });
