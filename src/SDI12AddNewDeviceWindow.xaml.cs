@@ -75,8 +75,7 @@ namespace TalveVio
                 int prevDevices = Page.NumDevices;
                 string name = this.textbox_name.Text;
                 int modbusId = Convert.ToInt32(this.textbox_modbusId.Text);
-                // A letter address is sent as its character code, a digit as its number.
-                int sdi12Id = char.IsLetter(this.textbox_sdi12Id.Text[0]) ? this.textbox_sdi12Id.Text[0] : Convert.ToInt32(this.textbox_sdi12Id.Text);
+                int sdi12Id = SDI12Communication.AddressToNumber(this.textbox_sdi12Id.Text);
                 int baudRate = Convert.ToInt32(this.textbox_modbusBaudRate.Text);
                 // The priority comes from the combobox item text, which is 1 (high) or 0 (low).
                 int priority = Convert.ToInt32(((ComboBoxItem)combobox_priority.SelectedItem).Content.ToString());

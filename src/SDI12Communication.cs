@@ -212,6 +212,20 @@ namespace TalveVio
             return NumDevices;
         }
 
+        /// <summary>
+        /// The adapter holds an SDI-12 address as a number: a digit as itself, a letter as its
+        /// character code, e.g. "A" is 65.
+        /// </summary>
+        public static int AddressToNumber(string address)
+        {
+            return char.IsLetter(address[0]) ? address[0] : Convert.ToInt32(address);
+        }
+
+        public static string NumberToAddress(int number)
+        {
+            return number > 9 ? ((char)number).ToString() : number.ToString();
+        }
+
         public static void AddDevice(string name, int modbusId, int sdi12Id, int modbusBaudRate, int priority, int readoutTime, App_SerialInterface serialInterface)
         {
             string command = "#new_device=";

@@ -251,7 +251,7 @@ namespace TalveVio
             textbox_deviceName.Text = SelectedDevice.Name;
             // Filling the boxes raises TextChanged, which shows Set. The Hidden assignment below
             // must stay after these lines, or Set would remain visible.
-            textbox_sdi12Address.Text = SelectedDevice.SDI12Id > 9 ? ((char)SelectedDevice.SDI12Id).ToString() : SelectedDevice.SDI12Id.ToString();
+            textbox_sdi12Address.Text = SDI12Communication.NumberToAddress(SelectedDevice.SDI12Id);
             textbox_modbusAddress.Text = SelectedDevice.ModbusId.ToString();
             textbox_modbusBaudRate.Text = SelectedDevice.ModbusBaudRate.ToString();
             textbox_priority.Text = SelectedDevice.Priority.ToString();
@@ -707,8 +707,7 @@ namespace TalveVio
 
                 // Modify the selected device with new parameters, push them to new firmware and then re-download the library table
                 SelectedDevice.Name = textbox_deviceName.Text;
-                // A letter address is kept as its character code, a digit as its number.
-                SelectedDevice.SDI12Id = char.IsLetter(textbox_sdi12Address.Text[0]) ? textbox_sdi12Address.Text[0] : Convert.ToInt32(textbox_sdi12Address.Text);
+                SelectedDevice.SDI12Id = SDI12Communication.AddressToNumber(textbox_sdi12Address.Text);
                 SelectedDevice.ModbusId = Convert.ToInt32(textbox_modbusAddress.Text);
                 SelectedDevice.ModbusBaudRate = Convert.ToInt32(textbox_modbusBaudRate.Text);
                 SelectedDevice.Priority = Convert.ToInt32(textbox_priority.Text);
