@@ -219,15 +219,7 @@ namespace TalveVio
                         Base64Message = Base64Message.Replace(" ", "");
                     }
 
-                    try
-                    {
-                        ByteArray = Convert.FromBase64String(Base64Message);
-                    }
-                    catch
-                    {
-                        args.Result = false;
-                        return;
-                    }
+                    ByteArray = Convert.FromBase64String(Base64Message);
 
                     ByteArrayList.Add(ByteArray);
                 }
