@@ -51,10 +51,21 @@ namespace TalveVio
                 // Path is rebuilt from directory and file name, giving the same full path the
                 // dialog returned.
                 StreamReader reader = new StreamReader(Path.GetDirectoryName(dialog.FileName) + @"\" + loadFileName);
-                profileConfiguration = (ProfileConfiguration)serializer.Deserialize(reader);
-                // The reader is closed only after a successful deserialize; a malformed file
-                // throws before this line and leaves it open.
-                reader.Close();
+                try
+                {
+                    profileConfiguration = (ProfileConfiguration)serializer.Deserialize(reader);
+                }
+                catch (InvalidOperationException)
+                {
+                    main.Effect = new System.Windows.Media.Effects.BlurEffect();
+                    MessageBoxWindow.Show("", "Error loading the profile!");
+                    main.Effect = null;
+                    return;
+                }
+                finally
+                {
+                    reader.Close();
+                }
 
                 double ratio = 1;
                 String configUnit = profileConfiguration.unit ?? "mm";

@@ -56,8 +56,22 @@ namespace TalveVio
                 #region Load config from xml file
                 string filename = Path.GetFileName(openDlg.FileName);
                 StreamReader sr = new StreamReader(Path.GetDirectoryName(openDlg.FileName) + "\\" + filename);
-                profileConfiguration = (ProfileConfiguration)serializer.Deserialize(sr);
-                sr.Close();
+                try
+                {
+                    profileConfiguration = (ProfileConfiguration)serializer.Deserialize(sr);
+                }
+                catch (InvalidOperationException)
+                {
+                    // A file that is not a profile leaves the new profile empty, so the page keeps its own.
+                    mw.Effect = new BlurEffect();
+                    App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_error_loading_profile"));
+                    mw.Effect = null;
+                    return;
+                }
+                finally
+                {
+                    sr.Close();
+                }
                 #endregion
 
                 double conversion_ratio = 1.0;
