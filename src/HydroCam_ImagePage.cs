@@ -1193,7 +1193,7 @@ namespace TalveVio
         /// <summary>
         /// Queries the list of region names, then each region's descriptor, in the form
         /// "name;on|off;(x,y);(x,y)...". Returns null, and also sets PrivacyRegions to null, when
-        /// the list query gets no response.
+        /// the list query or a region's query gets no descriptor.
         /// </summary>
         private List<PrivacyRegion> GetPrivacyRegions()
         {
@@ -1213,6 +1213,14 @@ namespace TalveVio
                         SerialInterface.SendRS232Command("#blackout_region(" + r + ")\r\n", "#blackout_region:", 1);
                         response = SerialInterface.GetRS232Response("#blackout_region:", 5000);
                         string[] options = response.Split(new string[] { ";" }, StringSplitOptions.None);
+                        // A region that answers with no descriptor (no response or an error) fails the query.
+                        if (options.Length < 2)
+                        {
+                            mw.Effect = new System.Windows.Media.Effects.BlurEffect();
+                            App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_no_response_try_again"));
+                            mw.Effect = null;
+                            return PrivacyRegions = null;
+                        }
 
                         PrivacyRegion region = new PrivacyRegion();
                         region.Name = options[0];

@@ -488,6 +488,7 @@ namespace TalveVio
                     //catch negativ values and max
                     if (newRectPoint.Y < 0)
                     {
+                        newRectHeight += newRectPoint.Y;
                         newRectPoint.Y = 0;
                     }
                     if (newRectPoint.Y + newRectHeight > this.canvas_cameraPicture.Height)
@@ -522,6 +523,7 @@ namespace TalveVio
                     //catch negativ values and max
                     if (newRectPoint.Y < 0)
                     {
+                        newRectHeight += newRectPoint.Y;
                         newRectPoint.Y = 0;
                     }
                     if (newRectPoint.X + newRectWidth > this.canvas_cameraPicture.Width)
@@ -650,6 +652,7 @@ namespace TalveVio
                     //catch negativ values and max
                     if (newRectPoint.X < 0)
                     {
+                        newRectWidth += newRectPoint.X;
                         newRectPoint.X = 0;
                     }
                     if (newRectPoint.X + newRectWidth > this.canvas_cameraPicture.Width)
@@ -691,6 +694,7 @@ namespace TalveVio
                     //catch negativ values and max
                     if (newRectPoint.X < 0)
                     {
+                        newRectWidth += newRectPoint.X;
                         newRectPoint.X = 0;
                     }
                     if (newRectPoint.X + newRectWidth > this.canvas_cameraPicture.Width)
@@ -722,6 +726,7 @@ namespace TalveVio
                     //catch negativ values and max
                     if (newRectPoint.X < 0)
                     {
+                        newRectWidth += newRectPoint.X;
                         newRectPoint.X = 0;
                     }
                     if (newRectPoint.X + newRectWidth > this.canvas_cameraPicture.Width)
@@ -730,6 +735,7 @@ namespace TalveVio
                     }
                     if (newRectPoint.Y < 0)
                     {
+                        newRectHeight += newRectPoint.Y;
                         newRectPoint.Y = 0;
                     }
                     if (newRectPoint.Y + newRectHeight > this.canvas_cameraPicture.Height)
