@@ -301,8 +301,8 @@ namespace TalveVio
                     TakeSnapshotErrCnt++;
                 }
                 // Only consecutive failures are counted, because a success resets the count. The
-                // fourth failure in a row stops the timer and re-enables Start.
-                if (TakeSnapshotErrCnt > 3)
+                // fourth failure in a row, or one after Stop, stops the timer and re-enables Start.
+                if (TakeSnapshotErrCnt > 3 || SerialInterface.CameraStatus != SerialInterface.CameraContinuousModeStatus.ContinuousModeActive)
                 {
                     SerialInterface.GetSpectrum = SerialInterface.SpectrumAqusitionStatus.SpectrumAqusitionInactive;
                     TakeSnapshotErrCnt = 0;
@@ -666,7 +666,7 @@ namespace TalveVio
                     {
                         GetImageErrCnt++;
                     }
-                    if (GetImageErrCnt > 3)
+                    if (GetImageErrCnt > 3 || SerialInterface.CameraStatus != SerialInterface.CameraContinuousModeStatus.ContinuousModeActive)
                     {
                         SerialInterface.GetSpectrum = SerialInterface.SpectrumAqusitionStatus.SpectrumAqusitionInactive;
                         GetImageErrCnt = 0;
@@ -795,9 +795,9 @@ namespace TalveVio
             }
             else
             {
-                // After more than three consecutive save failures, the failure is only logged. The
-                // timer keeps running, so later snapshots still happen.
-                if(SaveImageErrCnt > 3)
+                // After more than three consecutive save failures, or one after Stop, the failure
+                // is only logged. The timer keeps running, so later snapshots still happen.
+                if(SaveImageErrCnt > 3 || SerialInterface.CameraStatus != SerialInterface.CameraContinuousModeStatus.ContinuousModeActive)
                 {
                     SerialInterface.GetSpectrum = SerialInterface.SpectrumAqusitionStatus.SpectrumAqusitionInactive;
                     String text = "FAILED TO SAVE IMAGE " + ImageName + "taken at " + Now.ToString() + "\n\n" ;

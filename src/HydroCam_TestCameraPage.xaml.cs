@@ -46,6 +46,9 @@ namespace TalveVio
 
         private int SaveImageErrCnt;
 
+        // True from a snapshot until its image is saved or given up.
+        private bool CycleRunning;
+
         #endregion
 
 		#region INITIALIZATION
@@ -149,12 +152,14 @@ namespace TalveVio
         }
 
         /// <summary>
-        /// Runs on a thread pool thread, so a tick can start a snapshot while an earlier cycle is
-        /// still going.
+        /// Runs on a thread pool thread; a tick while an earlier cycle is still going is skipped.
         /// </summary>
         private void OnTimedEvent(Object source, System.Timers.ElapsedEventArgs e)
         {
-            TakeSnapshot();
+            if (!CycleRunning)
+            {
+                TakeSnapshot();
+            }
         }
 
 		private void button_stop_Clicked(object sender, RoutedEventArgs e)
@@ -198,6 +203,7 @@ namespace TalveVio
 		// USES RS232 COMMANDS: #take_snapshot, #get_status, #get_image
         private void TakeSnapshot()
         {
+            CycleRunning = true;
             // Create a BackgroundWorker that will run as a separate thread
             BackgroundWorker worker_snapshot = new BackgroundWorker();
             worker_snapshot.RunWorkerCompleted += worker_snapshot_RunWorkerCompleted;
@@ -322,9 +328,11 @@ namespace TalveVio
                 {
                     TakeSnapshotErrCnt++;
                 }
-                // Stops after more than 3 failures in a row, which means the fourth retry failing.
-                if (TakeSnapshotErrCnt > 3)
+                // Stops after more than 3 failures in a row, which means the fourth retry failing,
+                // or once Stop was pressed.
+                if (TakeSnapshotErrCnt > 3 || SerialInterface.CameraStatus != App_SerialInterface.CameraContinuousModeStatus.ContinuousModeActive)
                 {
+                    CycleRunning = false;
                     TakeSnapshotErrCnt = 0;
                     string Text = "";
 
@@ -653,6 +661,7 @@ namespace TalveVio
             DisplayTextDelegate DisplayDelegate = new DisplayTextDelegate(DisplayText);
 
             // If the worker threw, only the serial handlers are put back.
+            CycleRunning = e.Error == null && e.Result != null;
             if (e.Error == null && e.Result != null)
             {
                 if ((bool)e.Result)
@@ -661,10 +670,11 @@ namespace TalveVio
                 }
                 else
                 {
-                    // More than 3 failed downloads in a row end the run, and the time of the lost
-                    // capture is logged.
-                    if (GetImageErrCnt > 3)
+                    // More than 3 failed downloads in a row, or Stop, end the run, and the time of
+                    // the lost capture is logged.
+                    if (GetImageErrCnt > 3 || SerialInterface.CameraStatus != App_SerialInterface.CameraContinuousModeStatus.ContinuousModeActive)
                     {
+                        CycleRunning = false;
                         GetImageErrCnt = 0;
                         string Text = App_LocalizationProvider.GetLocalizedString("t_get_image_fail_taken_at_capital") + " " + Now.ToString() + ", " + App_LocalizationProvider.GetLocalizedString("t_click_start_to_try_again_capital") + "\n\n";
 
@@ -700,8 +710,10 @@ namespace TalveVio
             }
 
             // Runs on every outcome, so the interface gets its handlers back after each download
-            // try.
+            // try, once each, also when the status never said READY and they stayed attached.
+            SerialInterface.SerialPort.DataReceived -= SerialInterface.DataReceivedHandler;
             SerialInterface.SerialPort.DataReceived += SerialInterface.DataReceivedHandler;
+            SerialInterface.timer.Elapsed -= SerialInterface.OnTimedEvent;
             SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
         }
 
@@ -788,6 +800,7 @@ namespace TalveVio
             Dispatcher dispatcher = Application.Current.Dispatcher;
             DisplayTextDelegate DisplayDelegate = new DisplayTextDelegate(DisplayText);
 
+            CycleRunning = !res;
             if (res)
             {
                 string Text = App_LocalizationProvider.GetLocalizedString("t_save_image_success_capital") + " " + ImageName + " " + App_LocalizationProvider.GetLocalizedString("t_taken_at") + " " + Now.ToString() + "\n\n";
@@ -797,10 +810,11 @@ namespace TalveVio
             }
             else
             {
-                // After more than 3 failed saves the image is given up, but the timer keeps
-                // running for the next snapshot.
-                if (SaveImageErrCnt > 3)
+                // After more than 3 failed saves, or Stop, the image is given up, but the timer
+                // keeps running for the next snapshot.
+                if (SaveImageErrCnt > 3 || SerialInterface.CameraStatus != App_SerialInterface.CameraContinuousModeStatus.ContinuousModeActive)
                 {
+                    CycleRunning = false;
                     string Text = App_LocalizationProvider.GetLocalizedString("t_save_image_fail_capital") + " " + ImageName + " " + App_LocalizationProvider.GetLocalizedString("t_taken_at") + " " + Now.ToString() + "\n\n";
                     DebugFs.WriteLine("\n" + DateTime.Now.ToString() + " " + Text);
 
