@@ -165,8 +165,7 @@ namespace TalveVio
             Canvas.SetLeft(this.canvas_graph, 100);
             Canvas.SetRight(this.canvas_graph, 200);
 
-            // DrawSeries takes the pen colour by series index, so a series index of 3 or more has
-            // no brush here.
+            // DrawSeries takes the pen colour by series index; from index 3 the colours repeat.
             MyBrushes.Add(Brushes.Blue);
             MyBrushes.Add(Brushes.Yellow);
             MyBrushes.Add(Brushes.Red);
@@ -458,7 +457,7 @@ namespace TalveVio
 
                 Pen redPen = new Pen();
                 redPen.Thickness = 2;
-                redPen.Brush = MyBrushes[h];
+                redPen.Brush = MyBrushes[h % MyBrushes.Count];
 
                 double oldYmin = yMin;
                 double oldYmax = yMax;
