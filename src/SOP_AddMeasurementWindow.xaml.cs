@@ -608,8 +608,8 @@ namespace TalveVio
             var portRange = default(long);
             if (long.TryParse(textbox_modbusRegisterAddress.Text, out portRange))
             {
-                // Only register addresses from 1 through 247 are accepted.
-                if (portRange >= 1 && portRange <= 247)
+                // A register address is 16 bits, 0 through 65535.
+                if (portRange >= 0 && portRange <= 65535)
                 {
                     allValid = true;
                 }
@@ -1236,7 +1236,7 @@ namespace TalveVio
         private void FillQuantities()
         {
             Quantities.Add(new Quantity("Air temperature", "Meteorology", "AIRTEMP", new string[] { "°C", "K", "°F" }, new string[] { "degC", "Kelvin", "degF" }));
-            Quantities.Add(new Quantity("Turbidity NTU", "Water quality", "TURBIDNTU", new string[] { "FNU" }, new string[] { "formazin_nephelometric_unit" }));
+            Quantities.Add(new Quantity("Turbidity NTU", "Water quality", "TURBIDNTU", new string[] { "NTU" }, new string[] { "nephelometric_turbidity_unit" }));
             Quantities.Add(new Quantity("Turbidity FNU", "Water quality", "TURBIDFNU", new string[] { "FNU" }, new string[] { "formazin_nephelometric_unit" }));
             Quantities.Add(new Quantity("Air quality index (AQI)", "Air quality", "AIRQUAL", new string[] { "AQI" }, new string[] { "air_quality_index" }));
             Quantities.Add(new Quantity("Wind speed", "Meteorology", "WINDSPD", new string[] { "m/s", "km/h", "mph" }, new string[] { "meter_per_second", "kilometer_per_hour", "mile_per_hour" }));
@@ -1351,11 +1351,11 @@ namespace TalveVio
         /// <summary>
         /// Turns a displayed, localized quantity name back into the catalogue's English name
         /// through the localization keys, then returns its UUQID. It returns "" when nothing
-        /// matches, for example for the Define caption or a custom name.
+        /// matches, for example for the Define caption; a custom quantity keeps its "Custom" id.
         /// </summary>
         private string GetQtyId(string name)
         {
-            string qtyId = "";
+            string qtyId = QtyId == "Custom" ? QtyId : "";
             name = App_LocalizationProvider.GetOriginalString(App_LocalizationProvider.GetLocalizationKeyFromCurrentLanguage(name));
             foreach (Quantity qty in Quantities)
             {
@@ -1373,7 +1373,7 @@ namespace TalveVio
         /// </summary>
         private string GetUnitId(string name, string unit)
         {
-            string unitId = "";
+            string unitId = UnitId == "Custom" ? UnitId : "";
             name = App_LocalizationProvider.GetOriginalString(App_LocalizationProvider.GetLocalizationKeyFromCurrentLanguage(name));
             foreach (Quantity qty in Quantities)
             {
