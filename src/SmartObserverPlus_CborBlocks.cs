@@ -50,9 +50,9 @@ namespace TalveVio
 
             serialInterface.SendRS232Command(command, setString, 1);
             string response = serialInterface.GetRS232Response(setString, 5000);
-            // The block counts as written unless there is a timeout or a literal "ERR"; any other
-            // reply counts as success.
-            if (response == "#no_response" || response == "ERR")
+            // The block counts as written unless there is a timeout or an error ("ERR..."); any
+            // other reply counts as success.
+            if (response == "#no_response" || response.Contains("ERR"))
             {
                 acknowledge = false;
             }

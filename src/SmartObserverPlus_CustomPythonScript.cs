@@ -421,7 +421,7 @@ namespace TalveVio
                 reply = SerialInterface.GetRS232Response(replymatch, 5000);
 
                 //check if the reply is okay
-                if (reply == "#no_response" || reply == "ERROR")
+                if (reply == "#no_response" || reply.Contains("ERR"))
                 {
                     UpdateFailed = "#send_script_done=" + bytesPython.Length.ToString() + "," + checksum.ToString() + "failed";
                     args.Result = false;
