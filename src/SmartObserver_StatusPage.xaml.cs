@@ -103,13 +103,17 @@ namespace TalveVio
                 while (StatusClicked)
                 {
                     // The modem is polled only on every tenth one-second pass, so about every 10
-                    // seconds, and never while an image download owns the serial port.
+                    // seconds, and never while an image download owns the serial port. The poll
+                    // runs on the UI thread, so it waits for a check button's command to end.
                     if ((counter % 10 == 0) && (ImageStatus == GettingImageStatus.GettingImageInactive))
                     {
-                        CheckModemStatus();
-                        // CheckModemStatus detaches the timer handler before it sends, and this
-                        // line attaches it again after the response.
-                        SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+                        MyDispatcher.Invoke(() =>
+                        {
+                            CheckModemStatus();
+                            // CheckModemStatus detaches the timer handler before it sends, and this
+                            // line attaches it again after the response.
+                            SerialInterface.timer.Elapsed += SerialInterface.OnTimedEvent;
+                        });
                     }
 
                     Thread.Sleep(1000);
