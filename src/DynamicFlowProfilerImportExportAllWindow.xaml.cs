@@ -422,6 +422,7 @@ namespace TalveVio
                     {
                         // The first file that does not deserialize ends the whole import; files
                         // already read are discarded.
+                        sr.Close();
                         this.mw.Effect = new BlurEffect();
                         MessageBoxWindow.Show("", "Cannot import file " + filepath + " because it is not in the correct format!");
                         this.Close();

@@ -306,13 +306,12 @@ namespace TalveVio
                 string filePath = Path.GetDirectoryName(openFileDialog.FileName) + "\\" + fileName;
                 try
                 {
-                    StreamReader reader = new StreamReader(filePath);
+                    using StreamReader reader = new StreamReader(filePath);
                     // DTDs are prohibited and no resolver is set, so the reader does not fetch
                     // external entities named in the file.
                     XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
                     XmlReader xmlReader = XmlReader.Create(reader, settings);
                     measurements = (LevelDPFMeasurements)serializer.Deserialize(xmlReader);
-                    reader.Close();
                 }
                 catch
                 {

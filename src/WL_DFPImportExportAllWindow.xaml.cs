@@ -495,8 +495,7 @@ namespace TalveVio
                 foreach (string Files in dlg.FileNames)
                 {
                     string fileName = System.IO.Path.GetFileName(Files);
-                    // The reader is closed only after a successful parse; a bad file returns with
-                    // it still open.
+                    // The reader is closed after the parse, and also when a bad file ends the import.
                     StreamReader reader = new StreamReader(System.IO.Path.GetDirectoryName(Files) + "\\" + fileName);
                     try
                     {
@@ -506,6 +505,7 @@ namespace TalveVio
                     }
                     catch
                     {
+                        reader.Close();
                         mw.Effect = new BlurEffect();
 						App_MessageBoxWindow.Show("", App_LocalizationProvider.GetLocalizedString("t_cannot_import_file") + " " + fileName + " " + App_LocalizationProvider.GetLocalizedString("t_not_in_correct_format"));
 						this.Close();

@@ -396,9 +396,10 @@ namespace TalveVio
 
                 try
                 {
-                    StreamReader sr2 = new StreamReader(strFilePath);
-                    measurements = (LevelDPFMeasurements)xs2.Deserialize(sr2);
-                    sr2.Close();
+                    using (StreamReader sr2 = new StreamReader(strFilePath))
+                    {
+                        measurements = (LevelDPFMeasurements)xs2.Deserialize(sr2);
+                    }
                 }
                 catch
                 {
