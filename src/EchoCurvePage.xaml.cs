@@ -1201,9 +1201,8 @@ namespace TalveVio
                     // Calculate range steps.
                     for (int i = 0; i < RangeValues.Length; i++)
                     {
-                        // This is integer division because both range and i are ints, so the step
-                        // values are truncated.
-                        RangeValues[i] = i * range / (RangeValues.Length - 1);
+                        // Worked out in double, so the steps are not truncated to whole units.
+                        RangeValues[i] = (double)i * range / (RangeValues.Length - 1);
                     }
 
                     string text = "\n[" + range_unit + "]";

@@ -997,9 +997,8 @@ namespace TalveVio
                     LabelFormatter2 = val => Convert.ToInt32(val * range / (Spectrum1.Length - 1)).ToString();
                     for (int i = 0; i < RangeValues.Length; i++)
                     {
-                        // Integer division: range values are whole units, e.g. range 15 over 1001
-                        // points gives 0 for i below 67.
-                        RangeValues[i] = i * range / (RangeValues.Length - 1);
+                        // Range 15 over 1001 points gives steps of 0.015.
+                        RangeValues[i] = (double)i * range / (RangeValues.Length - 1);
                     }
 
                     var sp2String = "\n[" + unit + "]";
